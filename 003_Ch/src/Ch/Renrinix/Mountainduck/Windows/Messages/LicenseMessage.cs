@@ -1,0 +1,15 @@
+using System;
+
+namespace ch.renrinix.mountainduck.windows.Messages
+{
+    /// <summary>
+    /// Adds nothing to PathMessage. Only the type tells receivers how to treat the path.
+    /// </summary>
+    [Serializable]
+    public class LicenseMessage : PathMessage
+    {
+        public LicenseMessage(string path) : base(path)
+        {
+        }
+    }
+}

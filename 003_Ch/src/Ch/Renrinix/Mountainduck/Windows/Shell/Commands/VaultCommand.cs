@@ -1,0 +1,37 @@
+using Ch.Renrinix.Mountainduck.Cloudfiles;
+using ch.renrinix.mountainduck.fs;
+using winrt.shell.ExplorerCommands;
+using IO = System.IO.Directory;
+
+namespace Ch.Renrinix.Mountainduck.Windows.Shell.Commands;
+
+public abstract class VaultCommand: ExplorerCommand
+{
+    protected VaultCommand(ExplorerCommand inherit) : 
+        base(inherit)
+    {
+    }
+
+    /// <summary>
+    /// Shared precondition for vault entries: exactly one existing folder on a cloud-files
+    /// filesystem.
+    /// </summary>
+    protected bool ValidateState()
+    {
+        if (ItemLookup.ContainsKey(KEY_FSNOTFOUND)) return false;
+
+        // The list pattern matches only a selection of exactly one item.
+        if (SelectedItems is not [var item]) return false;
+
+        if (item.Filesystem is not CloudFilesFilesystem filesystem)
+            return false;
+
+        var fileSysEntityEvent = item.Item;
+        if (!IO.Exists(fileSysEntityEvent.FullPath))
+            return false;
+
+        var path = fileSysEntityEvent.Path;
+        
+        return path.isDirectory();
+    }
+}
