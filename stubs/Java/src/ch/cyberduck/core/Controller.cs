@@ -1,0 +1,7 @@
+// Stand-in for the ch.cyberduck core library (Controller: the UI side that runs background work).
+namespace ch.cyberduck.core
+{
+    public interface Controller
+    {
+    }
+}

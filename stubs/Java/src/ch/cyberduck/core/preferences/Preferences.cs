@@ -1,0 +1,98 @@
+// Stand-in for the ch.cyberduck core library (Preferences: properties over defaults, saved to a file when one is given).
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace ch.cyberduck.core.preferences
+{
+    public class Preferences
+    {
+        private readonly Dictionary<string, string> defaults = new Dictionary<string, string>();
+        private readonly Dictionary<string, string> properties = new Dictionary<string, string>();
+        private readonly string file;
+
+        public Preferences()
+        {
+        }
+
+        public Preferences(string file)
+        {
+            this.file = file;
+        }
+
+        protected virtual void setDefaults()
+        {
+        }
+
+        public virtual void load()
+        {
+            setDefaults();
+            if (file != null && File.Exists(file))
+            {
+                foreach (var line in File.ReadAllLines(file))
+                {
+                    int i = line.IndexOf('=');
+                    if (i > 0)
+                    {
+                        properties[line.Substring(0, i)] = line.Substring(i + 1);
+                    }
+                }
+            }
+        }
+
+        public virtual void save()
+        {
+            if (file != null)
+            {
+                File.WriteAllLines(file, properties.Select(p => p.Key + "=" + p.Value));
+            }
+        }
+
+        public void setDefault(string property, string value) => defaults[property] = value;
+
+        public string getDefault(string property) => defaults.TryGetValue(property, out var v) ? v : null;
+
+        public virtual string getProperty(string property) =>
+            properties.TryGetValue(property, out var v) ? v : getDefault(property);
+
+        public void setProperty(string property, string value)
+        {
+            properties[property] = value;
+            save();
+        }
+
+        public void setProperty(string property, bool value) => setProperty(property, value ? "true" : "false");
+
+        public void setProperty(string property, long value) => setProperty(property, value.ToString());
+
+        public bool getBoolean(string property)
+        {
+            var v = getProperty(property);
+            return v != null && (v.Equals("true", System.StringComparison.OrdinalIgnoreCase) || v == "yes");
+        }
+
+        public int getInteger(string property) => (int)getLong(property);
+
+        public long getLong(string property)
+        {
+            var v = getProperty(property);
+            return v != null && double.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var d)
+                ? (long)d
+                : -1;
+        }
+
+        public java.util.List getList(string property)
+        {
+            var list = new java.util.ArrayList();
+            var v = getProperty(property);
+            if (!string.IsNullOrEmpty(v))
+            {
+                foreach (var item in v.Split(new[] { ' ', '\n', '\r', '\t' }, System.StringSplitOptions.RemoveEmptyEntries))
+                {
+                    list.add(item);
+                }
+            }
+            return list;
+        }
+    }
+}
