@@ -2,12 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
+using ch.cyberduck.core.preferences;
 
 namespace ch.renrinix.mountainduck.windows
 {
     public abstract class NotifyBase : INotifyPropertyChanged, IDisposable
     {
         public event PropertyChangedEventHandler PropertyChanged;
+
+        protected static Preferences Preferences => PreferencesFactory.get();
 
         protected void Notify([CallerMemberName] string propertyName = null)
         {
