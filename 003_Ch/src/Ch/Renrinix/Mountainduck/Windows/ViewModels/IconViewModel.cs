@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using ch.cyberduck.ui.core;
 
 namespace ch.renrinix.mountainduck.windows.ViewModels
 {
