@@ -6,6 +6,7 @@ namespace java.lang
         public abstract long longValue();
 
         public int intValue() => (int)longValue();
+        public virtual double doubleValue() => longValue();
 
         public override bool Equals(object obj) => obj != null && obj.GetType() == GetType() && ((Number)obj).longValue() == longValue();
 

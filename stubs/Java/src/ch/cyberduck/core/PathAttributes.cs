@@ -9,6 +9,7 @@ namespace ch.cyberduck.core
         private long accessed = -1;
         private Permission permission = new Permission(Permission.DEFAULT);
         private string displayname;
+        private readonly java.util.Map custom = new java.util.HashMap();
 
         public long getSize() => size;
 
@@ -51,6 +52,8 @@ namespace ch.cyberduck.core
         }
 
         public string getDisplayname() => displayname;
+
+        public java.util.Map getCustom() => custom;
 
         public override string ToString() => $"size={size}, modified={modified}, created={created}, accessed={accessed}, permission={permission}";
     }
