@@ -1,0 +1,33 @@
+// Stand-in for ReactiveUI.WPF: observes a dependency property of a WPF object for WhenAny and bindings.
+using System;
+using System.ComponentModel;
+using System.Linq;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
+using System.Reflection;
+using System.Windows;
+
+namespace ReactiveUI
+{
+    public class DependencyObjectObservableForProperty : ICreatesObservableForProperty
+    {
+        public int GetAffinityForObject(Type type, string propertyName, bool beforeChanged = false) =>
+            typeof(DependencyObject).IsAssignableFrom(type) && GetDependencyProperty(type, propertyName) != null ? 4 : 0;
+
+        public IObservable<IObservedChange<object, object>> GetNotificationForProperty(object sender, System.Linq.Expressions.Expression expression,
+            string propertyName, bool beforeChanged = false, bool suppressWarnings = false)
+        {
+            var type = sender.GetType();
+            var descriptor = DependencyPropertyDescriptor.FromProperty(GetDependencyProperty(type, propertyName), type);
+            return Observable.Create<IObservedChange<object, object>>(observer => {
+                EventHandler handler = (s, e) => observer.OnNext(new ObservedChange<object, object>(sender, expression, default));
+                descriptor.AddValueChanged(sender, handler);
+                return Disposable.Create(() => descriptor.RemoveValueChanged(sender, handler));
+            });
+        }
+
+        private static DependencyProperty GetDependencyProperty(Type type, string propertyName) =>
+            (DependencyProperty)type.GetFields(BindingFlags.FlattenHierarchy | BindingFlags.Static | BindingFlags.Public)
+                .FirstOrDefault(f => f.Name == propertyName + "Property")?.GetValue(null);
+    }
+}
