@@ -10,6 +10,9 @@ namespace ch.cyberduck.core
         private Permission permission = new Permission(Permission.DEFAULT);
         private string displayname;
         private readonly java.util.Map custom = new java.util.HashMap();
+        private string owner;
+        private string group;
+        private io.Checksum checksum;
 
         public long getSize() => size;
 
@@ -54,6 +57,18 @@ namespace ch.cyberduck.core
         public string getDisplayname() => displayname;
 
         public java.util.Map getCustom() => custom;
+
+        public string getOwner() => owner;
+
+        public void setOwner(string owner) => this.owner = owner;
+
+        public string getGroup() => group;
+
+        public void setGroup(string group) => this.group = group;
+
+        public io.Checksum getChecksum() => checksum;
+
+        public void setChecksum(io.Checksum checksum) => this.checksum = checksum;
 
         public override string ToString() => $"size={size}, modified={modified}, created={created}, accessed={accessed}, permission={permission}";
     }

@@ -4,6 +4,8 @@ namespace ch.cyberduck.core
     public class Permission
     {
         public const int DEFAULT = 420;
+
+        public static readonly Permission EMPTY = new Permission(0);
         private readonly int mode;
 
         public Permission(int mode)
