@@ -25,6 +25,7 @@ using Iterator = java.util.Iterator;
 using File = System.IO.File;
 using Exception = java.lang.Exception;
 using Long = java.lang.Long;
+using MountService = ch.renrinix.mountainduck.windows.Services.MountService;
 using ch.renrinix.mountainduck.nativity;
 using Windows.Win32;
 using Windows.Win32.UI.Controls;
@@ -220,20 +221,20 @@ namespace ch.renrinix.mountainduck.windows.Controller
                     if (Preferences.getBoolean("browser.disconnect.confirm"))
                     {
                         var result =
-                            dialogService.Show(e: null, maximized: true,
-                                mainHeading: string.Format(
+                            dialogService.Show(owner: default, allowDialogCancellation: true,
+                                title: string.Format(
                                     LocalizableStrings.DisconnectFromP1,
                                     BookmarkNameProvider.toString(x.getHost())),
-                                icon: TaskDialogIcon.Blank, message: LocalizableStrings.TheConnectionWillBeClosed,
-                                content: null, expandedInformation: null, expand: false,
+                                mainIcon: TaskDialogIcon.Blank, mainInstruction: LocalizableStrings.TheConnectionWillBeClosed,
+                                content: null, expandedInfo: null, expandedByDefault: false,
                                 commonButtons: TASKDIALOG_COMMON_BUTTON_FLAGS.TDCBF_CANCEL_BUTTON,
-                                buttonsCustom: null,
+                                customButtons: null,
                                 radioButtons: null,
-                                verification: new[] {LocalizableStrings.Disconnect},
-                                expandedByDefault: false, addFooterSeparator: false,
-                                footerIcon: TaskDialogIcon.Blank, footer: null,
-                                enableHyperlinks: false,
-                                verificationAndPreference: null, showSymbol: false, symbol: null, topmost: false);
+                                commandLinks: new[] {LocalizableStrings.Disconnect},
+                                showProgressBar: false, showMarqueeProgressBar: false,
+                                footerIcon: TaskDialogIcon.Blank, footerText: null,
+                                expandToFooter: false,
+                                verificationText: null, verificationByDefault: false, callback: null, enableCallbackTimer: false);
                         // Any button but the first counts as a refusal to disconnect.
                         return (int) result.Button == 0;
                     }

@@ -15,7 +15,7 @@ using org.apache.logging.log4j;
 using System;
 using System.Windows;
 using System.Windows.Interop;
-using Unit = ch.cyberduck.core.formatter.Unit;
+using Unit = System.Reactive.Unit;
 using ReactiveUI;
 using Ch.Cyberduck.Core.TaskDialog;
 using Windows.Win32;
@@ -102,7 +102,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
             var help = "<a href=\"" + ProviderHelpServiceFactory.get().help(host.getProtocol())
                        + "\">" + MainStrings.Help + "</a>";
 
-            var result = dialog.Show(null, maximized:false, mainHeading: task, TaskDialogIcon.Error,  heading,  msg,
+            var result = dialog.Show(default, allowDialogCancellation:false, title: task, TaskDialogIcon.Error,  heading,  msg,
                 null, false, default(Windows.Win32.UI.Controls.TASKDIALOG_COMMON_BUTTON_FLAGS), null, null, buttons,
                 false, false, TaskDialogIcon.Blank, help, false, pref, false,
                 (sender, e) =>

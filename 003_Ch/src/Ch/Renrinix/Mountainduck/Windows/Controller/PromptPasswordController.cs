@@ -11,7 +11,7 @@ using ReactiveMarbles.ObservableEvents;
 using System;
 using System.Reactive.Linq;
 using System.Windows;
-using Unit = ch.cyberduck.core.formatter.Unit;
+using Unit = System.Reactive.Unit;
 
 namespace ch.renrinix.mountainduck.windows.Controller
 {
@@ -66,9 +66,9 @@ namespace ch.renrinix.mountainduck.windows.Controller
             return credentials;
         }
 
-        private void Close(InteractionContext<string, Unit> context)
+        private void Close(IInteractionContext<string, Unit> context)
         {
-            context.SetOutput(null);
+            context.SetOutput(Unit.Default);
             // Before any window has been shown there is nothing to close, and the input is
             // dropped.
             if (window is null)

@@ -61,7 +61,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
 
             // The hyperlink handler returns true so the dialog does not treat the link click as
             // closing it.
-            TaskDialogResult trialNotice = dialogs.Show(0, miniMode: false, title, TaskDialogIcon.None, RegistrationStrings.MissingRegistration, RegistrationStrings.NoValidRegistrationKeyFoundPleasePurchaseALicense, null, false, default(TASKDIALOG_COMMON_BUTTON_FLAGS), null, null, new[] { RegistrationStrings.Buy, LicenseStrings.Localize("Continue"), RegistrationStrings.RequestTrial }, false, false, TaskDialogIcon.Warning, "<a href=\"" + this.preferences.getProperty("website.buy") + "\">" + MainStrings.Help + "</a>", false, null, false, new TaskDialog.TaskDialogHandler((s, e) =>
+            TaskDialogResult trialNotice = dialogs.Show(0, allowDialogCancellation: false, title, TaskDialogIcon.None, RegistrationStrings.MissingRegistration, RegistrationStrings.NoValidRegistrationKeyFoundPleasePurchaseALicense, null, false, default(TASKDIALOG_COMMON_BUTTON_FLAGS), null, null, new[] { RegistrationStrings.Buy, LicenseStrings.Localize("Continue"), RegistrationStrings.RequestTrial }, false, false, TaskDialogIcon.Warning, "<a href=\"" + this.preferences.getProperty("website.buy") + "\">" + MainStrings.Help + "</a>", false, null, false, new TaskDialog.TaskDialogHandler((s, e) =>
             {
                 if (e is TaskDialogHyperlinkClickedEventArgs hyperlink)
                 {
@@ -116,7 +116,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
                 IDialogService dialogs = trialController.dialogService;
                 string message = string.Format(RegistrationStrings.TheApplicationWillQuitInP1Minutes, delay.toMinutes());
 
-                TaskDialogResult trialNotice = dialogs.Show(0, miniMode: false, RegistrationStrings.Upgrade, TaskDialogIcon.None, message, failure.getDetail(), null, false, default(TASKDIALOG_COMMON_BUTTON_FLAGS), null, null, new[] { RegistrationStrings.Upgrade, LicenseStrings.Continue }, false, false, TaskDialogIcon.Warning, "<a href=\"" + this.preferences.getProperty("website.buy") + "\">" + MainStrings.Help + "</a>", false, null, false, new TaskDialog.TaskDialogHandler((s, e) =>
+                TaskDialogResult trialNotice = dialogs.Show(0, allowDialogCancellation: false, RegistrationStrings.Upgrade, TaskDialogIcon.None, message, failure.getDetail(), null, false, default(TASKDIALOG_COMMON_BUTTON_FLAGS), null, null, new[] { RegistrationStrings.Upgrade, LicenseStrings.Continue }, false, false, TaskDialogIcon.Warning, "<a href=\"" + this.preferences.getProperty("website.buy") + "\">" + MainStrings.Help + "</a>", false, null, false, new TaskDialog.TaskDialogHandler((s, e) =>
                 {
                     if (e is TaskDialogHyperlinkClickedEventArgs hyperlink)
                     {
@@ -167,7 +167,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
                     // Captured before the dialog opens, so the countdown includes the time the
                     // dialog takes to appear.
                     DateTime startTime = DateTime.Now;
-                    TaskDialogResult trialNotice = trialController.dialogService.Show(0, miniMode: false, RegistrationStrings.MissingRegistration, TaskDialogIcon.None, RegistrationStrings.MissingRegistration, RegistrationStrings.NoValidRegistrationKeyFoundPleasePurchaseALicense, null, false, default(TASKDIALOG_COMMON_BUTTON_FLAGS), null, null, new[] { RegistrationStrings.Buy, LocalizableStrings.Exit, RegistrationStrings.RequestTrial }, true, false, TaskDialogIcon.Warning,
+                    TaskDialogResult trialNotice = trialController.dialogService.Show(0, allowDialogCancellation: false, RegistrationStrings.MissingRegistration, TaskDialogIcon.None, RegistrationStrings.MissingRegistration, RegistrationStrings.NoValidRegistrationKeyFoundPleasePurchaseALicense, null, false, default(TASKDIALOG_COMMON_BUTTON_FLAGS), null, null, new[] { RegistrationStrings.Buy, LocalizableStrings.Exit, RegistrationStrings.RequestTrial }, true, false, TaskDialogIcon.Warning,
                         "<a href=\"" + this.preferences.getProperty("website.buy") + "\">" + MainStrings.Help + "</a>", false, null, false, new TaskDialog.TaskDialogHandler((s, e) =>
                         {
                             if (e is TaskDialogCreatedEventArgs created)
@@ -240,7 +240,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
                 string title = LicenseStrings.NotAValidRegistrationKey;
                 string detail = e.getDetail();
 
-                TaskDialogResult trialNotice = dialogs.Show(0, miniMode: false, title, TaskDialogIcon.None, null, detail, null, false, default(TASKDIALOG_COMMON_BUTTON_FLAGS), null, null, new[] { RegistrationStrings.Buy, LocalizableStrings.Exit }, false, false, TaskDialogIcon.Warning, "<a href=\"" + this.preferences.getProperty("website.buy") + "\">" + MainStrings.Help + "</a>", false, null, false, new TaskDialog.TaskDialogHandler((s, args) =>
+                TaskDialogResult trialNotice = dialogs.Show(0, allowDialogCancellation: false, title, TaskDialogIcon.None, null, detail, null, false, default(TASKDIALOG_COMMON_BUTTON_FLAGS), null, null, new[] { RegistrationStrings.Buy, LocalizableStrings.Exit }, false, false, TaskDialogIcon.Warning, "<a href=\"" + this.preferences.getProperty("website.buy") + "\">" + MainStrings.Help + "</a>", false, null, false, new TaskDialog.TaskDialogHandler((s, args) =>
                 {
                     if (args is TaskDialogHyperlinkClickedEventArgs hyperlink)
                     {
@@ -272,7 +272,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
                 string title = trial.ToString();
                 string message = string.Format(RegistrationStrings.YourTrialKeyWillExpireOnP1, UserDateFormatterFactory.get().getShortFormat(expiry.getTime()));
 
-                dialogs.Show(0, miniMode: false, title, TaskDialogIcon.Warning, message, null, null, false, default(TASKDIALOG_COMMON_BUTTON_FLAGS), new[] { LicenseStrings.Continue }, null, null, false, false, TaskDialogIcon.None, null, false, null, false, null, false);
+                dialogs.Show(0, allowDialogCancellation: false, title, TaskDialogIcon.Warning, message, null, null, false, default(TASKDIALOG_COMMON_BUTTON_FLAGS), new[] { LicenseStrings.Continue }, null, null, false, false, TaskDialogIcon.None, null, false, null, false, null, false);
             }
         }
     }

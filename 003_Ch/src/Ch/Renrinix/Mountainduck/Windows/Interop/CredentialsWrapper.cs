@@ -1,3 +1,16 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Windows.Input;
+using Ch.Cyberduck.Core;
+using ch.cyberduck.core;
+using ch.cyberduck.core.preferences;
+using ch.renrinix.mountainduck.windows.Controls;
+using ch.renrinix.mountainduck.windows.i18n;
+using ch.renrinix.mountainduck.windows.Services.Interfaces;
+using ch.renrinix.mountainduck.windows.ViewModels.BookmarkViewModels;
+using Microsoft.Extensions.DependencyInjection;
 namespace ch.renrinix.mountainduck.windows.Interop;
 
 /// <summary>

@@ -1,3 +1,10 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using ch.cyberduck.core;
+using ch.renrinix.mountainduck.windows.Services.Interfaces;
 using Collection = ch.cyberduck.core.Collection;
 
 namespace ch.renrinix.mountainduck.windows.Interop;

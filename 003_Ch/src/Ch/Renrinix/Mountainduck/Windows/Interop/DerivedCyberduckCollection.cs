@@ -1,3 +1,8 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Linq;
 namespace ch.renrinix.mountainduck.windows.Interop;
 
 /// <summary>

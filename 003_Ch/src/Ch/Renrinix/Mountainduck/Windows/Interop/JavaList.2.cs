@@ -1,3 +1,6 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
 namespace ch.renrinix.mountainduck.windows.Interop;
 
 /// <summary>

@@ -1,3 +1,5 @@
+using System;
+using System.Collections;
 namespace ch.renrinix.mountainduck.windows.Interop;
 
 /// <summary>

@@ -1,3 +1,7 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 namespace ch.renrinix.mountainduck.windows.Interop;
 
 /// <summary>

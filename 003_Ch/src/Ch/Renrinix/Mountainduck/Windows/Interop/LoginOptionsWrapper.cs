@@ -1,3 +1,5 @@
+using System.ComponentModel;
+using ch.cyberduck.core;
 namespace ch.renrinix.mountainduck.windows.Interop;
 
 /// <summary>

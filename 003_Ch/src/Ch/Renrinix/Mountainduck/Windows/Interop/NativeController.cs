@@ -1,3 +1,6 @@
+using System;
+using ch.cyberduck.core;
+using ch.renrinix.mountainduck.windows.Services.Interfaces;
 namespace ch.renrinix.mountainduck.windows.Interop;
 
 /// <summary>

@@ -1,0 +1,8 @@
+using ch.cyberduck.core.aquaticprime;
+
+namespace ch.renrinix.mountainduck.registration
+{
+    public class MountainduckLicenseFactory : LicenseFactory
+    {
+    }
+}

@@ -1,0 +1,45 @@
+using ch.cyberduck.core;
+using java.util;
+
+namespace ch.renrinix.mountainduck.service
+{
+    public interface ReloadService
+    {
+        void reload(Path file, Local local, Map changes);
+
+        void reload(Path file, Local local);
+
+        public sealed class Change : java.lang.Enum
+        {
+            public static readonly Change created = new Change("created", 0);
+            public static readonly Change modified = new Change("modified", 1);
+            public static readonly Change deleted = new Change("deleted", 2);
+            public static readonly Change changed = new Change("changed", 3);
+
+            private Change(string name, int ordinal) : base(name, ordinal)
+            {
+            }
+
+            public enum __Enum
+            {
+                created,
+                modified,
+                deleted,
+                changed,
+                Add = created,
+                Modify = modified,
+                Delete = deleted
+            }
+        }
+
+        public static class __DefaultMethods
+        {
+            public static void reload(ReloadService self, Path file, Local local)
+            {
+                var changes = new HashMap();
+                changes.put(file, Change.changed);
+                self.reload(file, local, changes);
+            }
+        }
+    }
+}
