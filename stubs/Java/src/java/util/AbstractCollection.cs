@@ -29,7 +29,7 @@ namespace java.util
             return true;
         }
 
-        public bool remove(object o) => store.Remove(o);
+        public virtual bool remove(object o) => store.Remove(o);
 
         public bool addAll(Collection c)
         {
@@ -41,7 +41,7 @@ namespace java.util
             return changed;
         }
 
-        public void clear() => store.Clear();
+        public virtual void clear() => store.Clear();
 
         public Iterator iterator() => new StoreIterator(store);
 

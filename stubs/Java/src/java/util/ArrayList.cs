@@ -8,5 +8,25 @@ namespace java.util
         }
 
         public object get(int index) => ((System.Collections.Generic.List<object>)store)[index];
+
+        public virtual void add(int index, object o) => ((System.Collections.Generic.List<object>)store).Insert(index, o);
+
+        public virtual object set(int index, object o)
+        {
+            var list = (System.Collections.Generic.List<object>)store;
+            var previous = list[index];
+            list[index] = o;
+            return previous;
+        }
+
+        public int indexOf(object o) => ((System.Collections.Generic.List<object>)store).IndexOf(o);
+
+        public virtual object remove(int index)
+        {
+            var list = (System.Collections.Generic.List<object>)store;
+            var previous = list[index];
+            list.RemoveAt(index);
+            return previous;
+        }
     }
 }
