@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Ch.Renrinix.Mountainduck.Windows.I18n;
+using ch.renrinix.mountainduck.windows.i18n;
 using Ch.Renrinix.Mountainduck.Windows.Services;
 using ch.cyberduck.core;
 using ch.cyberduck.core.features;
@@ -18,7 +18,7 @@ namespace Ch.Renrinix.Mountainduck.Windows.Shell.Commands;
 /// </summary>
 public abstract class ShareCommand<T> : ExplorerCommand where T:ShareCommand<T>
 {
-    private readonly Controller controller;
+    protected readonly Controller controller;
 
     protected ShareCommand(ExplorerCommand inherit, Controller controller) : base(inherit)
     {
@@ -35,7 +35,7 @@ public abstract class ShareCommand<T> : ExplorerCommand where T:ShareCommand<T>
         // selection here.
         var (filesystem, item) = SelectedItems[0];
         var service = ShareProviderServiceFactory.get(controller);
-        ((WindowAwareService) service).setWindow(Parent);
+        ((WindowAwareService) service).withWindow(Parent);
         OnInvoke(service, filesystem, item.Path);
     }
 
@@ -85,7 +85,7 @@ public class DownloadShareCommand : ShareCommand<DownloadShareCommand>
 
     protected override void OnInvoke(ShareProviderService service, Filesystem filesystem, Path path)
     {
-        service.download(filesystem, path);
+        service.download(controller, filesystem, path);
     }
 
     protected override bool Supported(Share urlProvider, Path path) => urlProvider.isSupported(path, Share.Type.download);
@@ -108,7 +108,7 @@ public class UploadShareCommand : ShareCommand<UploadShareCommand>
 
     protected override void OnInvoke(ShareProviderService service, Filesystem filesystem, Path path)
     {
-        service.upload(filesystem, path);
+        service.upload(controller, filesystem, path);
     }
 
     protected override bool Supported(Share urlProvider, Path path) => urlProvider.isSupported(path, Share.Type.upload);

@@ -1,6 +1,6 @@
 using System;
 using Ch.Renrinix.Mountainduck.Cloudfiles;
-using Ch.Renrinix.Mountainduck.Windows.I18n;
+using ch.renrinix.mountainduck.windows.i18n;
 using ch.cyberduck.core;
 using ch.cyberduck.core.preferences;
 using org.apache.logging.log4j;

@@ -1,5 +1,5 @@
 using System;
-using Ch.Renrinix.Mountainduck.Windows.I18n;
+using ch.renrinix.mountainduck.windows.i18n;
 using ch.cyberduck.core;
 using ch.cyberduck.core.pool;
 using ch.cyberduck.core.preferences;

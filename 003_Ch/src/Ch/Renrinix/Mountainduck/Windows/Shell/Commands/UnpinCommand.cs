@@ -1,14 +1,14 @@
 using System;
 using Ch.Renrinix.Mountainduck.Cloudfiles;
-using Ch.Renrinix.Mountainduck.Windows.I18n;
+using ch.renrinix.mountainduck.windows.i18n;
 using ch.cyberduck.core;
 using ch.cyberduck.core.preferences;
-using CfWrapper = CfWrapper.NET.CloudFiles;
+using CfWrapper = CfWrapper.CloudFiles;
 using org.apache.logging.log4j;
 using winrt.shell.ExplorerCommands;
 using IO = System.IO.Path;
-using static CfWrapper.NET.CloudFiles;
-using static CfWrapper.NET.CloudFiles.PinState;
+using static CfWrapper.CloudFiles;
+using static CfWrapper.PinState;
 
 namespace Ch.Renrinix.Mountainduck.Windows.Shell.Commands;
 
