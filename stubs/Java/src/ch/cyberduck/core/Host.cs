@@ -18,6 +18,7 @@ namespace ch.cyberduck.core
         private java.lang.Boolean readonlyFlag;
         private java.util.Set labels = new java.util.HashSet();
         private Local volume;
+        private java.util.TimeZone timezone;
         private readonly Dictionary<string, string> properties = new Dictionary<string, string>();
 
         public Host(Protocol protocol) : this(protocol, protocol.getDefaultHostname(), protocol.getDefaultPort())
@@ -51,6 +52,7 @@ namespace ch.cyberduck.core
             readonlyFlag = other.readonlyFlag;
             labels = new java.util.HashSet(other.labels);
             volume = other.volume;
+            timezone = other.timezone;
             foreach (var p in other.properties)
             {
                 properties[p.Key] = p.Value;
@@ -110,6 +112,10 @@ namespace ch.cyberduck.core
         public java.util.Set getLabels() => labels;
 
         public void setLabels(java.util.Set labels) => this.labels = labels;
+
+        public java.util.TimeZone getTimezone() => timezone;
+
+        public void setTimezone(java.util.TimeZone timezone) => this.timezone = timezone;
 
         public Local getVolume() => volume;
 

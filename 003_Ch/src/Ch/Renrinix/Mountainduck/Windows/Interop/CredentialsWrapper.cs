@@ -6,6 +6,7 @@ using System.Windows.Input;
 using Ch.Cyberduck.Core;
 using ch.cyberduck.core;
 using ch.cyberduck.core.preferences;
+using ch.cyberduck.core.sftp.openssh;
 using ch.renrinix.mountainduck.windows.Controls;
 using ch.renrinix.mountainduck.windows.i18n;
 using ch.renrinix.mountainduck.windows.Services.Interfaces;

@@ -1,0 +1,7 @@
+namespace ch.renrinix.mountainduck.service
+{
+    public interface ThreadDumpService
+    {
+        void dump();
+    }
+}

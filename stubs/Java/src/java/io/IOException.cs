@@ -1,0 +1,10 @@
+// Stand-in for the Java runtime (java.io.IOException).
+namespace java.io
+{
+    public class IOException : java.lang.Exception
+    {
+        public IOException(string message, global::System.Exception cause) : base(message, cause)
+        {
+        }
+    }
+}
