@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Controls;
-using Ch.Renrinix.Mountainduck.Windows.I18n;
-using Ch.Renrinix.Mountainduck.Windows.Services.Interfaces;
+using ch.renrinix.mountainduck.windows.i18n;
+using ch.renrinix.mountainduck.windows.Services.Interfaces;
 
 namespace Ch.Renrinix.Mountainduck.Windows.Services;
 

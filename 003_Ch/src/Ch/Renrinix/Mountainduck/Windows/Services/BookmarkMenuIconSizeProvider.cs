@@ -1,3 +1,4 @@
+using ch.renrinix.mountainduck.windows;
 using ch.cyberduck.core.preferences;
 
 namespace Ch.Renrinix.Mountainduck.Windows.Services;
