@@ -19,7 +19,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
         /// </summary>
         public App App { get; } = System.Windows.Application.Current as App;
 
-        public Preferences Preferences => App.GetInstance<Preferences>();
+        public ch.cyberduck.core.preferences.Preferences Preferences => App.GetInstance<ch.cyberduck.core.preferences.Preferences>();
 
         private bool disposedValue;
 

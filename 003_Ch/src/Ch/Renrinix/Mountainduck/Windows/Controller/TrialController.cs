@@ -27,7 +27,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
         private readonly ch.cyberduck.core.Controller controller;
         private readonly IDialogService dialogService;
         private readonly IDispatch dispatch;
-        private readonly Preferences preferences;
+        private readonly ch.cyberduck.core.preferences.Preferences preferences;
 
         public TrialController(ch.cyberduck.core.Controller controller, IDispatch dispatch, IDialogService dialogService)
         {
@@ -97,7 +97,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
 
         public class DialogUpgradeLicenseVerifierCallback : LicenseVerifierCallback
         {
-            private readonly Preferences preferences;
+            private readonly ch.cyberduck.core.preferences.Preferences preferences;
             private readonly TrialController trialController;
 
             public DialogUpgradeLicenseVerifierCallback(TrialController trialController)
@@ -143,7 +143,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
         {
             private readonly IAppService appService;
             private readonly BrowserLauncher launcher;
-            private readonly Preferences preferences;
+            private readonly ch.cyberduck.core.preferences.Preferences preferences;
             private readonly TrialController trialController;
 
             public ShutdownCallback(TrialController trialController)
@@ -218,7 +218,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
         {
             private readonly IAppService appService;
             private readonly BrowserLauncher launcher;
-            private readonly Preferences preferences;
+            private readonly ch.cyberduck.core.preferences.Preferences preferences;
             private readonly TrialController trialController;
 
             public TrialCallback(TrialController trialController)

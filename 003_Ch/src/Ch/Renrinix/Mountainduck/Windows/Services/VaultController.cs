@@ -40,7 +40,7 @@ namespace ch.renrinix.mountainduck.windows.Services
             }
         }
 
-        public void create(Controller controller, Filesystem fs, Path selected, Callback callback)
+        public void create(ch.cyberduck.core.Controller controller, Filesystem fs, Path selected, Callback callback)
         {
             // The dialog must be built on the WPF dispatcher thread; calls from other threads
             // re-enter there synchronously and block until it returns.
