@@ -6,6 +6,8 @@ namespace ch.cyberduck.core
         private string user;
         private string password;
         private Local identity;
+        private string certificate;
+        private bool saved;
 
         public Credentials()
         {
@@ -27,6 +29,8 @@ namespace ch.cyberduck.core
             user = copy.user;
             password = copy.password;
             identity = copy.identity;
+            certificate = copy.certificate;
+            saved = copy.saved;
         }
 
         public string getUsername() => user;
@@ -50,6 +54,20 @@ namespace ch.cyberduck.core
         public Credentials setIdentity(Local identity)
         {
             this.identity = identity;
+            return this;
+        }
+
+        public string getCertificate() => certificate;
+
+        public Credentials setCertificate(string certificate)
+        {
+            this.certificate = certificate;
+            return this;
+        }
+
+        public Credentials setSaved(bool saved)
+        {
+            this.saved = saved;
             return this;
         }
     }
