@@ -28,6 +28,17 @@ namespace java.util
             return key != null && map.Remove(key, out var v) ? v : null;
         }
 
+        public bool remove(object key, object value)
+        {
+            if (key == null || !map.TryGetValue(key, out var v) || !Equals(v, value))
+            {
+                return false;
+            }
+            return map.Remove(key);
+        }
+
+        public void clear() => map.Clear();
+
         public Set keySet()
         {
             var set = new HashSet();

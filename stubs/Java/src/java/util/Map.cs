@@ -15,6 +15,10 @@ namespace java.util
 
         object remove(object key);
 
+        bool remove(object key, object value);
+
+        void clear();
+
         Set keySet();
 
         Collection values();
