@@ -12,7 +12,7 @@ using static Windows.Win32.Foundation.NTSTATUS;
 namespace Windows.Win32
 {
     [GeneratedCode("Microsoft.Windows.CsWin32", "0.3.106+a37a0b4b70")]
-    internal static class PInvoke
+    internal static partial class PInvoke
     {
         internal const uint DRIVE_NO_ROOT_DIR = 1;
 

@@ -61,7 +61,7 @@ public class CbfsReloadService : ReloadService
             // than Add, Modify or Delete is ignored.
             switch ((ReloadService.Change.__Enum)entry.Value.ordinal())
             {
-                case ReloadService.Change.__Enum.Add:
+                case ReloadService.Change.__Enum.created:
                     // The old and new name are the same path because no rename is reported.
                     fs.NotifyDirectoryChange(filename, 1, filename, false);
 
@@ -76,14 +76,14 @@ public class CbfsReloadService : ReloadService
 
                     break;
 
-                case ReloadService.Change.__Enum.Modify:
+                case ReloadService.Change.__Enum.modified:
                     fs.NotifyDirectoryChange(filename, 6, filename, false);
 
                     ShellNotifier.UpdatedItem(local);
 
                     break;
 
-                case ReloadService.Change.__Enum.Delete:
+                case ReloadService.Change.__Enum.deleted:
                     fs.NotifyDirectoryChange(filename, 2, filename, false);
 
                     // Deletions always use DeletedFile, even when the entry is a directory.

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
 using ch.cyberduck.core;
 using ch.renrinix.mountainduck.fs;
 using Microsoft.Win32.SafeHandles;

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using CommunityToolkit.HighPerformance;
 using ch.cyberduck.core;
 using ch.cyberduck.core.exception;
 using ch.cyberduck.core.local;

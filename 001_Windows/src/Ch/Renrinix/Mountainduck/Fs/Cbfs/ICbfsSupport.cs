@@ -1,3 +1,4 @@
+using System;
 using callback.CBFSConnect;
 
 namespace Ch.Renrinix.Mountainduck.Fs.Cbfs

@@ -1,0 +1,17 @@
+// Connects and disconnects bookmarks for the filesystems that serve them.
+using ch.cyberduck.core;
+using ch.cyberduck.core.local;
+
+namespace ch.renrinix.mountainduck.fs
+{
+    public interface ConnectCallback
+    {
+        void connect(Host bookmark);
+
+        void connect(Host bookmark, RevealService reveal);
+
+        void disconnect(Host bookmark);
+
+        void disconnect(Host bookmark, bool delete);
+    }
+}

@@ -1,0 +1,309 @@
+// File operations that act directly on the remote storage through the session from the pool.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using ch.cyberduck.core;
+using ch.cyberduck.core.exception;
+using ch.cyberduck.core.features;
+using ch.cyberduck.core.local;
+using ch.cyberduck.core.transfer;
+using ch.renrinix.mountainduck.sync.@lock;
+using java.util;
+using Path = ch.cyberduck.core.Path;
+
+namespace ch.renrinix.mountainduck.fs
+{
+    public class DefaultFilesystemOperations : FilesystemOperations
+    {
+        private static readonly org.apache.logging.log4j.Logger Log = org.apache.logging.log4j.LogManager.getLogger(typeof(DefaultFilesystemOperations));
+
+        private readonly Host bookmark;
+        private readonly ConnectMode mode;
+        private readonly FilesystemDirectoryGenerations generations;
+        private readonly FilesystemSessionPool pool;
+        private readonly PathLock directorylock;
+        private readonly PathFilenameComposer composer = new SimplePathNameComposer();
+        private readonly Dictionary<(string, FilesystemCallbacks.Mode), Stream> handles = new Dictionary<(string, FilesystemCallbacks.Mode), Stream>();
+        private readonly System.Collections.Generic.HashSet<string> monitored = new System.Collections.Generic.HashSet<string>();
+        private Quota.Space quotaCache;
+        private Path workdir;
+        private Local mountpoint;
+        private bool closed;
+
+        public DefaultFilesystemOperations(Host bookmark, ConnectMode mode, FilesystemDirectoryGenerations generations,
+            FilesystemSessionPool pool, PathLock directorylock)
+        {
+            this.bookmark = bookmark;
+            this.mode = mode;
+            this.generations = generations;
+            this.pool = pool;
+            this.directorylock = directorylock;
+        }
+
+        public FilesystemCallbacks open(Path workdir, Local mountpoint)
+        {
+            this.workdir = workdir;
+            this.mountpoint = mountpoint;
+            closed = false;
+            return this;
+        }
+
+        public Path getWorkdir() => workdir ?? new Path(bookmark.getDefaultPath() ?? "/", EnumSet.of(AbstractPath.Type.directory));
+
+        public Local getMountpoint() => mountpoint;
+
+        public Host getHost() => bookmark;
+
+        public FilesystemSessionPool getPool() => pool;
+
+        public ConnectMode getMode() => mode;
+
+        public Filesystem.State getMountStatus()
+        {
+            lock (handles)
+            {
+                return closed ? Filesystem.State.closed : handles.Count > 0 ? Filesystem.State.busy : Filesystem.State.mounted;
+            }
+        }
+
+        public PathFilenameComposer getComposer() => composer;
+
+        public FilesystemDirectoryGenerations getGenerations() => generations;
+
+        public object getFeature(java.lang.Class type) => Run(session => session.getFeature(type));
+
+        private T Run<T>(Func<Session, T> action)
+        {
+            var session = pool.borrow();
+            try
+            {
+                return action(session);
+            }
+            finally
+            {
+                pool.release(session);
+            }
+        }
+
+        private static T Feature<T>(Session session)
+        {
+            if (session.getFeature(typeof(T)) is T feature)
+            {
+                return feature;
+            }
+            throw new UnsupportedException(typeof(T).Name + " not supported");
+        }
+
+        public Path find(Path directory, string filename) => find(directory, filename, FilesystemCallbacks.Flags.offline);
+
+        public Path find(Path directory, string filename, FilesystemCallbacks.Flags flags)
+        {
+            Path match = null;
+            foreach (Path child in Run(session => Feature<ListService>(session).list(directory)))
+            {
+                if (child.getName() == filename)
+                {
+                    return child;
+                }
+                if (match == null && string.Equals(child.getName(), filename, StringComparison.OrdinalIgnoreCase))
+                {
+                    match = child;
+                }
+            }
+            return match ?? throw new NotfoundException(composer.compose(directory, filename, EnumSet.of(AbstractPath.Type.file)).getAbsolute());
+        }
+
+        public FilesystemListProgressListener list(Path directory, FilesystemListProgressListener listener)
+        {
+            directorylock.@lock(directory);
+            try
+            {
+                listener.chunk(directory, Run(session => Feature<ListService>(session).list(directory)));
+            }
+            finally
+            {
+                listener.finish(directory);
+                directorylock.unlock(directory);
+            }
+            return listener;
+        }
+
+        public PathAttributes getattr(Path file, FilesystemCallbacks.Flags flags)
+        {
+            if (flags == FilesystemCallbacks.Flags.offline)
+            {
+                return file.attributes();
+            }
+            return Run(session => Feature<AttributesFinder>(session).find(file));
+        }
+
+        public bool setattr(Path file, java.lang.Long ctime, java.lang.Long mtime, java.lang.Long atime)
+        {
+            if (mtime == null)
+            {
+                return false;
+            }
+            Run(session =>
+            {
+                Feature<Timestamp>(session).setTimestamp(file, mtime.longValue());
+                return true;
+            });
+            file.attributes().setModificationDate(mtime.longValue());
+            return true;
+        }
+
+        public object mkdir(Path directory) => Run(session => Feature<ch.cyberduck.core.features.Directory>(session).mkdir(directory));
+
+        public object touch(Path file) => Run(session => Feature<Touch>(session).touch(file));
+
+        public Set delete(Path file, bool recursive)
+        {
+            close(file, FilesystemCallbacks.Mode.read, Application.notfound);
+            close(file, FilesystemCallbacks.Mode.write, Application.notfound);
+            var files = new ArrayList();
+            files.add(file);
+            Run(session =>
+            {
+                Feature<Delete>(session).delete(files);
+                return true;
+            });
+            return Collections.singleton(file);
+        }
+
+        public Map rename(Path file, Path target)
+        {
+            var renamed = Run(session => Feature<Move>(session).move(file, target));
+            return Collections.singletonMap(file, renamed);
+        }
+
+        public void open(Path file, EnumSet flags, java.lang.Long allocate, Application application)
+        {
+            foreach (FilesystemCallbacks.Mode m in new[] { FilesystemCallbacks.Mode.read, FilesystemCallbacks.Mode.write })
+            {
+                if (flags.contains(m))
+                {
+                    Handle(file, m);
+                }
+            }
+        }
+
+        public bool contains(Path file, FilesystemCallbacks.Mode mode)
+        {
+            lock (handles)
+            {
+                return handles.ContainsKey((file.getAbsolute(), mode));
+            }
+        }
+
+        private Stream Handle(Path file, FilesystemCallbacks.Mode mode)
+        {
+            lock (handles)
+            {
+                if (!handles.TryGetValue((file.getAbsolute(), mode), out var stream))
+                {
+                    stream = Run(session => mode == FilesystemCallbacks.Mode.write
+                        ? Feature<Write>(session).write(file)
+                        : Feature<Read>(session).read(file));
+                    handles[(file.getAbsolute(), mode)] = stream;
+                }
+                return stream;
+            }
+        }
+
+        public int read(Path file, byte[] buffer, long offset, int length)
+        {
+            var stream = Handle(file, FilesystemCallbacks.Mode.read);
+            lock (stream)
+            {
+                stream.Seek(offset, SeekOrigin.Begin);
+                return stream.ReadAtLeast(buffer.AsSpan(0, length), length, false);
+            }
+        }
+
+        public int write(Path file, byte[] buffer, int length, long offset)
+        {
+            var stream = Handle(file, FilesystemCallbacks.Mode.write);
+            lock (stream)
+            {
+                stream.Seek(offset, SeekOrigin.Begin);
+                stream.Write(buffer, 0, length);
+                stream.Flush();
+                file.attributes().setSize(stream.Length);
+            }
+            return length;
+        }
+
+        public void truncate(Path file, long size)
+        {
+            var stream = Handle(file, FilesystemCallbacks.Mode.write);
+            lock (stream)
+            {
+                stream.SetLength(size);
+                file.attributes().setSize(size);
+            }
+        }
+
+        public TransferStatus close(Path file, FilesystemCallbacks.Mode flags, Application application) => close(file, flags, application, true);
+
+        public TransferStatus close(Path file, FilesystemCallbacks.Mode flags, Application application, bool releaseLock)
+        {
+            Stream stream;
+            lock (handles)
+            {
+                if (!handles.Remove((file.getAbsolute(), flags), out stream))
+                {
+                    return null;
+                }
+            }
+            var status = new TransferStatus().setLength(stream.Length);
+            stream.Dispose();
+            if (Log.isDebugEnabled())
+            {
+                Log.debug($"Closed {flags} for {file} by {application}");
+            }
+            return status;
+        }
+
+        public void close()
+        {
+            lock (handles)
+            {
+                foreach (var stream in handles.Values)
+                {
+                    stream.Dispose();
+                }
+                handles.Clear();
+                closed = true;
+            }
+            pool.shutdown();
+        }
+
+        public Quota.Space quota(Path workdir, FilesystemCallbacks.Flags flags)
+        {
+            if (flags == FilesystemCallbacks.Flags.offline)
+            {
+                return quotaCache ?? throw new UnsupportedException("No quota known for " + BookmarkNameProvider.toString(bookmark));
+            }
+            return quotaCache = Run(session => Feature<Quota>(session).get());
+        }
+
+        public void monitor(Path directory, bool enable)
+        {
+            lock (monitored)
+            {
+                if (enable)
+                {
+                    monitored.Add(directory.getAbsolute());
+                }
+                else
+                {
+                    monitored.Remove(directory.getAbsolute());
+                }
+            }
+        }
+
+        public java.util.concurrent.Future pause(Filesystem.Pause cause) => java.util.concurrent.CompletableFuture.completedFuture(cause);
+
+        public java.util.concurrent.Future resume(Filesystem.Resume cause) => java.util.concurrent.CompletableFuture.completedFuture(cause);
+    }
+}

@@ -1,0 +1,14 @@
+// Maps remote files to the ids a filesystem driver keeps for them, and back.
+using ch.cyberduck.core;
+
+namespace ch.renrinix.mountainduck.fs
+{
+    public interface FileidMapper
+    {
+        object getOrCreate(Path file);
+
+        object updateOrCreate(Path file);
+
+        Path reverse(object id);
+    }
+}

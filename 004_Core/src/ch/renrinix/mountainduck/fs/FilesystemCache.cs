@@ -1,0 +1,7 @@
+// The cached remote listings of a filesystem.
+namespace ch.renrinix.mountainduck.fs
+{
+    public interface FilesystemCache
+    {
+    }
+}

@@ -1,0 +1,42 @@
+// The connection to a bookmark's remote storage that a filesystem's operations share; opened on first use.
+using ch.cyberduck.core;
+
+namespace ch.renrinix.mountainduck.fs
+{
+    public class FilesystemSessionPool
+    {
+        private readonly Host bookmark;
+        private Session session;
+
+        public FilesystemSessionPool(Host bookmark)
+        {
+            this.bookmark = bookmark;
+        }
+
+        public Session borrow()
+        {
+            lock (this)
+            {
+                session ??= bookmark.getProtocol().createSession(bookmark);
+                if (!session.isConnected())
+                {
+                    session.open();
+                }
+                return session;
+            }
+        }
+
+        public void release(Session session)
+        {
+        }
+
+        public void shutdown()
+        {
+            lock (this)
+            {
+                session?.close();
+                session = null;
+            }
+        }
+    }
+}

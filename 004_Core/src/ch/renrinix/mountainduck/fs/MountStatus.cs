@@ -1,0 +1,8 @@
+// The mount state of a filesystem.
+namespace ch.renrinix.mountainduck.fs
+{
+    public interface MountStatus
+    {
+        Filesystem.State getMountStatus();
+    }
+}

@@ -1,0 +1,36 @@
+// Stand-in for the remote storage: a protocol whose bookmarks name a local folder (the hostname) that plays the server.
+namespace ch.cyberduck.core.folder
+{
+    public class LocalFolderProtocol : Protocol
+    {
+        public string getIdentifier() => "folder";
+
+        public string getName() => "Local Folder";
+
+        public Protocol.Type getType() => Protocol.Type.file;
+
+        public string getDefaultHostname() => string.Empty;
+
+        public int getDefaultPort() => 0;
+
+        public string getDefaultPath() => "/";
+
+        public bool isEnabled() => true;
+
+        public bool isBundled() => true;
+
+        public bool isHostnameConfigurable() => true;
+
+        public bool isPortConfigurable() => false;
+
+        public bool isPathConfigurable() => true;
+
+        public bool isEncodingConfigurable() => false;
+
+        public bool isAnonymousConfigurable() => true;
+
+        public bool isUTCTimezone() => true;
+
+        public Session createSession(Host host) => new LocalFolderSession(host);
+    }
+}

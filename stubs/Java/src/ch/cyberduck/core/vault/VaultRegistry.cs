@@ -1,0 +1,7 @@
+// Stand-in for the ch.cyberduck core library (VaultRegistry: the unlocked encrypted vaults of a session).
+namespace ch.cyberduck.core.vault
+{
+    public interface VaultRegistry
+    {
+    }
+}

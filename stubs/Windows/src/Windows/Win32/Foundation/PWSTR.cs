@@ -1,0 +1,14 @@
+// Stand-in for the Windows interop that CsWin32 generates (PWSTR); linked as source into the parts that lack it.
+namespace Windows.Win32.Foundation
+{
+    internal readonly unsafe struct PWSTR
+    {
+        internal readonly char* Value;
+
+        internal PWSTR(char* value) => Value = value;
+
+        public static implicit operator char*(PWSTR value) => value.Value;
+
+        public static implicit operator PWSTR(char* value) => new PWSTR(value);
+    }
+}

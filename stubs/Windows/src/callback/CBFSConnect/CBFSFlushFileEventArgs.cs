@@ -1,0 +1,8 @@
+// Stand-in for the CBFS Connect driver (the arguments of one of its events).
+namespace callback.CBFSConnect
+{
+    public class CBFSFlushFileEventArgs : System.EventArgs
+    {
+        public string FileName { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the CBFS Connect driver (the arguments of one of its events).
+namespace callback.CBFSConnect
+{
+    public class CBFSGetVolumeIdEventArgs : System.EventArgs
+    {
+        public int VolumeId { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the CBFS Connect driver (the arguments of one of its events).
+namespace callback.CBFSConnect
+{
+    public class CBFSGetVolumeLabelEventArgs : System.EventArgs
+    {
+        public string Buffer { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the CBFS Connect driver (the arguments of one of its events).
+namespace callback.CBFSConnect
+{
+    public class CBFSRenameOrMoveFileEventArgs : System.EventArgs
+    {
+        public string FileName { get; set; }
+
+        public string NewFileName { get; set; }
+
+        public int ResultCode { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the CBFS Connect driver (the arguments of one of its events).
+namespace callback.CBFSConnect
+{
+    public class CBFSSetFileSizeEventArgs : System.EventArgs
+    {
+        public string FileName { get; set; }
+
+        public long Size { get; set; }
+
+        public nint FileContext { get; set; }
+
+        public long HandleInfo { get; set; }
+
+        public int ResultCode { get; set; }
+    }
+}
