@@ -46,27 +46,20 @@ namespace ch.cyberduck.core.folder
             {
                 return action();
             }
-            catch (FileNotFoundException e)
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
             {
-                throw new NotfoundException(file.getAbsolute(), e);
-            }
-            catch (DirectoryNotFoundException e)
-            {
-                throw new NotfoundException(file.getAbsolute(), e);
-            }
-            catch (UnauthorizedAccessException e)
-            {
-                throw new AccessDeniedException(file.getAbsolute(), e);
-            }
-            catch (IOException e) when ((e.HResult & 0xFFFF) == 32 || (e.HResult & 0xFFFF) == 33)
-            {
-                throw new LockedException(file.getAbsolute(), e);
-            }
-            catch (IOException e)
-            {
-                throw new BackgroundException(file.getAbsolute(), e);
+                throw Map(file, e);
             }
         }
+
+        private static BackgroundException Map(Path file, Exception e) => e switch
+        {
+            FileNotFoundException or DirectoryNotFoundException => new NotfoundException(file.getAbsolute(), e),
+            UnauthorizedAccessException => new AccessDeniedException(file.getAbsolute(), e),
+            _ when e.HResult == unchecked((int)0x80070020) || e.HResult == unchecked((int)0x80070021) => new LockedException(file.getAbsolute(), e),
+            _ when e.HResult == unchecked((int)0x80070070) || e.HResult == unchecked((int)0x80070027) || (!OperatingSystem.IsWindows() && e.HResult == 28) => new QuotaException(file.getAbsolute(), e),
+            _ => new BackgroundException(file.getAbsolute(), e)
+        };
 
         public java.util.List list(Path directory) => Map(directory, () =>
         {
@@ -97,9 +90,9 @@ namespace ch.cyberduck.core.folder
             .setAccessedDate(new DateTimeOffset(info.LastAccessTimeUtc).ToUnixTimeMilliseconds())
             .setPermission(new Permission(info.Attributes.HasFlag(FileAttributes.ReadOnly) ? 292 : Permission.DEFAULT));
 
-        public Stream read(Path file) => Map(file, () => (Stream)new FileStream(ToLocal(file), FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete));
+        public Stream read(Path file) => Map(file, () => (Stream)new RemoteStream(file, ToLocal(file), FileMode.Open, FileAccess.Read));
 
-        public Stream write(Path file) => Map(file, () => (Stream)new FileStream(ToLocal(file), FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite | FileShare.Delete));
+        public Stream write(Path file) => Map(file, () => (Stream)new RemoteStream(file, ToLocal(file), FileMode.OpenOrCreate, FileAccess.Write));
 
         public Path mkdir(Path folder) => Map(folder, () =>
         {
@@ -172,6 +165,40 @@ namespace ch.cyberduck.core.folder
         {
             var drive = new DriveInfo(System.IO.Path.GetFullPath(host.getHostname()));
             return new Quota.Space(java.lang.Long.valueOf(drive.TotalSize - drive.AvailableFreeSpace), java.lang.Long.valueOf(drive.AvailableFreeSpace));
+        }
+
+        private sealed class RemoteStream : FileStream
+        {
+            private readonly Path file;
+
+            public RemoteStream(Path file, string path, FileMode mode, FileAccess access) : base(path, mode, access, FileShare.ReadWrite | FileShare.Delete, 1)
+            {
+                this.file = file;
+            }
+
+            public override int Read(Span<byte> buffer)
+            {
+                try
+                {
+                    return base.Read(buffer);
+                }
+                catch (IOException e)
+                {
+                    throw Map(file, e);
+                }
+            }
+
+            public override void Write(byte[] buffer, int offset, int count)
+            {
+                try
+                {
+                    base.Write(buffer, offset, count);
+                }
+                catch (IOException e)
+                {
+                    throw Map(file, e);
+                }
+            }
         }
     }
 }
