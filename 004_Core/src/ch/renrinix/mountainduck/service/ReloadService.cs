@@ -1,3 +1,4 @@
+// Tells Explorer and the driver about remote changes below a folder.
 using ch.cyberduck.core;
 using java.util;
 
@@ -25,10 +26,7 @@ namespace ch.renrinix.mountainduck.service
                 created,
                 modified,
                 deleted,
-                changed,
-                Add = created,
-                Modify = modified,
-                Delete = deleted
+                changed
             }
         }
 
