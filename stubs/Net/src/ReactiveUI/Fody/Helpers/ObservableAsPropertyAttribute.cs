@@ -3,7 +3,7 @@ using System;
 
 namespace ReactiveUI.Fody.Helpers
 {
-    [AttributeUsage(AttributeTargets.Property)]
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Method)]
     public sealed class ObservableAsPropertyAttribute : Attribute
     {
     }

@@ -1,14 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Linq;
-using System.ServiceModel.Configuration;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
 using ch.cyberduck.core;
 using ch.cyberduck.core.preferences;
 using ch.renrinix.mountainduck.windows.Interop;
 using ch.renrinix.mountainduck.windows.Services.Interfaces;
-using static ch.renrinix.mountainduck.windows.Services.ProtocolsService;
 
 namespace ch.renrinix.mountainduck.windows.ViewModels.BookmarkViewModels
 {
