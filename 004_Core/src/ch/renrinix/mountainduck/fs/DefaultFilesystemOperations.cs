@@ -6,7 +6,15 @@ using ch.cyberduck.core;
 using ch.cyberduck.core.exception;
 using ch.cyberduck.core.features;
 using ch.cyberduck.core.local;
+using ch.cyberduck.core.io;
 using ch.cyberduck.core.transfer;
+using ch.renrinix.mountainduck.fs.badge;
+using ch.renrinix.mountainduck.indexer;
+using ch.renrinix.mountainduck.sync;
+using ch.renrinix.mountainduck.sync.cache;
+using ch.renrinix.mountainduck.sync.history;
+using ch.renrinix.mountainduck.sync.metadata;
+using ch.renrinix.mountainduck.sync.queue;
 using ch.renrinix.mountainduck.sync.@lock;
 using java.util;
 using Path = ch.cyberduck.core.Path;
@@ -29,10 +37,12 @@ namespace ch.renrinix.mountainduck.fs
         private Path workdir;
         private Local mountpoint;
         private bool closed;
+        private readonly FileidMapper fileid;
 
         public DefaultFilesystemOperations(Host bookmark, ConnectMode mode, FilesystemDirectoryGenerations generations,
-            FilesystemSessionPool pool, PathLock directorylock)
+            FilesystemSessionPool pool, PathLock directorylock, FileidMapper fileid = null)
         {
+            this.fileid = fileid;
             this.bookmark = bookmark;
             this.mode = mode;
             this.generations = generations;
@@ -305,5 +315,60 @@ namespace ch.renrinix.mountainduck.fs
         public java.util.concurrent.Future pause(Filesystem.Pause cause) => java.util.concurrent.CompletableFuture.completedFuture(cause);
 
         public java.util.concurrent.Future resume(Filesystem.Resume cause) => java.util.concurrent.CompletableFuture.completedFuture(cause);
+        public void write(Path remote, Local local, Application application, StreamProgress progress, StreamCancelation cancelation, StreamListener listener)
+        {
+            Run(session =>
+            {
+                using (var source = new FileStream(local.getAbsolute(), FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
+                using (var target = Feature<Write>(session).write(remote))
+                {
+                    target.SetLength(0);
+                    var buffer = new byte[81920];
+                    int read;
+                    while (!cancelation.isCanceled() && (read = source.Read(buffer, 0, buffer.Length)) > 0)
+                    {
+                        target.Write(buffer, 0, read);
+                        progress.progress(read);
+                        listener.sent(read);
+                    }
+                    remote.attributes().setSize(target.Length);
+                }
+                return true;
+            });
+        }
+
+        public MetadataService getMetadataService() => null;
+
+        public FileHistory getHistory() => null;
+
+        public DirectoryIndexer getIndexer() => null;
+
+        public FileidMapper getFileidMapper() => fileid;
+
+        public FileOverlayIconService.Badge getBadge(Path file, FileStatusService.Status status) => null;
+
+        public FileStatusService.Status getStatus(Path file, EnumSet flags) => null;
+
+        public SyncQueue.Listener getListener() => null;
+
+        public SyncQueue getQueue() => null;
+
+        public CacheCallbacks getCacheCallbacks() => null;
+
+        public SyncOperations getSyncOperations() => null;
+
+        public string @lock(Path file) => null;
+
+        public void unlock(Path file)
+        {
+        }
+
+        public string getLock(Path file) => null;
+
+        public Path reverse(object id) => fileid?.reverse(id) ?? throw new NotfoundException(Convert.ToString(id));
+
+        public void invalidate(Path file)
+        {
+        }
     }
 }

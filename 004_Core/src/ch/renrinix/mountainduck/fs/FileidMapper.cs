@@ -10,5 +10,13 @@ namespace ch.renrinix.mountainduck.fs
         object updateOrCreate(Path file);
 
         Path reverse(object id);
+
+        object get(Path file);
+
+        void remove(Path file);
+
+        object swap(Path file, Path target);
+
+        string generateIdentifier(Path file);
     }
 }

@@ -142,11 +142,11 @@ namespace ch.renrinix.mountainduck.fs
 
         public static class __DefaultMethods
         {
-            public static SyncQueue.Listener getListener(Filesystem fs) => null;
+            public static SyncQueue.Listener getListener(Filesystem fs) => fs.getOperations().getListener();
 
-            public static CacheCallbacks getCacheCallbacks(Filesystem fs) => null;
+            public static CacheCallbacks getCacheCallbacks(Filesystem fs) => fs.getOperations().getCacheCallbacks();
 
-            public static FileOverlayIconService.Badge getBadge(Filesystem fs, Path file) => null;
+            public static FileOverlayIconService.Badge getBadge(Filesystem fs, Path file) => fs.getOperations().getBadge(file, fs.getStatus(file));
 
             public static FilesystemCache getCache(Filesystem fs) => null;
 
@@ -156,15 +156,15 @@ namespace ch.renrinix.mountainduck.fs
 
             public static FilesystemDirectoryGenerations getGenerations(Filesystem fs) => fs.getOperations().getGenerations();
 
-            public static FileHistory getHistory(Filesystem fs) => null;
+            public static FileHistory getHistory(Filesystem fs) => fs.getOperations().getHistory();
 
             public static Host getHost(Filesystem fs) => fs.getOperations().getHost();
 
-            public static DirectoryIndexer getIndexer(Filesystem fs) => null;
+            public static DirectoryIndexer getIndexer(Filesystem fs) => fs.getOperations().getIndexer();
 
             public static LocalCache getLocalCache(Filesystem fs) => null;
 
-            public static MetadataService getMetadataService(Filesystem fs) => null;
+            public static MetadataService getMetadataService(Filesystem fs) => fs.getOperations().getMetadataService();
 
             public static ConnectMode getMode(Filesystem fs) => fs.getOperations().getMode();
 
@@ -172,13 +172,13 @@ namespace ch.renrinix.mountainduck.fs
 
             public static FilesystemSessionPool getPool(Filesystem fs) => fs.getOperations().getPool();
 
-            public static SyncQueue getQueue(Filesystem fs) => null;
+            public static SyncQueue getQueue(Filesystem fs) => fs.getOperations().getQueue();
 
-            public static SyncOperations getSyncOperations(Filesystem fs) => null;
+            public static SyncOperations getSyncOperations(Filesystem fs) => fs.getOperations().getSyncOperations();
 
-            public static FileStatusService.Status getStatus(Filesystem fs, Path file) => null;
+            public static FileStatusService.Status getStatus(Filesystem fs, Path file) => fs.getOperations().getStatus(file, null);
 
-            public static FileStatusService.Status getStatus(Filesystem fs, Path file, java.util.EnumSet flags) => null;
+            public static FileStatusService.Status getStatus(Filesystem fs, Path file, java.util.EnumSet flags) => fs.getOperations().getStatus(file, flags);
 
             public static VaultRegistry getVaultRegistry(Filesystem fs) => null;
 

@@ -2,13 +2,21 @@
 using ch.cyberduck.core;
 using ch.cyberduck.core.features;
 using ch.cyberduck.core.local;
+using ch.cyberduck.core.io;
 using ch.cyberduck.core.transfer;
+using ch.renrinix.mountainduck.fs.badge;
+using ch.renrinix.mountainduck.indexer;
+using ch.renrinix.mountainduck.sync;
+using ch.renrinix.mountainduck.sync.cache;
+using ch.renrinix.mountainduck.sync.history;
+using ch.renrinix.mountainduck.sync.metadata;
+using ch.renrinix.mountainduck.sync.queue;
 using java.lang;
 using java.util;
 
 namespace ch.renrinix.mountainduck.fs
 {
-    public interface FilesystemOperations : FilesystemCallbacks
+    public interface FilesystemOperations : FilesystemCallbacks, WorkdirRetrieval
     {
         FilesystemCallbacks open(Path workdir, Local mountpoint);
 
@@ -71,5 +79,36 @@ namespace ch.renrinix.mountainduck.fs
         java.util.concurrent.Future pause(Filesystem.Pause cause);
 
         java.util.concurrent.Future resume(Filesystem.Resume cause);
+        void write(Path remote, Local local, Application application, StreamProgress progress, StreamCancelation cancelation, StreamListener listener);
+
+        MetadataService getMetadataService();
+
+        FileHistory getHistory();
+
+        DirectoryIndexer getIndexer();
+
+        FileidMapper getFileidMapper();
+
+        FileOverlayIconService.Badge getBadge(Path file, FileStatusService.Status status);
+
+        FileStatusService.Status getStatus(Path file, EnumSet flags);
+
+        SyncQueue.Listener getListener();
+
+        SyncQueue getQueue();
+
+        CacheCallbacks getCacheCallbacks();
+
+        SyncOperations getSyncOperations();
+
+        string @lock(Path file);
+
+        void unlock(Path file);
+
+        string getLock(Path file);
+
+        Path reverse(object id);
+
+        void invalidate(Path file);
     }
 }

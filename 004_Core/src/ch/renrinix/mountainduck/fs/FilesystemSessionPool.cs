@@ -30,6 +30,19 @@ namespace ch.renrinix.mountainduck.fs
         {
         }
 
+        public object @await(SessionWorker worker)
+        {
+            var session = borrow();
+            try
+            {
+                return worker.run(session);
+            }
+            finally
+            {
+                release(session);
+            }
+        }
+
         public void shutdown()
         {
             lock (this)

@@ -46,5 +46,36 @@ namespace ch.renrinix.mountainduck.fs
                 return file;
             }
         }
+
+        public object get(Path file)
+        {
+            lock (ids)
+            {
+                return ids.TryGetValue(file.getAbsolute(), out var id) ? java.lang.Long.valueOf(id) : throw new NotfoundException(file.getAbsolute());
+            }
+        }
+
+        public void remove(Path file)
+        {
+            lock (ids)
+            {
+                if (ids.Remove(file.getAbsolute(), out var id)) files.Remove(id);
+            }
+        }
+
+        public object swap(Path file, Path target)
+        {
+            lock (ids)
+            {
+                var id = (java.lang.Long)getOrCreate(file);
+                ids.Remove(file.getAbsolute());
+                if (ids.Remove(target.getAbsolute(), out var previous)) files.Remove(previous);
+                ids[target.getAbsolute()] = id.longValue();
+                files[id.longValue()] = target;
+                return id;
+            }
+        }
+
+        public string generateIdentifier(Path file) => getOrCreate(file).ToString();
     }
 }

@@ -2,7 +2,15 @@
 using ch.cyberduck.core;
 using ch.cyberduck.core.features;
 using ch.cyberduck.core.local;
+using ch.cyberduck.core.io;
 using ch.cyberduck.core.transfer;
+using ch.renrinix.mountainduck.fs.badge;
+using ch.renrinix.mountainduck.indexer;
+using ch.renrinix.mountainduck.sync;
+using ch.renrinix.mountainduck.sync.cache;
+using ch.renrinix.mountainduck.sync.history;
+using ch.renrinix.mountainduck.sync.metadata;
+using ch.renrinix.mountainduck.sync.queue;
 using java.util;
 
 namespace ch.renrinix.mountainduck.fs
@@ -81,5 +89,40 @@ namespace ch.renrinix.mountainduck.fs
         public virtual java.util.concurrent.Future pause(Filesystem.Pause cause) => proxy.pause(cause);
 
         public virtual java.util.concurrent.Future resume(Filesystem.Resume cause) => proxy.resume(cause);
+        public virtual void write(Path remote, Local local, Application application, StreamProgress progress, StreamCancelation cancelation, StreamListener listener) => proxy.write(remote, local, application, progress, cancelation, listener);
+
+        public virtual MetadataService getMetadataService() => proxy.getMetadataService();
+
+        public virtual FileHistory getHistory() => proxy.getHistory();
+
+        public virtual DirectoryIndexer getIndexer() => proxy.getIndexer();
+
+        public virtual FileidMapper getFileidMapper() => proxy.getFileidMapper();
+
+        public virtual FileOverlayIconService.Badge getBadge(Path file, FileStatusService.Status status) => proxy.getBadge(file, status);
+
+        public virtual FileStatusService.Status getStatus(Path file, EnumSet flags) => proxy.getStatus(file, flags);
+
+        public FileStatusService.Status getStatus(Path file) => getStatus(file, null);
+
+        public PathAttributes getattr(Path file) => getattr(file, FilesystemCallbacks.Flags.offline);
+
+        public virtual SyncQueue.Listener getListener() => proxy.getListener();
+
+        public virtual SyncQueue getQueue() => proxy.getQueue();
+
+        public virtual CacheCallbacks getCacheCallbacks() => proxy.getCacheCallbacks();
+
+        public virtual SyncOperations getSyncOperations() => proxy.getSyncOperations();
+
+        public virtual string @lock(Path file) => proxy.@lock(file);
+
+        public virtual void unlock(Path file) => proxy.unlock(file);
+
+        public virtual string getLock(Path file) => proxy.getLock(file);
+
+        public virtual Path reverse(object id) => proxy.reverse(id);
+
+        public virtual void invalidate(Path file) => proxy.invalidate(file);
     }
 }
