@@ -23,7 +23,7 @@ namespace ch.renrinix.mountainduck.sync.metadata
         {
             public enum __Enum
             {
-                metadata, type, timestamp, creationdate, modificationdate, lastaccess, placeholder, sync, lockid, error, rename, write, fileid, path,
+                metadata, type, timestamp, creationdate, modificationdate, lastaccess, placeholder, sync, lockid, error, rename, write, fileid, path, workingset,
                 cf_pending_cache_delete, cf_pending_cache_truncate, cf_pending_cache_hydration, cf_pending_setstate, cf_pending_update_placeholder, cf_remote_delete, cf_remote_rename
             }
 
@@ -41,6 +41,7 @@ namespace ch.renrinix.mountainduck.sync.metadata
             public static readonly Key write = new Key(__Enum.write);
             public static readonly Key fileid = new Key(__Enum.fileid);
             public static readonly Key path = new Key(__Enum.path);
+            public static readonly Key workingset = new Key(__Enum.workingset);
             public static readonly Key cf_pending_cache_delete = new Key(__Enum.cf_pending_cache_delete);
             public static readonly Key cf_pending_cache_truncate = new Key(__Enum.cf_pending_cache_truncate);
             public static readonly Key cf_pending_cache_hydration = new Key(__Enum.cf_pending_cache_hydration);
