@@ -1,24 +1,20 @@
-// Stand-in for the Windows interop that CsWin32 generates (shell folder settings, private profile strings, HRESULT_FROM_WIN32); linked as source.
-using System.Runtime.InteropServices;
-using Windows.Win32.Foundation;
+// Stand-in for the Windows interop that CsWin32 generates (shell service lookup and the shell event interface ids); linked as source into the parts that lack it.
+using global::System;
+using global::System.Runtime.InteropServices;
+using global::Windows.Win32.Foundation;
 
 namespace Windows.Win32
 {
     internal static partial class PInvoke
     {
-        internal const uint FCSM_ICONFILE = 0x10;
-        internal const uint FCS_READ = 0x1;
-        internal const uint FCS_FORCEWRITE = 0x2;
+        internal static readonly Guid SID_STopLevelBrowser = new Guid("4C96BE40-915C-11CF-99D3-00AA004AE837");
 
-        internal static HRESULT HRESULT_FROM_WIN32(WIN32_ERROR error) => (int)error <= 0 ? (int)error : unchecked((int)(((uint)error & 0x0000FFFF) | 0x80070000));
+        internal static readonly Guid DIID_DShellWindowsEvents = new Guid("FE4106E0-399A-11D0-A48C-00A0C90A8F39");
 
-        [DllImport("SHELL32.dll", ExactSpelling = true, CharSet = CharSet.Unicode)]
-        internal static extern HRESULT SHGetSetFolderCustomSettings(ref UI.Shell.SHFOLDERCUSTOMSETTINGS pfcs, string pszPath, uint dwReadWrite);
+        internal static readonly Guid DIID_DWebBrowserEvents2 = new Guid("34A715A0-6587-11D0-924A-0020AFC7AC4D");
 
-        [DllImport("KERNEL32.dll", ExactSpelling = true, EntryPoint = "WritePrivateProfileStringW", CharSet = CharSet.Unicode, SetLastError = true)]
-        internal static extern bool WritePrivateProfileString(string lpAppName, string lpKeyName, string lpString, string lpFileName);
-
-        [DllImport("KERNEL32.dll", ExactSpelling = true, EntryPoint = "GetPrivateProfileStringW", CharSet = CharSet.Unicode, SetLastError = true)]
-        internal static extern unsafe uint GetPrivateProfileString(string lpAppName, string lpKeyName, string lpDefault, char* lpReturnedString, uint nSize, string lpFileName);
+        [DllImport("SHLWAPI.dll", ExactSpelling = true)]
+        internal static extern HRESULT IUnknown_QueryService([MarshalAs(UnmanagedType.IUnknown)] object punk, in Guid guidService, in Guid riid,
+            [MarshalAs(UnmanagedType.IUnknown)] out object ppvOut);
     }
 }

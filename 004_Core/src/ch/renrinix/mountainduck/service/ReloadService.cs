@@ -1,24 +1,16 @@
-// Tells Explorer and the driver about remote changes below a folder.
 using ch.cyberduck.core;
+using java.util;
 
 namespace ch.renrinix.mountainduck.service
 {
     public interface ReloadService
     {
-        void reload(Path directory, Local folder);
+        void reload(Path file, Local local, Map changes);
 
-        void reload(Path directory, Local folder, java.util.Map changes);
+        void reload(Path file, Local local);
 
         public sealed class Change : java.lang.Enum
         {
-            public enum __Enum
-            {
-                created,
-                modified,
-                deleted,
-                changed
-            }
-
             public static readonly Change created = new Change("created", 0);
             public static readonly Change modified = new Change("modified", 1);
             public static readonly Change deleted = new Change("deleted", 2);
@@ -27,12 +19,27 @@ namespace ch.renrinix.mountainduck.service
             private Change(string name, int ordinal) : base(name, ordinal)
             {
             }
+
+            public enum __Enum
+            {
+                created,
+                modified,
+                deleted,
+                changed,
+                Add = created,
+                Modify = modified,
+                Delete = deleted
+            }
         }
 
         public static class __DefaultMethods
         {
-            public static void reload(ReloadService service, Path directory, Local folder) =>
-                service.reload(directory, folder, new java.util.HashMap());
+            public static void reload(ReloadService self, Path file, Local local)
+            {
+                var changes = new HashMap();
+                changes.put(file, Change.changed);
+                self.reload(file, local, changes);
+            }
         }
     }
 }

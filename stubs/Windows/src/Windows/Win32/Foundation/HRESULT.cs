@@ -26,5 +26,11 @@ namespace Windows.Win32.Foundation
         internal bool Succeeded => Value >= 0;
 
         internal bool Failed => Value < 0;
+
+        internal HRESULT ThrowOnFailure()
+        {
+            global::System.Runtime.InteropServices.Marshal.ThrowExceptionForHR(Value);
+            return this;
+        }
     }
 }
