@@ -67,6 +67,9 @@ public class CbfsMountTests : IDisposable
         var end = fs.FS.Raise(new CBFSEnumerateDirectoryEventArgs { DirectoryName = @"\docs", Mask = "*.txt", EnumerationContext = listed.EnumerationContext });
         Assert.False(end.FileFound);
         fs.FS.Raise(new CBFSCloseDirectoryEnumerationEventArgs { DirectoryName = @"\docs", EnumerationContext = listed.EnumerationContext });
+        var exact = fs.FS.Raise(new CBFSEnumerateDirectoryEventArgs { DirectoryName = @"\docs", Mask = "A.TXT" });
+        Assert.Equal("a.txt", exact.FileName);
+        fs.FS.Raise(new CBFSCloseDirectoryEnumerationEventArgs { DirectoryName = @"\docs", EnumerationContext = exact.EnumerationContext });
 
         var opened = fs.FS.Raise(new CBFSOpenFileEventArgs { FileName = @"\docs\a.txt", DesiredAccess = 1 });
         Assert.Equal(0, opened.ResultCode);

@@ -12,16 +12,16 @@ namespace ch.cyberduck.core
 
         public static string parent(string path, char delimiter)
         {
+            if (!path.StartsWith(delimiter))
+            {
+                path = delimiter + path;
+            }
             if (path == delimiter.ToString())
             {
                 return null;
             }
             var p = path.TrimEnd(delimiter);
             int i = p.LastIndexOf(delimiter);
-            if (i < 0)
-            {
-                return null;
-            }
             return i == 0 ? delimiter.ToString() : p.Substring(0, i);
         }
     }
