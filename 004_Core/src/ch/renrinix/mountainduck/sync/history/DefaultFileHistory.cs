@@ -1,0 +1,71 @@
+// The newest transfers first, at most the number the preference allows, one "path<TAB>local" line each in a file.
+using System.Collections.Generic;
+using System.IO;
+using ch.cyberduck.core;
+using ch.cyberduck.core.preferences;
+
+namespace ch.renrinix.mountainduck.sync.history
+{
+    public class DefaultFileHistory : FileHistory
+    {
+        private readonly Local file;
+        private readonly LinkedList<(string Path, string Local)> entries = new LinkedList<(string, string)>();
+
+        public DefaultFileHistory(Local file)
+        {
+            this.file = file;
+        }
+
+        public void open()
+        {
+            lock (entries)
+            {
+                entries.Clear();
+                if (!File.Exists(file.getAbsolute())) return;
+                foreach (var line in File.ReadAllLines(file.getAbsolute()))
+                {
+                    var parts = line.Split('\t');
+                    if (parts.Length == 2) entries.AddLast((parts[0], parts[1]));
+                }
+            }
+        }
+
+        public void close()
+        {
+            lock (entries)
+            {
+                Directory.CreateDirectory(System.IO.Path.GetDirectoryName(file.getAbsolute())!);
+                var lines = new List<string>();
+                foreach (var e in entries) lines.Add(e.Path + "\t" + e.Local);
+                File.WriteAllLines(file.getAbsolute(), lines);
+            }
+        }
+
+        public void add(ch.cyberduck.core.Path remote, Local local)
+        {
+            lock (entries)
+            {
+                var node = entries.First;
+                while (node != null)
+                {
+                    var next = node.Next;
+                    if (node.Value.Path == remote.getAbsolute()) entries.Remove(node);
+                    node = next;
+                }
+                entries.AddFirst((remote.getAbsolute(), local.getAbsolute()));
+                var limit = PreferencesFactory.get().getInteger("fs.sync.history.size");
+                while (limit > 0 && entries.Count > limit) entries.RemoveLast();
+            }
+        }
+
+        public java.util.List list()
+        {
+            var result = new java.util.ArrayList();
+            lock (entries)
+            {
+                foreach (var e in entries) result.add(new ch.cyberduck.core.transfer.TransferItem(new ch.cyberduck.core.Path(e.Path, java.util.EnumSet.of(AbstractPath.Type.file)), LocalFactory.get(e.Local)));
+            }
+            return result;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the ch.cyberduck core library (TransferProgress: bytes and files moved so far).
+namespace ch.cyberduck.core.transfer
+{
+    public class TransferProgress
+    {
+        public TransferProgress(long transferred, long size)
+        {
+            this.transferred = transferred;
+            this.size = size;
+        }
+
+        public readonly long transferred;
+
+        public readonly long size;
+    }
+}
