@@ -55,5 +55,16 @@ namespace ch.renrinix.mountainduck.fs
                 return entries.Count > 0 ? entries.Dequeue() : null;
             }
         }
+
+        public void @await()
+        {
+            lock (entries)
+            {
+                while (!finished)
+                {
+                    Monitor.Wait(entries);
+                }
+            }
+        }
     }
 }

@@ -10,5 +10,7 @@ namespace ch.renrinix.mountainduck.fs
         void finish(Path folder);
 
         Path next();
+
+        void @await();
     }
 }

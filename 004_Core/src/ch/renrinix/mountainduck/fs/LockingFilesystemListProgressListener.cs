@@ -33,5 +33,7 @@ namespace ch.renrinix.mountainduck.fs
         public void finish(Path folder) => proxy.finish(folder);
 
         public Path next() => proxy.next();
+
+        public void @await() => proxy.@await();
     }
 }

@@ -14,6 +14,15 @@ namespace ch.cyberduck.core
         private string group;
         private io.Checksum checksum;
 
+        public object serialize(serializer.Serializer dict)
+        {
+            dict.setStringForKey(size.ToString(), "Size");
+            dict.setStringForKey(modified.ToString(), "Modified");
+            dict.setStringForKey(created.ToString(), "Created");
+            dict.setStringForKey(accessed.ToString(), "Accessed");
+            return dict.getSerialized();
+        }
+
         public long getSize() => size;
 
         public PathAttributes setSize(long size)
