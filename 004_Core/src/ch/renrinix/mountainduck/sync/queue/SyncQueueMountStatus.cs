@@ -1,0 +1,23 @@
+// A sync folder is busy while its queue is paused, closed once the queue stopped, else mounted.
+using ch.renrinix.mountainduck.fs;
+
+namespace ch.renrinix.mountainduck.sync.queue
+{
+    public class SyncQueueMountStatus : MountStatus
+    {
+        private readonly SyncQueue queue;
+
+        public SyncQueueMountStatus(SyncQueue queue)
+        {
+            this.queue = queue;
+        }
+
+        public Filesystem.State getMountStatus()
+        {
+            var status = queue.getStatus();
+            if (status == SyncQueue.Status.stopped) return Filesystem.State.closed;
+            if (status == SyncQueue.Status.running) return Filesystem.State.mounted;
+            return Filesystem.State.busy;
+        }
+    }
+}
