@@ -8,6 +8,7 @@ using ch.cyberduck.core;
 using ch.cyberduck.core.preferences;
 using ch.cyberduck.core.sftp.openssh;
 using ch.renrinix.mountainduck.windows.Controls;
+using ch.renrinix.mountainduck.windows.Helpers;
 using ch.renrinix.mountainduck.windows.i18n;
 using ch.renrinix.mountainduck.windows.Services.Interfaces;
 using ch.renrinix.mountainduck.windows.ViewModels.BookmarkViewModels;
