@@ -26,6 +26,8 @@ namespace ch.renrinix.mountainduck.fs
             }
         }
 
+        public T Feature<T>() => (T)borrow().getFeature(typeof(T));
+
         public void release(Session session)
         {
         }
