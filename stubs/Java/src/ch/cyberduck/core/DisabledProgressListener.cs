@@ -1,4 +1,4 @@
-// Stand-in for the ch.cyberduck core library (DisabledProgressListener: drops progress messages).
+// Stand-in for the ch.cyberduck core library: a progress listener that drops the messages.
 namespace ch.cyberduck.core
 {
     public class DisabledProgressListener : ProgressListener

@@ -1,10 +1,11 @@
 using System.Windows;
 using ch.cyberduck.core;
+using ch.cyberduck.core.worker;
 using ch.renrinix.mountainduck.windows.i18n;
 
 namespace ch.renrinix.mountainduck.windows.Interop.Callbacks
 {
-    public class DialogRecursiveCallback
+    public class DialogRecursiveCallback : RecursiveCallback
     {
         private readonly Window window;
         private bool? answer;
