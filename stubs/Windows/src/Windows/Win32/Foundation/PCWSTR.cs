@@ -10,5 +10,8 @@ namespace Windows.Win32.Foundation
         public static explicit operator char*(PCWSTR value) => value.Value;
 
         public static implicit operator PCWSTR(char* value) => new PCWSTR(value);
+
+        internal static PCWSTR DangerousFromString(string value) =>
+            new PCWSTR((char*)global::System.Runtime.CompilerServices.Unsafe.AsPointer(ref global::System.Runtime.CompilerServices.Unsafe.AsRef(in value.GetPinnableReference())));
     }
 }
