@@ -126,6 +126,20 @@ public class CbfsMountTests : IDisposable
         Assert.Equal(0, new FileInfo(full).Length);
     }
 
+    [Fact]
+    public void RemoteChangesReachTheDriverAsTheirActions()
+    {
+        var reload = new CbfsReloadService(fs.FS);
+        var folder = new Path("/docs", java.util.EnumSet.of(AbstractPath.Type.directory));
+        foreach (var change in new[] { ch.renrinix.mountainduck.service.ReloadService.Change.created, ch.renrinix.mountainduck.service.ReloadService.Change.modified, ch.renrinix.mountainduck.service.ReloadService.Change.deleted })
+        {
+            // Explorer is told through shell32 after the driver, which is not here.
+            Record.Exception(() => reload.reload(folder, LocalFactory.get(@"Z:\docs"), java.util.Collections.singletonMap(new Path(folder, "a.txt", java.util.EnumSet.of(AbstractPath.Type.file)), change)));
+        }
+        Assert.Equal(new[] { 1, 6, 2 }, fs.FS.Notifications.Select(n => n.Action));
+        Assert.All(fs.FS.Notifications, n => Assert.EndsWith("a.txt", n.FileName));
+    }
+
     private CBFSWriteFileEventArgs Write(string name, nint context, string text, long position)
     {
         var bytes = Encoding.ASCII.GetBytes(text);

@@ -9,13 +9,12 @@ namespace callback.CBFSConnect
         private readonly Dictionary<Type, Delegate> handlers = new Dictionary<Type, Delegate>();
         private readonly Dictionary<string, string> config = new Dictionary<string, string> { ["SectorSize"] = "512" };
         private readonly List<MountingPoint> mountingPoints = new List<MountingPoint>();
+        private bool initialized;
         private readonly List<(string FileName, int Action, string OldFileName)> notifications = new List<(string, int, string)>();
 
         public bool StoragePresent { get; private set; }
 
         public bool Active { get; private set; }
-
-        public bool Initialized { get; private set; }
 
         public IReadOnlyList<MountingPoint> MountingPoints => mountingPoints;
 
@@ -51,7 +50,7 @@ namespace callback.CBFSConnect
             {
                 throw new CBFSConnectException(87, "Product GUID not specified");
             }
-            Initialized = true;
+            initialized = true;
         }
 
         public string Config(string configurationString)
@@ -67,7 +66,7 @@ namespace callback.CBFSConnect
 
         public void CreateStorage()
         {
-            if (!Initialized)
+            if (!initialized)
             {
                 throw new CBFSConnectException(21, "Driver not initialized");
             }
