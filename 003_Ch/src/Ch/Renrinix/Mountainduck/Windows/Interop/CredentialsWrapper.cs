@@ -10,7 +10,7 @@ using ch.cyberduck.core.sftp.openssh;
 using ch.renrinix.mountainduck.windows.Controls;
 using ch.renrinix.mountainduck.windows.i18n;
 using ch.renrinix.mountainduck.windows.Services.Interfaces;
-using ch.renrinix.mountainduck.windows.ViewModels.BookmarkViewModels;
+using ch.renrinix.mountainduck.windows.Helpers;
 using Microsoft.Extensions.DependencyInjection;
 namespace ch.renrinix.mountainduck.windows.Interop;
 
