@@ -57,7 +57,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
         private readonly Icon[] icons;
         private readonly Command pauseAction;
         private readonly PlatformColorProvider platformColorProvider;
-        private readonly Preferences preferences;
+        private readonly ch.cyberduck.core.preferences.Preferences preferences;
         private readonly Command resumeAction;
         private readonly JavaSet<Filesystem> mountSet = new JavaSet<Filesystem>(null);
         private readonly MenuItem recentFilesMenuItem = new MenuItem
@@ -103,7 +103,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
         private Popup syncMenuItemPopup;
         private Timer timer;
 
-        public SyncController(PlatformColorProvider platformColorProvider, Preferences preferences, ApplicationFinder applicationFinder, IMountService mountService, WpfIconProvider imageSourceProvider, IconIconProvider iconProvider, TaskbarIcon taskbarIcon)
+        public SyncController(PlatformColorProvider platformColorProvider, ch.cyberduck.core.preferences.Preferences preferences, ApplicationFinder applicationFinder, IMountService mountService, WpfIconProvider imageSourceProvider, IconIconProvider iconProvider, TaskbarIcon taskbarIcon)
         {
             this.platformColorProvider = platformColorProvider;
             this.preferences = preferences;
