@@ -23,7 +23,6 @@ using ch.renrinix.mountainduck.windows.Utilities;
 using ch.renrinix.mountainduck.windows.ViewModels;
 using ch.renrinix.mountainduck.windows.ViewModels.Factories;
 using ch.renrinix.mountainduck.windows.Views;
-using java.net;
 using java.util;
 using org.apache.logging.log4j;
 using Ch.Cyberduck.Core.TaskDialog;

@@ -1,3 +1,4 @@
+using ch.renrinix.mountainduck.windows.Controls;
 using ch.renrinix.mountainduck.windows.i18n;
 using ch.renrinix.mountainduck.windows.Interop;
 using ch.renrinix.mountainduck.windows.Services.Interfaces;

@@ -2,7 +2,6 @@ using ch.cyberduck.core;
 using ch.cyberduck.core.preferences;
 using ch.renrinix.mountainduck.fs;
 using ch.renrinix.mountainduck.service;
-using ch.renrinix.mountainduck.util;
 using ch.renrinix.mountainduck.windows.Services.Interfaces;
 using java.util;
 using org.apache.logging.log4j;
