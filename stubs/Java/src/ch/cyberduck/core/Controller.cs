@@ -1,7 +1,8 @@
 // Stand-in for the ch.cyberduck core library (Controller: the UI side that runs background work).
 namespace ch.cyberduck.core
 {
-    public interface Controller
+    public interface Controller : ProgressListener, threading.BackgroundActionListener
     {
+        java.util.concurrent.Future background(threading.BackgroundAction action);
     }
 }
