@@ -1,4 +1,5 @@
 using ch.cyberduck.core;
+using Path = ch.cyberduck.core.Path;
 using ch.cyberduck.core.exception;
 using ch.cyberduck.core.preferences;
 using ch.renrinix.mountainduck.fs;
@@ -196,7 +197,7 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles {
                     // Finished
                     return true;
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     Log.warn($"Failure to delete {file} in cache : {e.Message}", e);
                     // Continue retry

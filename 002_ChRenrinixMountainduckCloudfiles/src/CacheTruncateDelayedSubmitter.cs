@@ -216,7 +216,7 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
                     // Finished
                     return true;
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     Log.warn($"Failure to truncate {file} in cache : {e.Message}", e);
                     // Continue retry

@@ -16,7 +16,7 @@ public partial class CloudFilesExceptionHandler
     /// <summary>
     /// CloudFiles API expects win32 error references in HRESULT so we need to convert from windows error to win32 error first
     /// </summary>
-    public static readonly HRESULT E_NOT_A_CLOUD_FILE = PInvoke.HRESULT_FROM_WIN32(WIN32_ERROR.ERROR_NOT_A_CLOUD_FILE);
+    internal static readonly HRESULT E_NOT_A_CLOUD_FILE = PInvoke.HRESULT_FROM_WIN32(WIN32_ERROR.ERROR_NOT_A_CLOUD_FILE);
     
     /// <summary>
     /// Diagnostic logger for mappings that could not be resolved to a known error type or status.
@@ -75,7 +75,7 @@ public partial class CloudFilesExceptionHandler
         /// <summary>
         /// HRESULT value
         /// </summary>
-        public static BackgroundException ToBackground(HRESULT result, Exception original = null, [CallerMemberName] string memberName = null) => result.Succeeded
+        internal static BackgroundException ToBackground(HRESULT result, Exception original = null, [CallerMemberName] string memberName = null) => result.Succeeded
                 ? null // S_OK	Operation successful.
                 : result.Value switch
                 {
@@ -110,7 +110,7 @@ public partial class CloudFilesExceptionHandler
         /// <summary>
         /// Win32 Error code
         /// </summary>
-        public static BackgroundException ToBackground(WIN32_ERROR error, Exception original = null, [CallerMemberName] string memberName = null) =>
+        internal static BackgroundException ToBackground(WIN32_ERROR error, Exception original = null, [CallerMemberName] string memberName = null) =>
             new Win32Exception((int)error) switch
             {
                 { NativeErrorCode: (int)WIN32_ERROR.ERROR_ACCESS_DENIED } e => new AccessDeniedException(e.Message, e),

@@ -37,6 +37,7 @@ using Future = java.util.concurrent.Future;
 using Long = java.lang.Long;
 using Path = ch.cyberduck.core.Path;
 using ThreadPool = ch.cyberduck.core.threading.ThreadPool;
+using TransferStatus = ch.cyberduck.core.transfer.TransferStatus;
 
 namespace Ch.Renrinix.Mountainduck.Cloudfiles
 {

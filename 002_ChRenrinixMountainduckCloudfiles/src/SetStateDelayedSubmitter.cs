@@ -1,6 +1,7 @@
 using Ch.Cyberduck.Core;
 using Ch.Renrinix.Mountainduck.Core.System;
 using ch.cyberduck.core;
+using Path = ch.cyberduck.core.Path;
 using ch.cyberduck.core.exception;
 using ch.cyberduck.core.preferences;
 using ch.renrinix.mountainduck.fs;
@@ -319,7 +320,7 @@ public class SetStateDelayedSubmitter : DelayedSubmitter
                     if (hr == CloudFilesExceptionHandler.E_NOT_A_CLOUD_FILE)
                     {
                         Log.warn($"File {local} is not a placeholder yet");
-                        cf.ConvertToPlaceholder(local.getAbsolute(), Windows.Security.Cryptography.CryptographicBuffer.ConvertStringToBinary("-", Windows.Security.Cryptography.BinaryStringEncoding.Utf8));
+                        cf.ConvertToPlaceholder(local.getAbsolute(), global::Windows.Security.Cryptography.CryptographicBuffer.ConvertStringToBinary("-", global::Windows.Security.Cryptography.BinaryStringEncoding.Utf8));
                         Log.info("Successfully converted {} to a placeholder", local);
                         return;
                     }

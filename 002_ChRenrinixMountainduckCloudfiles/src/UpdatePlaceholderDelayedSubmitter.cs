@@ -1,6 +1,7 @@
 using Ch.Cyberduck.Core;
 using Ch.Renrinix.Mountainduck.Core.System;
 using ch.cyberduck.core;
+using Path = ch.cyberduck.core.Path;
 using ch.cyberduck.core.exception;
 using ch.cyberduck.core.preferences;
 using ch.cyberduck.core.serializer;

@@ -1,4 +1,5 @@
 using ch.cyberduck.core;
+using Path = ch.cyberduck.core.Path;
 using Ch.Renrinix.Mountainduck.Core.System;
 using ch.renrinix.mountainduck.fs;
 using ch.renrinix.mountainduck.sync.option;

@@ -13,6 +13,7 @@ using ch.renrinix.mountainduck.sync.queue.tape;
 using ch.renrinix.mountainduck.sync.quota;
 using org.apache.logging.log4j;
 using Exception = java.lang.Exception;
+using ThreadPool = ch.cyberduck.core.threading.ThreadPool;
 using File = System.IO.File;
 using Path = ch.cyberduck.core.Path;
 

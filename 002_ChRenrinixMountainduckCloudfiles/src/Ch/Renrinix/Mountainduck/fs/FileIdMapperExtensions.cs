@@ -1,4 +1,5 @@
 using ch.cyberduck.core;
+using Path = ch.cyberduck.core.Path;
 using ch.cyberduck.core.exception;
 using ch.renrinix.mountainduck.fs;
 

@@ -16,6 +16,8 @@ namespace ch.renrinix.mountainduck.fs
 {
     public interface Filesystem : MountStatus
     {
+        static readonly org.apache.logging.log4j.Logger log = org.apache.logging.log4j.LogManager.getLogger(typeof(Filesystem).FullName);
+
         Filesystem setup();
 
         Local mount(Path workdir);

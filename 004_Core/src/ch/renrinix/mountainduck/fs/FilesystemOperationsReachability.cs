@@ -39,5 +39,8 @@ namespace ch.renrinix.mountainduck.fs
                 return false;
             }
         }
+
+        public FileStatusService.Status getStatus(Path file) =>
+            new FileStatusService.Status(isReachable(bookmark) ? FileStatusService.SyncState.synced : FileStatusService.SyncState.local);
     }
 }

@@ -91,7 +91,11 @@ namespace ch.cyberduck.core
 
         public string getAlias() => alias;
 
-        public void setAlias(string alias) => this.alias = alias;
+        public Path setAlias(string alias)
+        {
+            this.alias = alias;
+            return this;
+        }
 
         public override bool Equals(object obj) => obj is Path p && p.getAbsolute() == getAbsolute() && p.isDirectory() == isDirectory();
 

@@ -1,7 +1,7 @@
 // Stand-in for the ch.cyberduck core library (PathAttributes: size, dates and permission of a remote file).
 namespace ch.cyberduck.core
 {
-    public class PathAttributes
+    public class PathAttributes : Attributes
     {
         private long size = -1;
         private long modified = -1;

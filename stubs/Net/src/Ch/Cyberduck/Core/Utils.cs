@@ -5,6 +5,23 @@ namespace Ch.Cyberduck.Core
 {
     public static class Utils
     {
+        public static List<T> ConvertFromJavaList<T>(java.util.Collection list)
+        {
+            var result = new List<T>();
+            foreach (var item in list) result.Add((T)item);
+            return result;
+        }
+
+        public static class OSVersion
+        {
+            public static bool IsVersion(Windows10 version) => System.OperatingSystem.IsWindowsVersionAtLeast(10, 0, (int)version);
+
+            public enum Windows10
+            {
+                V1809 = 17763
+            }
+        }
+
         public static Dictionary<K, V> ConvertFromJavaMap<K, V>(this java.util.Map map)
         {
             var result = new Dictionary<K, V>();

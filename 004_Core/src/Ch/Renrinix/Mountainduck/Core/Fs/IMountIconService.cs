@@ -4,5 +4,7 @@ namespace Ch.Renrinix.Mountainduck.Core.Fs
     public interface IMountIconService
     {
         string IconPath(ch.cyberduck.core.Protocol protocol);
+
+        string CopyIconProperty(string property);
     }
 }

@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace ch.cyberduck.core.preferences
 {
-    public class Preferences
+    public class Preferences : PreferencesReader
     {
         private readonly Dictionary<string, string> defaults = new Dictionary<string, string>();
         private readonly Dictionary<string, string> properties = new Dictionary<string, string>();

@@ -3,5 +3,6 @@ namespace ch.cyberduck.core.vault
 {
     public interface VaultRegistry
     {
+        bool contains(Path file, bool lookup);
     }
 }

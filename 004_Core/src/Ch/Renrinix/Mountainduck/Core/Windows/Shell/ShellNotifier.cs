@@ -10,6 +10,7 @@ namespace Ch.Renrinix.Mountainduck.Core.Windows.Shell
         private const int SHCNE_CREATE = 0x2;
         private const int SHCNE_DELETE = 0x4;
         private const int SHCNE_MKDIR = 0x8;
+        private const int SHCNE_RMDIR = 0x10;
         private const int SHCNE_UPDATEDIR = 0x1000;
         private const int SHCNE_UPDATEITEM = 0x2000;
         private const uint SHCNF_PATHW = 0x5;
@@ -21,6 +22,8 @@ namespace Ch.Renrinix.Mountainduck.Core.Windows.Shell
         public static void CreatedDirectory(Local folder) => SHChangeNotify(SHCNE_MKDIR, SHCNF_PATHW | SHCNF_FLUSHNOWAIT, folder.getAbsolute(), IntPtr.Zero);
 
         public static void CreatedFile(Local file) => SHChangeNotify(SHCNE_CREATE, SHCNF_PATHW | SHCNF_FLUSHNOWAIT, file.getAbsolute(), IntPtr.Zero);
+
+        public static void DeletedDirectory(Local folder) => SHChangeNotify(SHCNE_RMDIR, SHCNF_PATHW | SHCNF_FLUSHNOWAIT, folder.getAbsolute(), IntPtr.Zero);
 
         public static void DeletedFile(Local file) => SHChangeNotify(SHCNE_DELETE, SHCNF_PATHW | SHCNF_FLUSHNOWAIT, file.getAbsolute(), IntPtr.Zero);
 
