@@ -1,6 +1,7 @@
 using ch.cyberduck.core;
 using ch.cyberduck.core.local;
 using ch.renrinix.mountainduck.fs;
+using ch.renrinix.mountainduck.windows.Controls;
 using ch.renrinix.mountainduck.windows.Services.Interfaces;
 using ReactiveUI;
 using Splat;

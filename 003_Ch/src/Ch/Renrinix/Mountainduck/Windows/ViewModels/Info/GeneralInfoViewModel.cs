@@ -15,6 +15,7 @@ namespace ch.renrinix.mountainduck.windows.ViewModels.Info {
     using ch.renrinix.mountainduck.fs;
     using ch.renrinix.mountainduck.windows;
     using ch.renrinix.mountainduck.windows.Controller;
+    using ch.renrinix.mountainduck.windows.Controls;
     using ch.renrinix.mountainduck.windows.i18n;
     using ch.renrinix.mountainduck.windows.Interop;
     using ch.renrinix.mountainduck.windows.Extensions;

@@ -4,6 +4,7 @@ namespace ch.renrinix.mountainduck.windows.ViewModels.Info
     using ch.cyberduck.core.features;
     using ch.cyberduck.core.worker;
     using ch.renrinix.mountainduck.windows.Controller;
+    using ch.renrinix.mountainduck.windows.Controls;
     using ch.renrinix.mountainduck.windows.Interop;
     using ch.renrinix.mountainduck.windows.Interop.Callbacks;
     using ch.renrinix.mountainduck.windows.Extensions;

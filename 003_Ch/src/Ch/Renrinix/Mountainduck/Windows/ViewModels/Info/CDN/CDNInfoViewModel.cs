@@ -8,6 +8,7 @@ using ch.cyberduck.core.cdn;
 using ch.cyberduck.core.preferences;
 using ch.cyberduck.core.worker;
 using ch.renrinix.mountainduck.windows.Controller;
+using ch.renrinix.mountainduck.windows.Controls;
 using ch.renrinix.mountainduck.windows.Extensions;
 using ch.renrinix.mountainduck.windows.i18n;
 using java.util;

@@ -2,6 +2,7 @@ namespace ch.renrinix.mountainduck.windows.ViewModels.Info.S3 {
     using ch.cyberduck.core;
     using ch.cyberduck.core.features;
     using ch.renrinix.mountainduck.windows.Controller;
+    using ch.renrinix.mountainduck.windows.Controls;
     using ch.renrinix.mountainduck.windows.Extensions;
     using ch.renrinix.mountainduck.windows.i18n;
     using System.Windows.Input;
