@@ -5,6 +5,6 @@ namespace Ch.Renrinix.Mountainduck.Core.Fs
     {
         string IconPath(ch.cyberduck.core.Protocol protocol);
 
-        string CopyIconProperty(string property);
+        string CopyIconProperty(string property) => ch.cyberduck.core.preferences.PreferencesFactory.get().getProperty(property);
     }
 }
