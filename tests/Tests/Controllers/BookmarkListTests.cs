@@ -1,0 +1,56 @@
+using System.IO;
+using System.Linq;
+using ch.cyberduck.core;
+using ch.cyberduck.core.folder;
+using ch.renrinix.mountainduck.windows.Interop;
+
+namespace Tests.Controllers;
+
+public class BookmarkListTests
+{
+    private readonly string folder = Directory.CreateTempSubdirectory("bookmarks").FullName;
+
+    public BookmarkListTests()
+    {
+        ProtocolFactory.get().register(new LocalFolderProtocol());
+    }
+
+    private static Host Bookmark(string nickname, string hostname, params string[] labels)
+    {
+        var host = new Host(ProtocolFactory.get().forName("folder"), hostname);
+        host.setNickname(nickname);
+        foreach (var label in labels)
+        {
+            host.getLabels().add(label);
+        }
+        return host;
+    }
+
+    [Fact]
+    public void AddedBookmarksAreSavedLoadedSortedAndGroupedByLabel()
+    {
+        var bookmarks = new BookmarkCollection(LocalFactory.get(folder), "duck");
+        bookmarks.add(Bookmark("Photos", "/srv/c"));
+        bookmarks.add(Bookmark("Archive", "/srv/b", "work"));
+        bookmarks.add(Bookmark("Music", "/srv/a"));
+        Assert.Equal(3, Directory.GetFiles(folder, "*.duck").Length);
+
+        var loaded = new BookmarkCollection(LocalFactory.get(folder), "duck");
+        loaded.load();
+        // The menu lists the bookmarks through a sorted projection, as BookmarkController does.
+        var byNickname = new DerivedCyberduckCollection<Host, string>(loaded.Cast<Host>(), h => h.getNickname(), h => h.getNickname());
+        Assert.Equal(new[] { "Archive", "Music", "Photos" }, byNickname.ToArray());
+        var byHostname = new DerivedCyberduckCollection<Host, string>(loaded.Cast<Host>(), h => h.getNickname(), h => h.getHostname());
+        Assert.Equal(new[] { "Music", "Archive", "Photos" }, byHostname.ToArray());
+
+        var groups = JavaMap<string, java.util.List>.Select(loaded.groups(HostGroups.LABELS, HostFilter.NONE, BookmarkSortingComparators.getComparator()))
+            .ToDictionary(e => e.Key, e => JavaList<Host>.Select(e.Value).Select(h => h.getNickname()).ToArray());
+        Assert.Equal(new[] { "Archive" }, groups["work"]);
+        Assert.Equal(2, groups[string.Empty].Length);
+
+        var archive = loaded.lookup(loaded.Cast<Host>().Single(h => h.getNickname() == "Archive").getUuid());
+        loaded.remove(archive);
+        Assert.Equal(2, Directory.GetFiles(folder, "*.duck").Length);
+        Assert.Null(loaded.lookup(archive.getUuid()));
+    }
+}
