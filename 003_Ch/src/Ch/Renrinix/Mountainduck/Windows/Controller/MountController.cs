@@ -25,7 +25,7 @@ using Iterator = java.util.Iterator;
 using File = System.IO.File;
 using Exception = java.lang.Exception;
 using Long = java.lang.Long;
-using MountService = ch.renrinix.mountainduck.windows.Services.MountService;
+using ch.renrinix.mountainduck.windows.Services;
 using ch.renrinix.mountainduck.nativity;
 using Windows.Win32;
 using Windows.Win32.UI.Controls;
