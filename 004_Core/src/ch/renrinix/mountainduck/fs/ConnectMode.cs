@@ -17,5 +17,16 @@ namespace ch.renrinix.mountainduck.fs
         private ConnectMode(string name, int ordinal) : base(name, ordinal)
         {
         }
+
+        public static bool isConfigured(ch.cyberduck.core.Host bookmark) => bookmark.getProperty("fs.connect.mode") != null;
+
+        public static ConnectMode get(ch.cyberduck.core.Host bookmark)
+        {
+            var name = bookmark.getProperty("fs.connect.mode")
+                       ?? ch.cyberduck.core.preferences.PreferencesFactory.get().getProperty("fs.connect.mode");
+            return name == integrated.name() ? integrated : name == selective.name() ? selective : online;
+        }
+
+        public static void set(ch.cyberduck.core.Host bookmark, ConnectMode mode) => bookmark.setProperty("fs.connect.mode", mode?.name());
     }
 }

@@ -32,6 +32,14 @@ namespace ch.renrinix.mountainduck.fs
         {
         }
 
+        public void release(Session session, ch.cyberduck.core.exception.BackgroundException failure)
+        {
+            if (failure != null)
+            {
+                shutdown();
+            }
+        }
+
         public object @await(SessionWorker worker)
         {
             var session = borrow();
