@@ -16,6 +16,9 @@ namespace ch.renrinix.mountainduck.windows.Controller
     {
         private readonly SemaphoreSlim sync = new SemaphoreSlim(1, 1);
         private GeneralInfoViewModel general;
+        private MetadataViewModel metadata;
+        private ViewModels.Info.S3.S3InfoViewModel s3;
+        private ViewModels.Info.CDN.CDNInfoViewModel cdn;
 
         public InfoController(ch.cyberduck.core.Controller controller, Window window, Filesystem filesystem, java.util.List files,
             InfoService.Reload reload, PathContainerService containerService, TaskDialogService dialogs, WpfIconProvider icons, Preferences preferences)
@@ -48,6 +51,12 @@ namespace ch.renrinix.mountainduck.windows.Controller
         public PathContainerService ContainerService { get; }
 
         public GeneralInfoViewModel General => general ??= new GeneralInfoViewModel(this);
+
+        public MetadataViewModel Metadata => metadata ??= new MetadataViewModel(this, Filesystem.getPool().Feature<Headers>());
+
+        public ViewModels.Info.S3.S3InfoViewModel S3 => s3 ??= new ViewModels.Info.S3.S3InfoViewModel(this);
+
+        public ViewModels.Info.CDN.CDNInfoViewModel CDN => cdn ??= new ViewModels.Info.CDN.CDNInfoViewModel(this);
 
         public IDisposable Lock()
         {

@@ -15,7 +15,7 @@ public class
         IReadOnlyCollection<TTarget>, INotifyCollectionChanged
 {
     public DerivedCyberduckCollection(IEnumerable<TSource> source, Func<TSource, TTarget> factory,
-        Func<TSource, string> sort)
+        Func<TSource, string> sort = null)
         : base(source)
     {
         Sort = sort;

@@ -14,6 +14,7 @@ namespace ch.cyberduck.core.cdn
         private bool enabled;
         private bool logging;
         private string loggingContainer;
+        private string indexDocument;
 
         public Distribution(Method method, string name, java.net.URI origin, java.net.URI url, string[] cnames, java.util.List containers,
             string status, string invalidationStatus, bool enabled, bool logging, string loggingContainer)
@@ -58,6 +59,10 @@ namespace ch.cyberduck.core.cdn
         public string getLoggingContainer() => loggingContainer;
 
         public void setLoggingContainer(string container) => loggingContainer = container;
+
+        public string getIndexDocument() => indexDocument;
+
+        public void setIndexDocument(string document) => indexDocument = document;
 
         public sealed class Method : java.lang.Enum
         {
