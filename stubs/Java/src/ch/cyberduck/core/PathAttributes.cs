@@ -1,7 +1,7 @@
 // Stand-in for the ch.cyberduck core library (PathAttributes: size, dates and permission of a remote file).
 namespace ch.cyberduck.core
 {
-    public class PathAttributes
+    public class PathAttributes : Attributes
     {
         private long size = -1;
         private long modified = -1;
@@ -13,6 +13,15 @@ namespace ch.cyberduck.core
         private string owner;
         private string group;
         private io.Checksum checksum;
+
+        public object serialize(serializer.Serializer dict)
+        {
+            dict.setStringForKey(size.ToString(), "Size");
+            dict.setStringForKey(modified.ToString(), "Modified");
+            dict.setStringForKey(created.ToString(), "Created");
+            dict.setStringForKey(accessed.ToString(), "Accessed");
+            return dict.getSerialized();
+        }
 
         public long getSize() => size;
 
