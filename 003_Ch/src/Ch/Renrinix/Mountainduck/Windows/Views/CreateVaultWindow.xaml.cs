@@ -9,6 +9,8 @@ namespace ch.renrinix.mountainduck.windows.Views
 		public CreateVaultWindow()
 		{
 			InitializeComponent();
+			DataContext = new NewVaultViewModel();
+			PassphraseBox.PasswordChanged += (s, e) => ((NewVaultViewModel)DataContext).Passphrase = PassphraseBox.Password;
 		}
 
 		/// <summary>
