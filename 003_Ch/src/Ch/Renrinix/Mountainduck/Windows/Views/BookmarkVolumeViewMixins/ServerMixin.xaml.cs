@@ -1,0 +1,10 @@
+namespace ch.renrinix.mountainduck.windows.Views.BookmarkVolumeViewMixins
+{
+    public partial class ServerMixin
+    {
+        public ServerMixin()
+        {
+            InitializeComponent();
+        }
+    }
+}
