@@ -1,4 +1,5 @@
-// File ids kept in the metadata: a remote path maps to its item id and back. New ids come from generateIdentifier.
+// File ids kept in the metadata: a remote path maps to its item id and back. New ids come from generateIdentifier; a lookup never takes an id
+// already given to another file (only updateOrCreate and swap move an id).
 using ch.cyberduck.core;
 using ch.cyberduck.core.exception;
 using ch.renrinix.mountainduck.fs;
@@ -39,7 +40,7 @@ namespace ch.renrinix.mountainduck.sync.metadata
                 catch (NotfoundException)
                 {
                     var id = generateIdentifier(file);
-                    if (id != null) Map(file, id);
+                    if (id != null && metadata.read(id, MetadataStorage.Key.path) == null) Map(file, id);
                     return id;
                 }
             }

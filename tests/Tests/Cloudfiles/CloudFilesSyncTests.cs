@@ -1,0 +1,183 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Runtime.InteropServices.WindowsRuntime;
+using System.Threading;
+using CfWrapper;
+using Ch.Renrinix.Mountainduck.Cloudfiles;
+using Ch.Renrinix.Mountainduck.Core.Fs;
+using ch.cyberduck.core;
+using ch.cyberduck.core.folder;
+using ch.cyberduck.core.preferences;
+using ch.cyberduck.core.transfer;
+using ch.renrinix.mountainduck.fs;
+using ch.renrinix.mountainduck.indexer;
+using ch.renrinix.mountainduck.sync.metadata;
+using ch.renrinix.mountainduck.sync.queue;
+using Path = ch.cyberduck.core.Path;
+
+namespace Tests.Cloudfiles;
+
+// A bookmark in sync-folder mode on the local-folder replacement of the remote. The sync root is registered with the Cloud Files
+// stand-in as the shell would on Windows (StorageProviderSyncRootManager is WinRT and does not run here); placeholders are made
+// through the stand-in because the product's own placeholder() passes a WinRT CryptographicBuffer as identity.
+public class CloudFilesSyncTests : IDisposable
+{
+    private static readonly string Group = Directory.CreateTempSubdirectory("cf-group").FullName;
+
+    static CloudFilesSyncTests()
+    {
+        System.Diagnostics.Trace.Listeners.Add(new System.Diagnostics.TextWriterTraceListener("/tmp/cf.log")); System.Diagnostics.Trace.AutoFlush = true;
+        var preferences = PreferencesFactory.get();
+        preferences.setProperty("fs.sync.root.directory", Group);
+        preferences.setProperty("fs.sync.folder.name", "Sync");
+        preferences.setProperty("cfapi.transfer.buffersize", 65536);
+        preferences.setProperty("cfapi.debouncewindow.ms", 100);
+        preferences.setProperty("cfapi.cache.expiry.ms", 50);
+        preferences.setProperty("cfapi.cache.retry.ms", 50);
+        preferences.setProperty("cfapi.setstate.expiry.ms", 50);
+        preferences.setProperty("cfapi.setstate.retry.ms", 50);
+        preferences.setProperty("cfapi.updateplaceholder.expiry.ms", 50);
+        preferences.setProperty("cfapi.updateplaceholder.retry.ms", 50);
+        preferences.setProperty("fs.sync.outofsync.indexer.pool.size", 1);
+        preferences.setProperty("fs.sync.outofsync.indexer.pool.priority", "low");
+        preferences.setProperty("fs.sync.queue.retry.count", 20);
+        preferences.setProperty("fs.sync.queue.retry.ms", 100);
+        preferences.setProperty("fs.getattr.cache.expiry.ms", 60000);
+    }
+
+    private readonly string remote = Directory.CreateTempSubdirectory("cf-remote").FullName;
+    private readonly Host bookmark;
+    private readonly CloudFilesFilesystem fs;
+    private readonly string root;
+
+    public CloudFilesSyncTests()
+    {
+        bookmark = new Host(new LocalFolderProtocol(), remote);
+        root = CloudFilesDirectoryFinder.Instance.find(bookmark).getAbsolute();
+        CloudFiles.RegisterSyncRoot(root);
+        fs = new CloudFilesFilesystem(null, bookmark, new FilesystemSessionPool(bookmark), new Status(), new NoIcons(), null, CloudFilesDirectoryFinder.Instance);
+        Assert.Equal(root, fs.mount(new Path("/", java.util.EnumSet.of(AbstractPath.Type.directory))).getAbsolute());
+    }
+
+    public void Dispose()
+    {
+        fs.unmount();
+        Directory.Delete(remote, true);
+    }
+
+    [Fact]
+    public void FilesWrittenRenamedAndDeletedInTheSyncRootReachTheRemoteAndPlaceholdersHydrate()
+    {
+        File.WriteAllText(System.IO.Path.Combine(root, "new.txt"), "local bytes");
+        Until(() => File.Exists(System.IO.Path.Combine(remote, "new.txt")) && File.ReadAllText(System.IO.Path.Combine(remote, "new.txt")) == "local bytes");
+
+        File.Move(System.IO.Path.Combine(root, "new.txt"), System.IO.Path.Combine(root, "renamed.txt"));
+        Until(() => File.Exists(System.IO.Path.Combine(remote, "renamed.txt")) && !File.Exists(System.IO.Path.Combine(remote, "new.txt")));
+
+        File.Delete(System.IO.Path.Combine(root, "renamed.txt"));
+        Until(() => !File.Exists(System.IO.Path.Combine(remote, "renamed.txt")));
+
+        File.WriteAllText(System.IO.Path.Combine(remote, "remote.txt"), "remote bytes");
+        var local = Placeholder("remote.txt", 12);
+        PlaceholderState state = default;
+        Assert.Null(CloudFiles.GetPlaceholderState(local, ref state));
+        Assert.True(state.HasFlag(PlaceholderState.Partial));
+
+        fs.Api.Hydrate(local);
+
+        Assert.Equal("remote bytes", File.ReadAllText(local));
+        Assert.True(fs.IsFullyHydrated(LocalFactory.get(local)));
+    }
+
+    [Fact]
+    public void AnUploadRefusedByTheRemoteIsMarkedFailedAndSentAgainOnceTheRemoteAcceptsIt()
+    {
+        Directory.CreateDirectory(System.IO.Path.Combine(remote, "blocked.txt"));
+        File.WriteAllText(System.IO.Path.Combine(root, "blocked.txt"), "second try");
+        var file = new Path("/blocked.txt", java.util.EnumSet.of(AbstractPath.Type.file));
+        Until(() => fs.getMetadataService().read(file, MetadataStorage.Key.error) != null);
+        Assert.Equal(FileStatusService.SyncState.error, fs.getStatus(file).getState());
+
+        Directory.Delete(System.IO.Path.Combine(remote, "blocked.txt"));
+
+        Until(() => File.Exists(System.IO.Path.Combine(remote, "blocked.txt")) && File.ReadAllText(System.IO.Path.Combine(remote, "blocked.txt")) == "second try");
+        Until(() => fs.getMetadataService().read(file, MetadataStorage.Key.error) == null);
+    }
+
+    [Fact]
+    public void HydrationRestartsWithTheRemoteSizeWhenTheRemoteFileChangedSinceThePlaceholderWasMade()
+    {
+        File.WriteAllText(System.IO.Path.Combine(remote, "grown.txt"), "grown on the server");
+        var local = Placeholder("grown.txt", 5);
+
+        fs.Api.Hydrate(local);
+
+        Assert.Equal("grown on the server", File.ReadAllText(local));
+    }
+
+    [Fact]
+    public void PinningAPlaceholderDownloadsItAndFreeingItDropsTheLocalCopy()
+    {
+        File.WriteAllText(System.IO.Path.Combine(remote, "pinned.txt"), "kept locally");
+        var local = Placeholder("pinned.txt", 12);
+        var file = new Path("/pinned.txt", java.util.EnumSet.of(AbstractPath.Type.file));
+
+        fs.Api.SetPinState(local, PinState.Pinned, SetPinFlags.None);
+        Until(() => fs.IsFullyHydrated(LocalFactory.get(local)));
+        Assert.Equal("kept locally", File.ReadAllText(local));
+        Assert.NotNull(fs.getMetadataService().read(file, MetadataStorage.Key.sync));
+
+        fs.Api.SetPinState(local, PinState.Unpinned, SetPinFlags.None);
+        Until(() =>
+        {
+            fs.Flush();
+            PlaceholderState state = default;
+            return CloudFiles.GetPlaceholderState(local, ref state) == null && state.HasFlag(PlaceholderState.Partial);
+        });
+        Assert.Null(fs.getMetadataService().read(file, MetadataStorage.Key.sync));
+    }
+
+    private string Placeholder(string name, long size)
+    {
+        using (var context = fs.Api.CreatePlaceholders(root))
+        {
+            var now = DateTimeOffset.Now;
+            context.AddFile(new CreatePlaceholderInfo { FileName = name, Flags = PlaceholderCreateFlags.MarkInSync, CreationTime = now, ChangeTime = now, LastWriteTime = now, AccessTime = now },
+                size, new byte[] { (byte)'-' }.AsBuffer());
+            context.Execute();
+        }
+        fs.getOperations().touch(new Path("/" + name, java.util.EnumSet.of(AbstractPath.Type.file)));
+        return System.IO.Path.Combine(root, name);
+    }
+
+    private static void Until(Func<bool> condition)
+    {
+        var watch = Stopwatch.StartNew();
+        while (!condition())
+        {
+            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(15), "Timed out waiting for the sync folder");
+            Thread.Sleep(50);
+        }
+    }
+
+    private sealed class NoIcons : IMountIconService
+    {
+        public string IconPath(Protocol protocol) => null;
+    }
+
+    private sealed class Status : BackgroundStatusListener
+    {
+        public void refresh(DirectoryIndexer.Status status)
+        {
+        }
+
+        public void refresh(SyncQueue.Status status)
+        {
+        }
+
+        public void refresh(TransferProgress progress)
+        {
+        }
+    }
+}
