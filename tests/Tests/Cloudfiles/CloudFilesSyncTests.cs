@@ -27,7 +27,6 @@ public class CloudFilesSyncTests : IDisposable
 
     static CloudFilesSyncTests()
     {
-        System.Diagnostics.Trace.Listeners.Add(new System.Diagnostics.TextWriterTraceListener("/tmp/cf.log")); System.Diagnostics.Trace.AutoFlush = true;
         var preferences = PreferencesFactory.get();
         preferences.setProperty("fs.sync.root.directory", Group);
         preferences.setProperty("fs.sync.folder.name", "Sync");
@@ -140,6 +139,7 @@ public class CloudFilesSyncTests : IDisposable
 
     private string Placeholder(string name, long size)
     {
+        var created = fs.Stats(WatcherChangeTypes.Created);
         using (var context = fs.Api.CreatePlaceholders(root))
         {
             var now = DateTimeOffset.Now;
@@ -148,6 +148,8 @@ public class CloudFilesSyncTests : IDisposable
             context.Execute();
         }
         fs.getOperations().touch(new Path("/" + name, java.util.EnumSet.of(AbstractPath.Type.file)));
+        // The change pipeline sees the new placeholder as a create of a file it already knows.
+        Until(() => fs.Stats(WatcherChangeTypes.Created) > created);
         return System.IO.Path.Combine(root, name);
     }
 

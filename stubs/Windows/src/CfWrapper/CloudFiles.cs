@@ -244,15 +244,6 @@ namespace CfWrapper
                 {
                     throw new COMException($"Hydration of {path} failed with status 0x{status:X8}", E_UNSUCCESSFUL);
                 }
-                lock (root)
-                {
-                    if (e.Size == size && transfer.Transferred >= size)
-                    {
-                        e.Partial = false;
-                        root.Synced(full, e);
-                        root.Save();
-                    }
-                }
             }
             if (e.Partial)
             {
@@ -287,6 +278,16 @@ namespace CfWrapper
                 stream.Write(bytes, 0, bytes.Length);
             }
             transfer.Transferred += length;
+            lock (root)
+            {
+                var e = root.Find(transfer.File);
+                if (e != null && e.Partial && transfer.Transferred >= e.Size)
+                {
+                    e.Partial = false;
+                    root.Synced(transfer.File, e);
+                    root.Save();
+                }
+            }
         }
 
         public void TransferData(TransferContext transfer, uint status)
