@@ -1,4 +1,4 @@
-using Ch.Renrinix.Mountainduck.Windows.I18n;
+using ch.renrinix.mountainduck.windows.i18n;
 using System.Windows;
 using System.Windows.Controls;
 
