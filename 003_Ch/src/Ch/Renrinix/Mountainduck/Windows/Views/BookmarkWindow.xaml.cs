@@ -44,7 +44,7 @@ namespace ch.renrinix.mountainduck.windows.Views
 				// Closing the window by any means runs the view model's Close command.
 				d(this.Events().Closing.Select(_ => Unit.Default).InvokeCommand(ViewModel, vm => vm.Close));
 				d(this.BindInteraction(ViewModel, vm => vm.Closing,
-					(InteractionContext<Unit, Unit> c) =>
+					(IInteractionContext<Unit, Unit> c) =>
 					{
 						// The output is set first so the interaction completes. Close is then
 						// posted to the dispatcher instead of being called inside the handler.
