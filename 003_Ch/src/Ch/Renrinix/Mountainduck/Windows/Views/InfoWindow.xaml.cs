@@ -15,7 +15,18 @@ namespace ch.renrinix.mountainduck.windows.Views
 		public InfoWindow()
 		{
 			InitializeComponent();
+			DataContextChanged += (s, e) => Dispatcher.BeginInvoke(new Action(SelectTab));
 		}
+
+		void TabHost_SelectionChanged(object sender, SelectionChangedEventArgs e)
+		{
+			if (e.OriginalSource == TabHost)
+			{
+				SelectTab();
+			}
+		}
+
+		void SelectTab() => ((TabHost.SelectedItem as TabItem)?.Tag as System.Windows.Input.ICommand)?.Execute(null);
 
 		void TabControl_Loaded(object sender, RoutedEventArgs e)
 		{
