@@ -4,7 +4,6 @@ using ch.renrinix.mountainduck.windows.Interop;
 using ch.renrinix.mountainduck.windows.ViewModels;
 using Ch.Cyberduck.Core.Refresh;
 using Ch.Cyberduck.Core.Refresh.Services;
-using Ch.Cyberduck.Core.Refresh.ViewModels.Settings;
 using DynamicData;
 using DynamicData.Binding;
 using System;
