@@ -29,6 +29,7 @@ using ch.renrinix.mountainduck.windows.i18n;
 using ch.renrinix.mountainduck.windows.Interop;
 using ch.renrinix.mountainduck.windows.Services;
 using ch.renrinix.mountainduck.windows.Services.Interfaces;
+using ch.renrinix.mountainduck.windows.Utilities;
 using Ch.Cyberduck.Core.Refresh.Services;
 using Hardcodet.Wpf.TaskbarNotification;
 using org.apache.logging.log4j;
