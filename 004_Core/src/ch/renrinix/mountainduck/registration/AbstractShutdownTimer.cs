@@ -12,28 +12,19 @@ namespace ch.renrinix.mountainduck.registration
     {
         private static readonly Duration Delay = Duration.ofMinutes(15);
 
-        private readonly object timerLock = new object();
         private Timer timer;
 
         public abstract void register(License license);
 
         public Duration register(Callback callback)
         {
-            lock (timerLock)
-            {
-                timer?.Dispose();
-                timer = new Timer(_ => callback.done(), null, Delay.toMillis(), Timeout.Infinite);
-            }
+            Interlocked.Exchange(ref timer, new Timer(_ => callback.done(), null, Delay.toMillis(), Timeout.Infinite))?.Dispose();
             return Delay;
         }
 
         public void unregister()
         {
-            lock (timerLock)
-            {
-                timer?.Dispose();
-                timer = null;
-            }
+            Interlocked.Exchange(ref timer, null)?.Dispose();
         }
     }
 }
