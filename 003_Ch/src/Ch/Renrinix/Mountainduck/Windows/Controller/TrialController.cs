@@ -10,6 +10,7 @@ using org.apache.logging.log4j;
 using java.time;
 using java.util;
 using System;
+using Splat;
 using ch.cyberduck.core.date;
 using Windows.Win32.UI.Controls;
 using Windows.Win32.UI.WindowsAndMessaging;
