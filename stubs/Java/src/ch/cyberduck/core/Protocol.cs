@@ -33,6 +33,10 @@ namespace ch.cyberduck.core
 
         Session createSession(Host host);
 
+        string[] getSchemes();
+
+        string getOAuthRedirectUrl();
+
         public sealed class Type : java.lang.Enum
         {
             public enum __Enum

@@ -3,11 +3,11 @@ namespace ch.cyberduck.core.folder
 {
     public class LocalFolderProtocol : Protocol
     {
-        public string getIdentifier() => "folder";
+        public virtual string getIdentifier() => "folder";
 
-        public string getName() => "Local Folder";
+        public virtual string getName() => "Local Folder";
 
-        public Protocol.Type getType() => Protocol.Type.file;
+        public virtual Protocol.Type getType() => Protocol.Type.file;
 
         public string getDefaultHostname() => string.Empty;
 
@@ -32,5 +32,9 @@ namespace ch.cyberduck.core.folder
         public bool isUTCTimezone() => true;
 
         public Session createSession(Host host) => new LocalFolderSession(host);
+
+        public virtual string[] getSchemes() => new[] { getIdentifier() };
+
+        public virtual string getOAuthRedirectUrl() => getIdentifier() + ":oauth";
     }
 }

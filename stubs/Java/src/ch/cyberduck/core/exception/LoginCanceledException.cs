@@ -1,0 +1,7 @@
+// Stand-in for the ch.cyberduck core library (exceptions).
+namespace ch.cyberduck.core.exception
+{
+    public class LoginCanceledException : ConnectionCanceledException
+    {
+    }
+}
