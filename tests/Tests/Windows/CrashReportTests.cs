@@ -1,4 +1,4 @@
-using System.Text;
+using System;
 using ch.renrinix.mountainduck.windows.Reporting;
 
 namespace Tests.Windows
@@ -6,15 +6,29 @@ namespace Tests.Windows
     public class CrashReportTests
     {
         [Fact]
-        public void ReportsCompareByTheirTextAtTheTimeOfComparison()
+        public void ReportHoldsTheExceptionAndItsStack()
         {
-            var builder = new StringBuilder("stack");
-            var report = new ExceptionReport(builder);
-            var other = new ExceptionReport(new StringBuilder("stack"));
-            Assert.Equal(report, other);
-            builder.Append(" trace");
-            Assert.NotEqual(report, other);
-            Assert.Equal("stack trace", report.ToString());
+            Exception thrown;
+            try
+            {
+                throw new InvalidOperationException("mount failed", new ArgumentException("inner cause"));
+            }
+            catch (Exception e)
+            {
+                thrown = e;
+            }
+            var report = ExceptionReportGenerator.CreateExceptionReport(new ExceptionReportInfo { MainException = thrown, AppName = "Client" }).ToString();
+            Assert.Contains("Application: Client", report);
+            Assert.Contains("System.InvalidOperationException: mount failed", report);
+            Assert.Contains("inner cause", report);
+            Assert.Contains(nameof(ReportHoldsTheExceptionAndItsStack), report);
+            Assert.Contains("[System Information]", report);
+        }
+
+        [Fact]
+        public void ReportWithoutAnExceptionIsRefused()
+        {
+            Assert.ThrowsAny<Exception>(() => ExceptionReportGenerator.CreateExceptionReport(new ExceptionReportInfo()));
         }
     }
 }
