@@ -43,6 +43,8 @@ public class CloudFilesSyncTests : IDisposable
         preferences.setProperty("fs.sync.queue.retry.count", 20);
         preferences.setProperty("fs.sync.queue.retry.ms", 100);
         preferences.setProperty("fs.getattr.cache.expiry.ms", 60000);
+        preferences.setProperty("fs.apps.blacklist.enable", true);
+        preferences.setProperty("fs.apps.blacklist.regexp", "^(testhost|dotnet)(\\.exe)?$");
     }
 
     private readonly string remote = Directory.CreateTempSubdirectory("cf-remote").FullName;
@@ -102,6 +104,12 @@ public class CloudFilesSyncTests : IDisposable
 
         Until(() => File.Exists(System.IO.Path.Combine(remote, "blocked.txt")) && File.ReadAllText(System.IO.Path.Combine(remote, "blocked.txt")) == "second try");
         Until(() => fs.getMetadataService().read(file, MetadataStorage.Key.error) == null);
+    }
+
+    [Fact]
+    public void AFolderListingAskedForByABlacklistedAppIsRefused()
+    {
+        Assert.Equal(0xC00004D1u, fs.Api.RaiseFetchPlaceholders(root));
     }
 
     [Fact]
