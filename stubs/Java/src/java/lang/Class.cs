@@ -12,6 +12,8 @@ namespace java.lang
 
         public static implicit operator Class(global::System.Type type) => type == null ? null : new Class(type);
 
+        public Package getPackage() => new Package(Type.Assembly);
+
         public override bool Equals(object obj) => obj is Class c && c.Type == Type;
 
         public override int GetHashCode() => Type.GetHashCode();

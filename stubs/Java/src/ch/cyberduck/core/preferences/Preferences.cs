@@ -50,6 +50,32 @@ namespace ch.cyberduck.core.preferences
 
         public void setDefault(string property, string value) => defaults[property] = value;
 
+        protected void setDefaults(java.util.Map values)
+        {
+            foreach (java.util.Map.Entry entry in values.entrySet())
+            {
+                setDefault((string)entry.getKey(), (string)entry.getValue());
+            }
+        }
+
+        public sealed class Version
+        {
+            private readonly java.lang.Package package;
+
+            public Version() : this(((java.lang.Class)typeof(Preferences)).getPackage())
+            {
+            }
+
+            public Version(java.lang.Package package)
+            {
+                this.package = package;
+            }
+
+            public string getImplementation() => package.getImplementationVersion();
+
+            public override string ToString() => getImplementation();
+        }
+
         public string getDefault(string property) => defaults.TryGetValue(property, out var v) ? v : null;
 
         public virtual string getProperty(string property) =>

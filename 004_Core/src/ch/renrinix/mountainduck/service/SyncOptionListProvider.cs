@@ -1,0 +1,9 @@
+namespace ch.renrinix.mountainduck.service
+{
+    /// <summary>
+    /// The sync modes a bookmark can choose from.
+    /// </summary>
+    public class SyncOptionListProvider
+    {
+    }
+}
