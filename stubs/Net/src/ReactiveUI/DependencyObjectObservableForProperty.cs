@@ -12,7 +12,18 @@ namespace ReactiveUI
     public class DependencyObjectObservableForProperty : ICreatesObservableForProperty
     {
         public int GetAffinityForObject(Type type, string propertyName, bool beforeChanged = false) =>
-            typeof(DependencyObject).IsAssignableFrom(type) && GetDependencyProperty(type, propertyName) != null ? 4 : 0;
+            IsDependencyObject(type) && HasDependencyProperty(type, propertyName) ? 4 : 0;
+
+        private static bool IsDependencyObject(Type type)
+        {
+            for (; type != null; type = type.BaseType)
+            {
+                if (type.FullName == "System.Windows.DependencyObject") return true;
+            }
+            return false;
+        }
+
+        private static bool HasDependencyProperty(Type type, string propertyName) => GetDependencyProperty(type, propertyName) != null;
 
         public IObservable<IObservedChange<object, object>> GetNotificationForProperty(object sender, System.Linq.Expressions.Expression expression,
             string propertyName, bool beforeChanged = false, bool suppressWarnings = false)

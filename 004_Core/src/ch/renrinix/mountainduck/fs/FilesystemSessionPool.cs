@@ -3,7 +3,7 @@ using ch.cyberduck.core;
 
 namespace ch.renrinix.mountainduck.fs
 {
-    public class FilesystemSessionPool
+    public class FilesystemSessionPool : ch.cyberduck.core.pool.SessionPool
     {
         private readonly Host bookmark;
         private Session session;

@@ -109,10 +109,10 @@ namespace ch.renrinix.mountainduck.windows.ViewModels.BookmarkViewModels
 
             // Both flags feed Available so the view re-reads it when either one changes.
             this.WhenAnyValue(v => v.IsHostEnabled)
-                .ToProperty(this, v => v.Available, false);
+                .ToProperty(this, v => v.Available, initialValue: false);
 
             this.WhenAnyValue(v => v.IsPortEnabled)
-                .ToProperty(this, v => v.Available, false);
+                .ToProperty(this, v => v.Available, initialValue: false);
         }
     }
 }

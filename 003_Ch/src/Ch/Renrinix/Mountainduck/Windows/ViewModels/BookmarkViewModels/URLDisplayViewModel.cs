@@ -24,7 +24,7 @@ namespace ch.renrinix.mountainduck.windows.ViewModels.BookmarkViewModels {
             this.credentials = credentials;
             this.Available = preferences.getBoolean("bookmark.url.shown");
             var alertSubject = new Subject<bool>();
-            alertSubject.ToPropertyEx(this, v => v.Alert, false);
+            alertSubject.ToPropertyEx(this, v => v.Alert, initialValue: false);
             // Reachability
             var showProgressSubject = new Subject<bool>();
             // Clears the alert, runs one check and sets the alert if the host is unreachable.

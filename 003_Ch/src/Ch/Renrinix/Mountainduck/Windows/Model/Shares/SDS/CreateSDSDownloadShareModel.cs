@@ -7,6 +7,8 @@ using java.util;
 
 namespace ch.renrinix.mountainduck.windows.Model.Shares.SDS
 {
+    using Controller = ch.cyberduck.core.Controller;
+
     public class CreateSDSDownloadShareModel
     {
 

@@ -7,6 +7,8 @@ using System.Collections.Generic;
 
 namespace ch.renrinix.mountainduck.windows.Model.Shares.SDS
 {
+    using Controller = ch.cyberduck.core.Controller;
+
     public class CreateSDSUploadShareModel
     {
         public CreateSDSUploadShareModel(Controller controller, Filesystem filesystem, Path path)

@@ -1,0 +1,6 @@
+namespace ch.renrinix.mountainduck.windows.ViewModels.Factories
+{
+    public interface IPreferencesViewModelFactory
+    {
+    }
+}
