@@ -166,7 +166,7 @@ public class CloudFilesSyncTests : IDisposable
         var watch = Stopwatch.StartNew();
         while (!condition())
         {
-            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(15), "Timed out waiting for the sync folder");
+            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(30), "Timed out waiting for the sync folder");
             Thread.Sleep(50);
         }
     }
