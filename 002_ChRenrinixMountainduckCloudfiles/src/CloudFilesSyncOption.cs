@@ -29,7 +29,7 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles {
             // Any failure to read placeholder info counts as not included.
             var result = CloudFiles.GetPlaceholderBasic(fs.resolve(p).getAbsolute(), out var info);
             if (result != null) {
-                Log.warn(String.format("Error retrieving placeholder info - {}", p), result);
+                Log.warn(String.format("Error retrieving placeholder info - %s", p), result);
                 return false;
             }
 
