@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ch.cyberduck.core;
+using ch.renrinix.mountainduck.indexer;
+using ch.renrinix.mountainduck.sync.queue;
 
 namespace ch.renrinix.mountainduck.fs
 {
@@ -90,6 +92,31 @@ namespace ch.renrinix.mountainduck.fs
             return set;
         }
 
+        /// <summary>
+        /// The sync state over all mounts: paused when a queue is paused, with the recent
+        /// transfers of each bookmark.
+        /// </summary>
+        public Status getStatus()
+        {
+            var history = new java.util.HashMap();
+            var inprogress = new java.util.HashMap();
+            var paused = false;
+            Filesystem[] mounted;
+            lock (filesystems)
+            {
+                mounted = filesystems.Values.ToArray();
+            }
+            foreach (var fs in mounted)
+            {
+                var queue = fs.getQueue()?.getStatus();
+                paused |= queue == SyncQueue.Status.paused || queue == SyncQueue.Status.paused_connection;
+                history.put(fs.getHost(), fs.getHistory()?.list() ?? new java.util.ArrayList());
+                inprogress.put(fs.getHost(), new java.util.ArrayList());
+            }
+            var sync = paused ? Status.Sync.paused : Status.Sync.idle;
+            return new Status(sync, sync.name(), SyncQueue.Stats.IDLE, DirectoryIndexer.Stats.IDLE, history, inprogress);
+        }
+
         public void addListener(Listener listener)
         {
             lock (listeners)
@@ -111,6 +138,45 @@ namespace ch.renrinix.mountainduck.fs
             lock (listeners)
             {
                 return listeners.ToArray();
+            }
+        }
+
+        public sealed class Status
+        {
+            public readonly Sync sync;
+            public readonly string title;
+            public readonly SyncQueue.Stats queue;
+            public readonly DirectoryIndexer.Stats indexer;
+            public readonly java.util.Map history;
+            public readonly java.util.Map inprogress;
+
+            public Status(Sync sync, string title, SyncQueue.Stats queue, DirectoryIndexer.Stats indexer, java.util.Map history,
+                java.util.Map inprogress)
+            {
+                this.sync = sync;
+                this.title = title;
+                this.queue = queue;
+                this.indexer = indexer;
+                this.history = history;
+                this.inprogress = inprogress;
+            }
+
+            public sealed class Sync : java.lang.Enum
+            {
+                public enum __Enum
+                {
+                    idle,
+                    active,
+                    paused
+                }
+
+                public static readonly Sync idle = new Sync("idle", 0);
+                public static readonly Sync active = new Sync("active", 1);
+                public static readonly Sync paused = new Sync("paused", 2);
+
+                private Sync(string name, int ordinal) : base(name, ordinal)
+                {
+                }
             }
         }
 
