@@ -6,6 +6,8 @@ using Ch.Cyberduck.Core.Refresh;
 using Ch.Cyberduck.Core.Refresh.Services;
 using DynamicData;
 using DynamicData.Binding;
+using DynamicData.Kernel;
+using ch.renrinix.mountainduck.windows.Extensions;
 using System;
 using System.ComponentModel;
 using System.Reactive;
@@ -64,7 +66,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
             this.protocols = protocolsList.Connect(x => x.isBundled() || x.isEnabled())
                 .Bind(Protocols, 25)
                 .AddKey(x => x)
-                .Transform(x => new ProtocolViewModel(x), null)
+                .Transform(x => new ProtocolViewModel(x))
                 .AsObservableCache();
             this.protocols
                 .Connect()

@@ -1,5 +1,7 @@
 using System;
+using System.Reactive.Linq;
 using System.Threading.Tasks;
+using ReactiveUI;
 using org.apache.logging.log4j;
 
 namespace ch.renrinix.mountainduck.windows.Extensions
@@ -10,5 +12,8 @@ namespace ch.renrinix.mountainduck.windows.Extensions
         {
             task?.ContinueWith(t => logger.error("Background task failed", t.Exception), TaskContinuationOptions.OnlyOnFaulted);
         }
+
+        public static IObservable<TResult> ExecuteIfPossible<TParam, TResult>(this ReactiveCommand<TParam, TResult> command) =>
+            command.CanExecute.FirstAsync().SelectMany(can => can ? command.Execute() : Observable.Return(default(TResult)));
     }
 }
