@@ -3,7 +3,7 @@ using Ch.Renrinix.Mountainduck.Cloudfiles;
 using ch.renrinix.mountainduck.windows.i18n;
 using ch.cyberduck.core;
 using ch.cyberduck.core.preferences;
-using CfWrapper = CfWrapper.CloudFiles;
+using CfWrapper;
 using org.apache.logging.log4j;
 using winrt.shell.ExplorerCommands;
 using IO = System.IO.Path;
@@ -65,7 +65,7 @@ public class UnpinCommand : ExplorerCommand
         return State.Disabled;
     }
 
-    private static void SetPinState(CfWrapper cf,Local local, PinState state)
+    private static void SetPinState(CloudFiles cf,Local local, PinState state)
     {
         cf.SetPinState(local.getAbsolute(), state, SetPinFlags.None);
         // Pin state is applied to each child too, walking the whole tree below a folder.
