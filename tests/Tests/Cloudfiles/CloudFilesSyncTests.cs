@@ -65,6 +65,8 @@ public class CloudFilesSyncTests : IDisposable
     {
         fs.unmount();
         Directory.Delete(remote, true);
+        Directory.Delete(root, true);
+        Directory.Delete(SyncQueue.directory(bookmark).getAbsolute(), true);
     }
 
     [Fact]
