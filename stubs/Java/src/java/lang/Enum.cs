@@ -16,6 +16,8 @@ namespace java.lang
 
         public int ordinal() => _ordinal;
 
+        public bool equals(object o) => Equals(o);
+
         public override string ToString() => _name;
     }
 }

@@ -4,5 +4,7 @@ namespace ch.cyberduck.core.vault
     public interface VaultRegistry
     {
         bool contains(Path file, bool lookup);
+
+        bool contains(Path file);
     }
 }

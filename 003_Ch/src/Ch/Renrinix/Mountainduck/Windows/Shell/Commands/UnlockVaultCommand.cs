@@ -1,4 +1,5 @@
 using System;
+using Ch.Renrinix.Mountainduck.Cloudfiles;
 using ch.renrinix.mountainduck.windows.i18n;
 using ch.cyberduck.core;
 using ch.cyberduck.core.pool;
