@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Runtime.InteropServices.WindowsRuntime;
+using System.Threading;
+using CfWrapper;
+using Ch.Renrinix.Mountainduck.Cloudfiles;
+using Ch.Renrinix.Mountainduck.Core.Fs;
+using Ch.Renrinix.Mountainduck.Windows.Shell.Commands;
+using ch.cyberduck.core;
+using ch.cyberduck.core.folder;
+using ch.cyberduck.core.preferences;
+using ch.cyberduck.core.transfer;
+using ch.renrinix.mountainduck.fs;
+using ch.renrinix.mountainduck.indexer;
+using ch.renrinix.mountainduck.sync.queue;
+using winrt.shell.ExplorerCommands;
+using Path = ch.cyberduck.core.Path;
+
+namespace Tests.Join;
+
+public class ExplorerCommandTests : IDisposable
+{
+    private readonly string remote = Directory.CreateTempSubdirectory("cmd-remote").FullName;
+    private readonly CloudFilesFilesystem fs;
+    private readonly string root;
+
+    public ExplorerCommandTests()
+    {
+        var preferences = PreferencesFactory.get();
+        if (string.IsNullOrEmpty(preferences.getProperty("fs.sync.root.directory")))
+        {
+            preferences.setProperty("fs.sync.root.directory", Directory.CreateTempSubdirectory("cmd-group").FullName);
+        }
+        preferences.setProperty("fs.sync.folder.name", "Sync");
+        foreach (var key in new[] { "cfapi.cache.expiry.ms", "cfapi.cache.retry.ms", "cfapi.setstate.expiry.ms", "cfapi.setstate.retry.ms", "cfapi.updateplaceholder.expiry.ms", "cfapi.updateplaceholder.retry.ms" })
+        {
+            preferences.setProperty(key, 50);
+        }
+        preferences.setProperty("cfapi.transfer.buffersize", 65536);
+        preferences.setProperty("cfapi.debouncewindow.ms", 100);
+        preferences.setProperty("fs.sync.outofsync.indexer.pool.size", 1);
+        preferences.setProperty("fs.sync.outofsync.indexer.pool.priority", "low");
+        preferences.setProperty("fs.sync.queue.retry.count", 20);
+        preferences.setProperty("fs.sync.queue.retry.ms", 100);
+        preferences.setProperty("fs.getattr.cache.expiry.ms", 60000);
+        preferences.setProperty("fs.apps.blacklist.enable", true);
+        preferences.setProperty("fs.apps.blacklist.regexp", "^(testhost|dotnet)(\\.exe)?$");
+        var bookmark = new Host(new LocalFolderProtocol(), remote);
+        root = CloudFilesDirectoryFinder.Instance.find(bookmark).getAbsolute();
+        CloudFiles.RegisterSyncRoot(root);
+        fs = new CloudFilesFilesystem(null, bookmark, new FilesystemSessionPool(bookmark), new Status(), new NoIcons(), null, CloudFilesDirectoryFinder.Instance);
+        fs.mount(new Path("/", java.util.EnumSet.of(AbstractPath.Type.directory)));
+        FilesystemMountRegistry.get().add(fs);
+    }
+
+    public void Dispose()
+    {
+        FilesystemMountRegistry.get().remove(fs);
+        fs.unmount();
+        Directory.Delete(remote, true);
+    }
+
+    [Fact]
+    public void UnpinFreesTheLocalCopyOfAFileInTheSyncFolderAndTerminalStaysOffForOtherProtocols()
+    {
+        File.WriteAllText(System.IO.Path.Combine(remote, "kept.txt"), "remote bytes");
+        var created = fs.Stats(WatcherChangeTypes.Created);
+        using (var context = fs.Api.CreatePlaceholders(root))
+        {
+            var now = DateTimeOffset.Now;
+            context.AddFile(new CreatePlaceholderInfo { FileName = "kept.txt", Flags = PlaceholderCreateFlags.MarkInSync, CreationTime = now, ChangeTime = now, LastWriteTime = now, AccessTime = now },
+                12, new byte[] { (byte)'-' }.AsBuffer());
+            context.Execute();
+        }
+        fs.getOperations().touch(new Path("/kept.txt", java.util.EnumSet.of(AbstractPath.Type.file)));
+        Until(() => fs.Stats(WatcherChangeTypes.Created) > created);
+        var file = System.IO.Path.Combine(root, "kept.txt");
+        Assert.Equal(State.Disabled, new UnpinCommand(new Selection(new[] { file }), PreferencesFactory.get()).State);
+        fs.Api.SetPinState(file, PinState.Pinned, SetPinFlags.None);
+        Until(() => File.ReadAllText(file) == "remote bytes");
+
+        var unpin = new UnpinCommand(new Selection(new[] { file }), PreferencesFactory.get());
+        Assert.Equal(State.Enabled, unpin.State);
+        Assert.Equal(State.Disabled, new TerminalCommand(new Selection(new[] { root })).State);
+        unpin.Invoke();
+        Until(() =>
+        {
+            PlaceholderState state = default;
+            return CloudFiles.GetPlaceholderState(file, ref state) == null && state.HasFlag(PlaceholderState.Partial);
+        });
+        Assert.Equal("remote bytes", File.ReadAllText(System.IO.Path.Combine(remote, "kept.txt")));
+
+        var outside = System.IO.Path.Combine(remote, "kept.txt");
+        Assert.Equal(State.Disabled, new UnpinCommand(new Selection(new[] { outside }), PreferencesFactory.get()).State);
+    }
+
+    private static void Until(Func<bool> condition)
+    {
+        var watch = Stopwatch.StartNew();
+        while (!condition())
+        {
+            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(30), "Timed out waiting for the sync folder");
+            Thread.Sleep(50);
+        }
+    }
+
+    private sealed class Selection : ExplorerCommand
+    {
+        public Selection(IEnumerable<string> selection) : base(null, selection)
+        {
+        }
+
+        public override string Title => string.Empty;
+        public override string Icon => string.Empty;
+        public override string Tooltip => string.Empty;
+        public override Flags Flags => Flags.None;
+        public override void Invoke()
+        {
+        }
+
+        protected override State GetState() => State.Enabled;
+    }
+
+    private sealed class NoIcons : IMountIconService
+    {
+        public string IconPath(Protocol protocol) => null;
+    }
+
+    private sealed class Status : BackgroundStatusListener
+    {
+        public void refresh(DirectoryIndexer.Status status)
+        {
+        }
+
+        public void refresh(SyncQueue.Status status)
+        {
+        }
+
+        public void refresh(TransferProgress progress)
+        {
+        }
+    }
+}
