@@ -33,6 +33,35 @@ namespace ch.renrinix.mountainduck.windows.ViewModels.BookmarkViewModels
         private readonly ReadOnlyObservableCollection<SyncOptionViewModel> syncOptionList;
         private readonly IDisposable syncOptionSubscription;
 
+        public MountOptionsViewModel(BackedHostBridge host, Preferences preferences)
+        {
+            this.host = host;
+            DriveLetterConfigurable = preferences.getBoolean("bookmark.volume.configurable");
+            MountOptionsConfigurable = preferences.getBoolean("bookmark.mountoptions.configurable");
+            var used = new System.Collections.Generic.HashSet<char>(System.Linq.Enumerable.Select(System.IO.DriveInfo.GetDrives(), d => char.ToUpperInvariant(d.Name[0])));
+            var drives = new ObservableCollection<DriveViewModel> { new DriveViewModel('\0', true, i18n.LocalizableStrings.Default) };
+            for (var letter = 'D'; letter <= 'Z'; letter++)
+            {
+                drives.Add(new DriveViewModel(letter, !used.Contains(letter), null));
+            }
+            driveLetters = new ReadOnlyObservableCollection<DriveViewModel>(drives);
+            syncOptionList = new ReadOnlyObservableCollection<SyncOptionViewModel>(new ObservableCollection<SyncOptionViewModel>
+            {
+                new SyncOptionViewModel(ConnectMode.online, i18n.Strings.Localize("Online")),
+                new SyncOptionViewModel(ConnectMode.integrated, i18n.Strings.Localize("Integrated")),
+                new SyncOptionViewModel(ConnectMode.selective, i18n.Strings.Localize("Smart Synchronization"))
+            });
+            driveProperty = host.WhenAnyValue(v => v.Volume)
+                .Select(v => System.Linq.Enumerable.FirstOrDefault(driveLetters, d => Equals(d.Local, v)) ?? driveLetters[0])
+                .ToProperty(this, v => v.Drive);
+            readonlyProperty = host.WhenAnyValue(v => v.Readonly).ToProperty(this, v => v.ReadOnly);
+            syncModeProperty = host.WhenAnyValue(v => v.ConnectMode)
+                .Select(m => System.Linq.Enumerable.FirstOrDefault(syncOptionList, o => Equals(o.Mode, m)))
+                .ToProperty(this, v => v.SyncMode);
+            syncAvailableProperty = Observable.Return(MountOptionsConfigurable && syncOptionList.Count > 1).ToProperty(this, v => v.SyncAvailable);
+            availableProperty = Observable.Return(DriveLetterConfigurable || MountOptionsConfigurable).ToProperty(this, v => v.Available);
+        }
+
         public bool Available => availableProperty.Value;
 
         /// <summary>
