@@ -14,7 +14,7 @@ namespace ch.renrinix.mountainduck.windows.Services.Interfaces
         
         event EventHandler<Host> Unmounted;
 
-        void Disconnect(Host bookmark, bool delete);
+        void Disconnect(Host bookmark, bool forceRemoval);
 
         /// <summary>
         /// When await is true the caller waits for the disconnect to finish.
