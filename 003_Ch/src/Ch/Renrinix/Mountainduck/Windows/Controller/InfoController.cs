@@ -21,7 +21,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
         private ViewModels.Info.CDN.CDNInfoViewModel cdn;
 
         public InfoController(ch.cyberduck.core.Controller controller, Window window, Filesystem filesystem, java.util.List files,
-            InfoService.Reload reload, PathContainerService containerService, TaskDialogService dialogs, WpfIconProvider icons, Preferences preferences)
+            InfoService.Reload reload, PathContainerService containerService, TaskDialogService dialogs, WpfIconProvider icons, ch.cyberduck.core.preferences.Preferences preferences)
         {
             Controller = controller;
             Window = window;
