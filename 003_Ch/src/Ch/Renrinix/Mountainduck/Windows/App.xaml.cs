@@ -63,6 +63,8 @@ using Application = System.Windows.Application;
 using Directory = System.IO.Directory;
 using Path = System.IO.Path;
 using Preferences = ch.cyberduck.core.preferences.Preferences;
+using IconCache = Ch.Cyberduck.Core.Refresh.Services.IconCache;
+using PreferencesTabService = Ch.Cyberduck.Core.Refresh.Services.PreferencesTabService;
 
 namespace ch.renrinix.mountainduck.windows
 {

@@ -13,5 +13,12 @@ namespace ch.renrinix.mountainduck.fs
         void disconnect(Host bookmark);
 
         void disconnect(Host bookmark, bool delete);
+
+        public static class __DefaultMethods
+        {
+            public static void connect(ConnectCallback self, Host bookmark) => self.connect(bookmark, RevealServiceFactory.get());
+
+            public static void disconnect(ConnectCallback self, Host bookmark) => self.disconnect(bookmark, false);
+        }
     }
 }

@@ -5,5 +5,9 @@ namespace ch.renrinix.mountainduck.service
     /// </summary>
     public class SyncOptionListProvider
     {
+        private readonly ch.renrinix.mountainduck.fs.ConnectMode[] modes =
+            { ch.renrinix.mountainduck.fs.ConnectMode.online, ch.renrinix.mountainduck.fs.ConnectMode.integrated, ch.renrinix.mountainduck.fs.ConnectMode.selective };
+
+        public bool HasMode(ch.renrinix.mountainduck.fs.ConnectMode mode) => System.Array.IndexOf(modes, mode) >= 0;
     }
 }

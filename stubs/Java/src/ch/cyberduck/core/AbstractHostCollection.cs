@@ -26,6 +26,8 @@ namespace ch.cyberduck.core
             return null;
         }
 
+        public java.util.Optional find(Host bookmark) => java.util.Optional.ofNullable(lookup(bookmark.getUuid()));
+
         public java.util.Map groups(HostGroups groups, HostFilter filter, java.util.Comparator comparator)
         {
             var labels = new System.Collections.Generic.SortedDictionary<string, java.util.List>();

@@ -37,6 +37,8 @@ namespace ch.cyberduck.core
 
         string getOAuthRedirectUrl();
 
+        object getFeature(java.lang.Class type);
+
         public sealed class Type : java.lang.Enum
         {
             public enum __Enum

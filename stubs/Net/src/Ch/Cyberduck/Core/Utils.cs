@@ -5,6 +5,8 @@ namespace Ch.Cyberduck.Core
 {
     public static class Utils
     {
+        public static bool IsNotBlank(string value) => !string.IsNullOrWhiteSpace(value);
+
         public static List<T> ConvertFromJavaList<T>(java.util.Collection list)
         {
             var result = new List<T>();

@@ -282,14 +282,13 @@ namespace ch.renrinix.mountainduck.windows.Controller
         /// </summary>
         void ConnectCallback.connect(Host host, RevealService reveal)
         {
-            Cbfs backing = new Cbfs();
-            ReloadService reload = new CbfsReloadService(backing);
-            var fileidMapper = FileidMapperFactory.get();
-            var fileSystemOperations = FilesystemOperationsFactory.getDefault(controller, host,
-                fileidMapper, FilesystemDirectoryGenerationsFactory.get(),
-                Locator.Current.GetService<FileIconService>(),
-                reload, this);
-            CBFSFilesystem fs = new CBFSFilesystem(backing, host, fileSystemOperations, fileidMapper, reload, IconProvider);
+            var pool = new FilesystemSessionPool(host);
+            var mode = ConnectMode.get(host);
+            Filesystem fs = mode == ConnectMode.online
+                ? new CBFSFilesystem(controller, host, pool, mode, IconProvider,
+                    Locator.Current.GetService<Ch.Renrinix.Mountainduck.Core.Services.Interfaces.IDriveService>() ?? new Ch.Renrinix.Mountainduck.Core.Services.DriveService(), this)
+                : new Ch.Renrinix.Mountainduck.Cloudfiles.CloudFilesFilesystem(controller, host, pool, Locator.Current.GetService<BackgroundStatusListener>(),
+                    IconProvider, this, Locator.Current.GetService<Ch.Renrinix.Mountainduck.Cloudfiles.ICloudFilesDirectoryFinder>() ?? Ch.Renrinix.Mountainduck.Cloudfiles.CloudFilesDirectoryFinder.Instance);
             this.connect(fs, reveal);
         }
 

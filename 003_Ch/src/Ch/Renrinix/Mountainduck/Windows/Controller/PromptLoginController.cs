@@ -117,7 +117,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
                 }, false);            
             if (result.VerificationChecked == true)
             {
-                App.GetInstance<Preferences>().setProperty(preference, true);
+                App.GetInstance<ch.cyberduck.core.preferences.Preferences>().setProperty(preference, true);
             }
             // Button index 1 is the disconnect button from the array above; index 0 means continue
             // and returns normally.

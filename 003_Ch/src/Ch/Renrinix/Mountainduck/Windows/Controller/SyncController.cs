@@ -461,8 +461,8 @@ namespace ch.renrinix.mountainduck.windows.Controller
 
             foreach (var mount in mountSet)
             {
-                mount.getQueue().resume();
-                mount.getIndexer().resume();
+                mount.getQueue().resume(Filesystem.Resume.user);
+                mount.getIndexer().resume(Filesystem.Resume.user);
             }
 
             uiUpdater.Invoke();

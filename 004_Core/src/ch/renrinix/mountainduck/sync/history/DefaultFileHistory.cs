@@ -41,6 +41,11 @@ namespace ch.renrinix.mountainduck.sync.history
             }
         }
 
+        public void clear()
+        {
+            lock (entries) entries.Clear();
+        }
+
         public void add(ch.cyberduck.core.Path remote, Local local)
         {
             lock (entries)

@@ -33,6 +33,8 @@ namespace ch.cyberduck.core.folder
 
         public Session createSession(Host host) => new LocalFolderSession(host);
 
+        public object getFeature(java.lang.Class type) => type.Type.IsInstanceOfType(this) ? this : null;
+
         public virtual string[] getSchemes() => new[] { getIdentifier() };
 
         public virtual string getOAuthRedirectUrl() => getIdentifier() + ":oauth";

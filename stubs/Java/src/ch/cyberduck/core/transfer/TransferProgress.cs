@@ -12,5 +12,7 @@ namespace ch.cyberduck.core.transfer
         public readonly long transferred;
 
         public readonly long size;
+
+        public string getProgress() => size > 0 ? $"{transferred} of {size} bytes ({transferred * 100 / size}%)" : $"{transferred} bytes";
     }
 }

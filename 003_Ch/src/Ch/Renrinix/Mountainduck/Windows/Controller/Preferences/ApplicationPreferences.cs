@@ -235,7 +235,7 @@ namespace ch.renrinix.mountainduck.windows.Controller.Preferences
             setDefault("factory.pasteboardservice.class",
                 typeof(ch.renrinix.mountainduck.windows.Services.ClipboardService).AssemblyQualifiedName);
             setDefault("factory.infoservice.class", typeof(ch.renrinix.mountainduck.windows.Services.ExplorerInfoService).AssemblyQualifiedName);
-            setDefault("factory.vaultservice.class", typeof(ch.renrinix.mountainduck.windows.Services.VaultController).AssemblyQualifiedName);
+            setDefault("factory.vaultservice.class", "ch.renrinix.mountainduck.windows.Services.VaultController");
             setDefault("factory.supportdirectoryfinder.class", typeof(Ch.Cyberduck.Core.Preferences.RoamingSupportDirectoryFinder).AssemblyQualifiedName);
             setDefault("factory.localsupportdirectoryfinder.class",
                 typeof(Ch.Cyberduck.Core.Preferences.LocalSupportDirectoryFinder).AssemblyQualifiedName);
@@ -265,17 +265,17 @@ namespace ch.renrinix.mountainduck.windows.Controller.Preferences
             setDefault("factory.editorfactory.class", typeof(Ch.Cyberduck.Core.Editor.SystemWatchEditorFactory).AssemblyQualifiedName);
             setDefault("factory.filedescriptor.class", typeof(Ch.Cyberduck.Core.Local.Win32FileDescriptor).AssemblyQualifiedName);
             setDefault("factory.schemehandler.class", typeof(Ch.Cyberduck.Core.Urlhandler.URLSchemeHandlerConfiguration).AssemblyQualifiedName);
-            setDefault("factory.vault.class", typeof(ch.cyberduck.core.cryptomator.CryptoVault).AssemblyQualifiedName);
+            setDefault("factory.vault.class", "ch.cyberduck.core.cryptomator.CryptoVault");
             setDefault("factory.securerandom.class",
-                typeof(ch.cyberduck.core.cryptomator.random.FastSecureRandomProvider).AssemblyQualifiedName);
+                "ch.cyberduck.core.cryptomator.random.FastSecureRandomProvider");
             setDefault("factory.regionservice.class", typeof(Controller.RegionServiceController).AssemblyQualifiedName);
             setDefault("factory.volumeservice.class",
-                typeof(Ch.Renrinix.Mountainduck.Fs.DiskLetterVolumeService).AssemblyQualifiedName);
-            setDefault("factory.shareproviderservice.class", typeof(Controller.ShareProviderServiceController).AssemblyQualifiedName);
+                typeof(Ch.Renrinix.Mountainduck.Fs.Cbfs.DiskLetterVolumeService).AssemblyQualifiedName);
+            setDefault("factory.shareproviderservice.class", "ch.renrinix.mountainduck.windows.Controller.ShareProviderServiceController");
             setDefault("factory.metadatastorage.class",
-                typeof(ch.renrinix.mountainduck.windows.Services.AlternateStreamMetadataStorage).AssemblyQualifiedName);
+                "ch.renrinix.mountainduck.windows.Services.AlternateStreamMetadataStorage");
             setDefault("factory.volumeiconservice.class",
-                typeof(Ch.Renrinix.Mountainduck.Fs.WindowsVolumeIconService).AssemblyQualifiedName);
+                typeof(Ch.Renrinix.Mountainduck.Fs.Cbfs.CBFSVolumeIconService).AssemblyQualifiedName);
             setDefault("factory.diskusageservice.class",
                 typeof(ch.renrinix.mountainduck.windows.Services.DiskUsageService).AssemblyQualifiedName);
         }

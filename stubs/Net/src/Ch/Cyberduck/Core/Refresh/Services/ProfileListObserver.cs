@@ -23,6 +23,8 @@ namespace Ch.Cyberduck.Core.Refresh.Services
 
         public event EventHandler ProfilesChanged;
 
+        public void RaiseProfilesChanged() => ProfilesChanged?.Invoke(this, EventArgs.Empty);
+
         private void OnChanged(object sender, FileSystemEventArgs e) => ProfilesChanged?.Invoke(this, EventArgs.Empty);
     }
 }
