@@ -469,6 +469,7 @@ namespace ch.renrinix.mountainduck.windows
             container.AddTransient<FailureDiagnostics>(s => s.GetRequiredService<DefaultFailureDiagnostics>());
             container.AddTransient<IBookmarkService>(s => s.GetRequiredService<BookmarkController>());
             container.AddTransient<ICbfsIconService>(s => s.GetRequiredService<CbfsIconService>());
+            container.AddSingleton<ICbfsSupport, CbfsSupport>();
             container.AddTransient<IDialogService>(s => s.GetRequiredService<TaskDialogService>());
             container.AddTransient<IHistoryService>(s => s.GetRequiredService<HistoryController>());
             container.AddTransient<IIconProviderImageSource>(s => s.GetRequiredService<MountainDuckImageSource>());
