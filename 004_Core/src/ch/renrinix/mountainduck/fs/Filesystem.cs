@@ -182,7 +182,7 @@ namespace ch.renrinix.mountainduck.fs
 
             public static FileStatusService.Status getStatus(Filesystem fs, Path file, java.util.EnumSet flags) => fs.getOperations().getStatus(file, flags);
 
-            public static VaultRegistry getVaultRegistry(Filesystem fs) => null;
+            public static VaultRegistry getVaultRegistry(Filesystem fs) => fs.getPool().getVaultRegistry();
 
             public static java.util.concurrent.Future pause(Filesystem fs, Pause cause) => fs.getOperations().pause(cause);
 

@@ -7,6 +7,7 @@ namespace ch.renrinix.mountainduck.fs
     {
         private readonly Host bookmark;
         private Session session;
+        private readonly ch.cyberduck.core.vault.VaultRegistry registry = new ch.cyberduck.core.vault.DefaultVaultRegistry();
 
         public FilesystemSessionPool(Host bookmark)
         {
@@ -25,6 +26,8 @@ namespace ch.renrinix.mountainduck.fs
                 return session;
             }
         }
+
+        public ch.cyberduck.core.vault.VaultRegistry getVaultRegistry() => registry;
 
         public T Feature<T>() => (T)borrow().getFeature(typeof(T));
 

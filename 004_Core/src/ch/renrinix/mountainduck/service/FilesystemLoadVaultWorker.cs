@@ -33,6 +33,7 @@ namespace ch.renrinix.mountainduck.service
             {
                 throw new LoginCanceledException();
             }
+            filesystem.getVaultRegistry().add(directory);
             return directory;
         }
     }

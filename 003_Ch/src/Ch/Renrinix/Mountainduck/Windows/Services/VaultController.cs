@@ -56,7 +56,7 @@ namespace ch.renrinix.mountainduck.windows.Services
             Location location = (Location) fs.getFeature(typeof(Location));
             // Filesystems without a Location feature yield an empty set, which turns regions off
             // below.
-            context.JavaRegions.Source = location?.getLocations() ?? Collections.emptySet();
+            context.JavaRegions.Source = location?.getLocations() ?? java.util.Collections.emptySet();
             // A region can only be chosen for a vault created at the root; nested folders inherit
             // the parent's location.
             context.UseRegions = context.JavaRegions.Count > 0 && selected.isRoot();

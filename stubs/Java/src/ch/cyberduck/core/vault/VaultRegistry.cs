@@ -6,5 +6,7 @@ namespace ch.cyberduck.core.vault
         bool contains(Path file, bool lookup);
 
         bool contains(Path file);
+
+        void add(Path home);
     }
 }
