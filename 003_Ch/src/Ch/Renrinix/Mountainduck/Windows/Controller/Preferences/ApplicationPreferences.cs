@@ -235,7 +235,7 @@ namespace ch.renrinix.mountainduck.windows.Controller.Preferences
             setDefault("factory.pasteboardservice.class",
                 typeof(ch.renrinix.mountainduck.windows.Services.ClipboardService).AssemblyQualifiedName);
             setDefault("factory.infoservice.class", typeof(ch.renrinix.mountainduck.windows.Services.ExplorerInfoService).AssemblyQualifiedName);
-            setDefault("factory.vaultservice.class", "ch.renrinix.mountainduck.windows.Services.VaultController");
+            setDefault("factory.vaultservice.class", typeof(ch.renrinix.mountainduck.windows.Services.VaultController).AssemblyQualifiedName);
             setDefault("factory.supportdirectoryfinder.class", typeof(Ch.Cyberduck.Core.Preferences.RoamingSupportDirectoryFinder).AssemblyQualifiedName);
             setDefault("factory.localsupportdirectoryfinder.class",
                 typeof(Ch.Cyberduck.Core.Preferences.LocalSupportDirectoryFinder).AssemblyQualifiedName);
@@ -271,7 +271,7 @@ namespace ch.renrinix.mountainduck.windows.Controller.Preferences
             setDefault("factory.regionservice.class", typeof(Controller.RegionServiceController).AssemblyQualifiedName);
             setDefault("factory.volumeservice.class",
                 typeof(Ch.Renrinix.Mountainduck.Fs.Cbfs.DiskLetterVolumeService).AssemblyQualifiedName);
-            setDefault("factory.shareproviderservice.class", "ch.renrinix.mountainduck.windows.Controller.ShareProviderServiceController");
+            setDefault("factory.shareproviderservice.class", typeof(Controller.ShareProviderServiceController).AssemblyQualifiedName);
             setDefault("factory.metadatastorage.class",
                 "ch.renrinix.mountainduck.windows.Services.AlternateStreamMetadataStorage");
             setDefault("factory.volumeiconservice.class",
