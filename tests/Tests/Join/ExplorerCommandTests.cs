@@ -11,9 +11,12 @@ using Ch.Renrinix.Mountainduck.Windows.Shell.Commands;
 using ch.cyberduck.core;
 using ch.cyberduck.core.folder;
 using ch.cyberduck.core.preferences;
+using ch.cyberduck.core.threading;
 using ch.cyberduck.core.transfer;
+using ch.cyberduck.core.vault;
 using ch.renrinix.mountainduck.fs;
 using ch.renrinix.mountainduck.indexer;
+using ch.renrinix.mountainduck.service;
 using ch.renrinix.mountainduck.sync.queue;
 using winrt.shell.ExplorerCommands;
 using Path = ch.cyberduck.core.Path;
@@ -96,6 +99,38 @@ public class ExplorerCommandTests : IDisposable
         Assert.Equal(State.Disabled, new UnpinCommand(new Selection(new[] { outside }), PreferencesFactory.get()).State);
     }
 
+    [Fact]
+    public void UnlockVaultIsOfferedOnACreatedVaultUntilUnlockingPutsItInTheRegistry()
+    {
+        var preferences = PreferencesFactory.get();
+        preferences.setProperty("cryptomator.enable", true);
+        preferences.setProperty("nativity.contextmenu.cryptomator.unlock.enable", true);
+        preferences.setProperty("cryptomator.vault.masterkey.filename", "masterkey.cryptomator");
+        var prompt = preferences.getProperty("factory.passwordcallback.class");
+        preferences.setProperty("factory.passwordcallback.class", typeof(Passphrase).AssemblyQualifiedName);
+        try
+        {
+            var home = new Path("/Vault", java.util.EnumSet.of(AbstractPath.Type.directory));
+            var done = false;
+            new WorkerBackgroundAction(null, fs.getPool(), new FilesystemCreateVaultWorker(fs.getOperations(), null, new VaultCredentials("secret"),
+                VaultFactory.get(home, "masterkey.cryptomator", "vault.cryptomator", new byte[16]), new Done(() => done = true))).call();
+            Assert.True(done);
+            Assert.True(File.Exists(System.IO.Path.Combine(remote, "Vault", "masterkey.cryptomator")));
+            var folder = System.IO.Path.Combine(root, "Vault");
+            Directory.CreateDirectory(folder);
+
+            var unlock = new UnlockVaultCommand(new Selection(new[] { folder }), new Ui(), preferences);
+            Assert.Equal(State.Enabled, unlock.State);
+            unlock.Invoke();
+            Until(() => unlock.State == State.Disabled);
+            Assert.True(fs.getVaultRegistry().contains(new Path("/Vault/file.txt", java.util.EnumSet.of(AbstractPath.Type.file)), false));
+        }
+        finally
+        {
+            preferences.setProperty("factory.passwordcallback.class", prompt);
+        }
+    }
+
     private static void Until(Func<bool> condition)
     {
         var watch = Stopwatch.StartNew();
@@ -121,6 +156,29 @@ public class ExplorerCommandTests : IDisposable
         }
 
         protected override State GetState() => State.Enabled;
+    }
+
+    private sealed class Passphrase : PasswordCallback
+    {
+        public Credentials prompt(Host bookmark, string title, string reason, LoginOptions options) => new VaultCredentials("secret");
+
+        public void close(string input)
+        {
+        }
+    }
+
+    private sealed class Done : Callback
+    {
+        private readonly Action action;
+
+        public Done(Action action) => this.action = action;
+
+        public void done() => action();
+    }
+
+    private sealed class Ui : AbstractController
+    {
+        public override void invoke(MainAction runnable, bool wait) => runnable.run();
     }
 
     private sealed class NoIcons : IMountIconService
