@@ -23,28 +23,10 @@ namespace Tests.Cloudfiles;
 // through the stand-in because the product's own placeholder() passes a WinRT CryptographicBuffer as identity.
 public class CloudFilesSyncTests : IDisposable
 {
-    private static readonly string Group = Directory.CreateTempSubdirectory("cf-group").FullName;
 
     static CloudFilesSyncTests()
     {
-        var preferences = PreferencesFactory.get();
-        preferences.setProperty("fs.sync.root.directory", Group);
-        preferences.setProperty("fs.sync.folder.name", "Sync");
-        preferences.setProperty("cfapi.transfer.buffersize", 65536);
-        preferences.setProperty("cfapi.debouncewindow.ms", 100);
-        preferences.setProperty("cfapi.cache.expiry.ms", 50);
-        preferences.setProperty("cfapi.cache.retry.ms", 50);
-        preferences.setProperty("cfapi.setstate.expiry.ms", 50);
-        preferences.setProperty("cfapi.setstate.retry.ms", 50);
-        preferences.setProperty("cfapi.updateplaceholder.expiry.ms", 50);
-        preferences.setProperty("cfapi.updateplaceholder.retry.ms", 50);
-        preferences.setProperty("fs.sync.outofsync.indexer.pool.size", 1);
-        preferences.setProperty("fs.sync.outofsync.indexer.pool.priority", "low");
-        preferences.setProperty("fs.sync.queue.retry.count", 20);
-        preferences.setProperty("fs.sync.queue.retry.ms", 100);
-        preferences.setProperty("fs.getattr.cache.expiry.ms", 60000);
-        preferences.setProperty("fs.apps.blacklist.enable", true);
-        preferences.setProperty("fs.apps.blacklist.regexp", "^(testhost|dotnet)(\\.exe)?$");
+        SyncPreferences.Apply();
     }
 
     private readonly string remote = Directory.CreateTempSubdirectory("cf-remote").FullName;

@@ -28,12 +28,7 @@ public class MountControllerTests
     [Fact]
     public void SyncFolderModeBuildsCloudFilesAndOnlineModeBuildsCbfs()
     {
-        var preferences = ch.cyberduck.core.preferences.PreferencesFactory.get();
-        if (string.IsNullOrEmpty(preferences.getProperty("fs.sync.root.directory")))
-        {
-            preferences.setProperty("fs.sync.root.directory", Directory.CreateTempSubdirectory("mount-group").FullName);
-        }
-        preferences.setProperty("fs.sync.folder.name", "Sync");
+        SyncPreferences.Apply();
         Splat.Locator.CurrentMutable.RegisterConstant<ICbfsSupport>(new CbfsSupport());
         var controller = DispatchProxy.Create<Controller, Background>();
         var mounts = (MountController)RuntimeHelpers.GetUninitializedObject(typeof(MountController));

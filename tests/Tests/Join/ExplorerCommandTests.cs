@@ -28,25 +28,7 @@ public class ExplorerCommandTests : IDisposable
 
     public ExplorerCommandTests()
     {
-        var preferences = PreferencesFactory.get();
-        if (string.IsNullOrEmpty(preferences.getProperty("fs.sync.root.directory")))
-        {
-            preferences.setProperty("fs.sync.root.directory", Directory.CreateTempSubdirectory("cmd-group").FullName);
-        }
-        preferences.setProperty("fs.sync.folder.name", "Sync");
-        foreach (var key in new[] { "cfapi.cache.expiry.ms", "cfapi.cache.retry.ms", "cfapi.setstate.expiry.ms", "cfapi.setstate.retry.ms", "cfapi.updateplaceholder.expiry.ms", "cfapi.updateplaceholder.retry.ms" })
-        {
-            preferences.setProperty(key, 50);
-        }
-        preferences.setProperty("cfapi.transfer.buffersize", 65536);
-        preferences.setProperty("cfapi.debouncewindow.ms", 100);
-        preferences.setProperty("fs.sync.outofsync.indexer.pool.size", 1);
-        preferences.setProperty("fs.sync.outofsync.indexer.pool.priority", "low");
-        preferences.setProperty("fs.sync.queue.retry.count", 20);
-        preferences.setProperty("fs.sync.queue.retry.ms", 100);
-        preferences.setProperty("fs.getattr.cache.expiry.ms", 60000);
-        preferences.setProperty("fs.apps.blacklist.enable", true);
-        preferences.setProperty("fs.apps.blacklist.regexp", "^(testhost|dotnet)(\\.exe)?$");
+        SyncPreferences.Apply();
         var bookmark = new Host(new LocalFolderProtocol(), remote);
         root = CloudFilesDirectoryFinder.Instance.find(bookmark).getAbsolute();
         CloudFiles.RegisterSyncRoot(root);
