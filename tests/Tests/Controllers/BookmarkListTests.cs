@@ -1,8 +1,13 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using ch.cyberduck.core;
 using ch.cyberduck.core.folder;
 using ch.renrinix.mountainduck.windows.Interop;
+using ch.renrinix.mountainduck.windows.Services.Interfaces;
+using ch.renrinix.mountainduck.windows.ViewModels;
 
 namespace Tests.Controllers;
 
@@ -52,5 +57,34 @@ public class BookmarkListTests
         loaded.remove(archive);
         Assert.Equal(2, Directory.GetFiles(folder, "*.duck").Length);
         Assert.Null(loaded.lookup(archive.getUuid()));
+    }
+
+    public class Calls : DispatchProxy
+    {
+        public readonly List<string> Names = new List<string>();
+        public bool Confirmed;
+        protected override object Invoke(MethodInfo method, object[] args)
+        {
+            Names.Add(method.Name);
+            return method.ReturnType == typeof(bool) ? Confirmed : null;
+        }
+    }
+
+    // The view model is made without its constructor, which resolves its services through the WPF App.
+    [Fact]
+    public void DeletingABookmarkDisconnectsItsMountOnlyWhenTheDeletionIsConfirmed()
+    {
+        var bookmarks = DispatchProxy.Create<IBookmarkService, Calls>();
+        var mounts = DispatchProxy.Create<IMountService, Calls>();
+        var model = (HostViewModel)RuntimeHelpers.GetUninitializedObject(typeof(HostViewModel));
+        typeof(HostViewModel).GetField("bookmarks", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(model, bookmarks);
+        typeof(HostViewModel).GetField("mounts", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(model, mounts);
+
+        model.Delete.Execute(null);
+        Assert.Empty(((Calls)(object)mounts).Names);
+
+        ((Calls)(object)bookmarks).Confirmed = true;
+        model.Delete.Execute(null);
+        Assert.Equal(new[] { "Disconnect" }, ((Calls)(object)mounts).Names);
     }
 }

@@ -126,7 +126,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
         /// If the user confirms, deletes the bookmark and removes it from the list.
         /// </summary>
         /// <param name="host">Bookmark to delete</param>
-        public void DeleteBookmark(Host host)
+        public bool DeleteBookmark(Host host)
         {
             // Cancel or closing the dialog aborts; only the Delete button goes on to deletion.
             if (dialogService.Show(IntPtr.Zero, true, i18n.LocalizableStrings.DeleteBookmark, TaskDialogIcon.None,
@@ -134,7 +134,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
                 Windows.Win32.UI.Controls.TASKDIALOG_COMMON_BUTTON_FLAGS.TDCBF_CANCEL_BUTTON, null, null, new[] { Delete },
                 false, false, TaskDialogIcon.None, null, false, null, false, null, false).Button == Windows.Win32.UI.WindowsAndMessaging.MESSAGEBOX_RESULT.IDCANCEL)
             {
-                return;
+                return false;
             }
             if (openedBookmarks.TryGetValue(host, out var view))
             {
@@ -142,6 +142,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
                 view.Close();
             }
             Bookmarks.Remove(host);
+            return true;
         }
 
         /// <summary>

@@ -65,8 +65,8 @@ namespace ch.renrinix.mountainduck.windows.ViewModels
         public Command Delete => deleteCommand ?? (deleteCommand = new Command(
                                       () =>
                                       {
-                                          bookmarks.DeleteBookmark(Host);
-                                          mounts.Disconnect(Host, forceRemoval: true);
+                                          if (bookmarks.DeleteBookmark(Host))
+                                              mounts.Disconnect(Host, forceRemoval: true);
                                       },
                                       () => !mounts.IsMounted(Host) || Preferences.CanDeleteConnected));
 

@@ -14,7 +14,7 @@ namespace ch.renrinix.mountainduck.windows.Services.Interfaces
 
         Host CreateBookmark();
 
-        void DeleteBookmark(Host bookmark);
+        bool DeleteBookmark(Host bookmark);
 
         void EditBookmark(Host bookmark);
 
