@@ -163,12 +163,12 @@ public class ExplorerCommandTests : IDisposable
         public override void invoke(MainAction runnable, bool wait) => runnable.run();
     }
 
-    private sealed class NoIcons : IMountIconService
+    internal sealed class NoIcons : IMountIconService
     {
         public string IconPath(Protocol protocol) => null;
     }
 
-    private sealed class Status : BackgroundStatusListener
+    internal sealed class Status : BackgroundStatusListener
     {
         public void refresh(DirectoryIndexer.Status status)
         {

@@ -28,7 +28,7 @@ namespace ch.cyberduck.core.folder
 
         public override void close() => connected = false;
 
-        public override object getFeature(java.lang.Class type) => type.Type.IsInstanceOfType(this) ? this : null;
+        public override object getFeature(java.lang.Class type) => type.Type.IsInstanceOfType(this) ? this : type.Type == typeof(UrlProvider) ? new DefaultUrlProvider(host) : null;
 
         private string ToLocal(Path file)
         {

@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using System.Linq;
+using CfWrapper;
+using Ch.Renrinix.Mountainduck.Cloudfiles;
+using ch.cyberduck.core;
+using ch.cyberduck.core.folder;
+using ch.cyberduck.core.preferences;
+using ch.renrinix.mountainduck.fs;
+using ch.renrinix.mountainduck.nativity;
+using ch.renrinix.mountainduck.service;
+using com.liferay.nativity.control.win;
+using com.liferay.nativity.modules.contextmenu.model;
+using Path = ch.cyberduck.core.Path;
+
+namespace Tests.Join;
+
+public class ContextMenuTests : IDisposable
+{
+    private readonly string remote = Directory.CreateTempSubdirectory("menu-remote").FullName;
+    private readonly CloudFilesFilesystem fs;
+    private readonly string root;
+
+    public ContextMenuTests()
+    {
+        SyncPreferences.Apply();
+        var bookmark = new Host(new LocalFolderProtocol(), remote);
+        bookmark.setProperty("web.url", "https://files.example.test/");
+        root = CloudFilesDirectoryFinder.Instance.find(bookmark).getAbsolute();
+        CloudFiles.RegisterSyncRoot(root);
+        fs = new CloudFilesFilesystem(null, bookmark, new FilesystemSessionPool(bookmark), new ExplorerCommandTests.Status(), new ExplorerCommandTests.NoIcons(), null, CloudFilesDirectoryFinder.Instance);
+        fs.mount(new Path("/", java.util.EnumSet.of(AbstractPath.Type.directory)));
+        FilesystemMountRegistry.get().add(fs);
+    }
+
+    public void Dispose()
+    {
+        FilesystemMountRegistry.get().remove(fs);
+        fs.unmount();
+        Directory.Delete(remote, true);
+    }
+
+    [Fact]
+    public void AFolderOnAMountOffersInfoUrlsAndVaultAndCopyUrlReachesThePasteboardServiceOfItsFactory()
+    {
+        var preferences = PreferencesFactory.get();
+        preferences.setProperty("cryptomator.enable", true);
+        var pasteboard = preferences.getProperty("factory.pasteboardservice.class");
+        preferences.setProperty("factory.pasteboardservice.class", typeof(Recorder).AssemblyQualifiedName);
+        try
+        {
+            var folder = Directory.CreateDirectory(System.IO.Path.Combine(root, "docs")).FullName;
+            var menu = new ContextMenuService(new WindowsNativityControlImpl(), null);
+            var items = menu.getContextMenuItems(new[] { folder }).Cast<ContextMenuItem>().ToList();
+            Assert.Equal(new[] { "Info", "Copy URL", "Open in Web Browser", "Create Vault" }, items.Select(i => i.getTitle()));
+
+            items[1].getContextMenuAction().onSelection(new[] { folder });
+            Assert.Equal($"folder://{remote}/docs", Recorder.Copied);
+
+            Assert.Equal(0, menu.getContextMenuItems(new[] { remote }).size());
+        }
+        finally
+        {
+            preferences.setProperty("factory.pasteboardservice.class", pasteboard);
+        }
+    }
+
+    private sealed class Recorder : PasteboardService
+    {
+        public static string Copied;
+
+        public void add(PasteboardService.Type type, string content) => Copied = content;
+    }
+}
