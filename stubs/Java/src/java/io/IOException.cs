@@ -6,5 +6,9 @@ namespace java.io
         public IOException(string message, global::System.Exception cause) : base(message, cause)
         {
         }
+
+        public IOException(global::System.Exception cause) : base(cause?.Message, cause)
+        {
+        }
     }
 }

@@ -11,6 +11,8 @@ namespace Windows.Win32.Foundation
 
         public static implicit operator PWSTR(char* value) => new PWSTR(value);
 
+        public static implicit operator PWSTR(string value) => new PWSTR((char*)global::System.Runtime.InteropServices.Marshal.StringToHGlobalUni(value));
+
         internal static PWSTR DangerousFromSpan(ref global::System.Span<char> value) =>
             new PWSTR((char*)global::System.Runtime.CompilerServices.Unsafe.AsPointer(ref global::System.Runtime.InteropServices.MemoryMarshal.GetReference(value)));
     }

@@ -247,12 +247,12 @@ namespace ch.renrinix.mountainduck.windows.Services
                         return;
                 }
 
-                // Rent may hand back more entries than requested, so the span can contain unfilled
-                // trailing entries.
+                // Rent may hand back more entries than requested, so only the lockedApps filled
+                // entries are read.
                 using var lockedAppInfo = MemoryPool<RM_PROCESS_INFO>.Shared.Rent((int) reasons);
                 var memory = lockedAppInfo.Memory;
                 var span = memory.Span;
-                retCode = getList(session, ref reasons, ref span, ref lockedApps);
+                retCode = getList(session, out reasons, span, out lockedApps);
                 if (retCode != 0)
                 {
                     resultText.WriteLine(
@@ -260,7 +260,7 @@ namespace ch.renrinix.mountainduck.windows.Services
                     return;
                 }
 
-                foreach (var info in span)
+                foreach (var info in span[..(int)lockedApps])
                 {
                     resultText.WriteLine($"App: {info.strAppName} (#{info.Process.dwProcessId}, {(RM_APP_STATUS) info.AppStatus})");
                 }
@@ -291,5 +291,17 @@ namespace ch.renrinix.mountainduck.windows.Services
             // error.
             PInvoke.SetFileTime(handle, null, timestamp, timestamp);
         }
+
+        MetadataStorage MetadataStorage.open() => this;
+
+        void MetadataStorage.destroy() { }
+
+        void MetadataStorage.delete(object o, MetadataStorage.Key key) => delete((Local) o, key);
+
+        ByteBuffer MetadataStorage.get(object o, MetadataStorage.Key key) => get((Local) o, key);
+
+        void MetadataStorage.set(object o, MetadataStorage.Key key, ByteBuffer value) => set((Local) o, key, value);
+
+        java.util.Set MetadataStorage.list(MetadataStorage.Key key) => throw new IOException(new ch.cyberduck.core.exception.UnsupportedException());
     }
 }

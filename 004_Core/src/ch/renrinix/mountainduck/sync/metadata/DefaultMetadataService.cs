@@ -1,4 +1,7 @@
-// Metadata in a storage: a remote path is stored under its absolute path, an item id under the id.
+// Metadata in a storage: a remote path is stored under its absolute path, an item id under the id; a dictionary as JSON.
+using System.Text;
+using System.Text.Json;
+using System.Text.Json.Nodes;
 using ch.cyberduck.core;
 using com.dd.plist;
 
@@ -20,9 +23,11 @@ namespace ch.renrinix.mountainduck.sync.metadata
             _ => item.ToString()
         };
 
-        public virtual NSDictionary read(object item, MetadataStorage.Key key) => storage.read(toKey(item), key);
+        public virtual NSDictionary read(object item, MetadataStorage.Key key) =>
+            storage.get(toKey(item), key) is { } value ? (NSDictionary)FromJson(JsonNode.Parse(value.array())) : null;
 
-        public virtual void write(object item, MetadataStorage.Key key, NSDictionary value) => storage.write(toKey(item), key, value);
+        public virtual void write(object item, MetadataStorage.Key key, NSDictionary value) =>
+            storage.set(toKey(item), key, java.nio.ByteBuffer.wrap(Encoding.UTF8.GetBytes(ToJson(value)?.ToJsonString() ?? "null")));
 
         public virtual void delete(object item, MetadataStorage.Key key) => storage.delete(toKey(item), key);
 
@@ -53,5 +58,39 @@ namespace ch.renrinix.mountainduck.sync.metadata
         public virtual void close() => storage.close();
 
         public virtual void destroy() => storage.destroy();
+
+        private static JsonNode ToJson(NSObject value)
+        {
+            switch (value)
+            {
+                case NSDictionary d:
+                    var o = new JsonObject();
+                    foreach (var k in d.allKeys()) o[k] = ToJson(d.get(k));
+                    return o;
+                case NSNumber n:
+                    return JsonValue.Create(n.longValue());
+                case null:
+                    return null;
+                default:
+                    return JsonValue.Create(value.ToString());
+            }
+        }
+
+        private static NSObject FromJson(JsonNode node)
+        {
+            switch (node)
+            {
+                case JsonObject o:
+                    var d = new NSDictionary();
+                    foreach (var e in o) d.put(e.Key, FromJson(e.Value));
+                    return d;
+                case JsonValue v when v.GetValueKind() == JsonValueKind.Number:
+                    return new NSNumber(v.GetValue<long>());
+                case null:
+                    return null;
+                default:
+                    return new NSString(node.GetValue<string>());
+            }
+        }
     }
 }

@@ -1,21 +1,23 @@
-// The per-item metadata store of a sync folder: one dictionary per item and key.
+// The per-item metadata store of a sync folder: one value per item and key.
 using com.dd.plist;
 
 namespace ch.renrinix.mountainduck.sync.metadata
 {
     public interface MetadataStorage
     {
-        NSDictionary read(string item, Key key);
-
-        void write(string item, Key key, NSDictionary value);
-
-        void delete(string item, Key key);
-
-        void open();
+        MetadataStorage open();
 
         void close();
 
         void destroy();
+
+        void delete(object item, Key key);
+
+        java.nio.ByteBuffer get(object item, Key key);
+
+        void set(object item, Key key, java.nio.ByteBuffer value);
+
+        java.util.Set list(Key key);
 
         static NSDictionary wrap(NSDictionary dictionary) => dictionary ?? new NSDictionary();
 

@@ -273,7 +273,7 @@ namespace ch.renrinix.mountainduck.windows.Controller.Preferences
                 typeof(Ch.Renrinix.Mountainduck.Fs.Cbfs.DiskLetterVolumeService).AssemblyQualifiedName);
             setDefault("factory.shareproviderservice.class", "ch.renrinix.mountainduck.windows.Controller.ShareProviderServiceController");
             setDefault("factory.metadatastorage.class",
-                "ch.renrinix.mountainduck.windows.Services.AlternateStreamMetadataStorage");
+                typeof(Ch.Renrinix.Mountainduck.Windows.Services.AlternateStreamMetadataStorage).AssemblyQualifiedName);
             setDefault("factory.volumeiconservice.class",
                 typeof(Ch.Renrinix.Mountainduck.Fs.Cbfs.CBFSVolumeIconService).AssemblyQualifiedName);
             setDefault("factory.diskusageservice.class",
