@@ -27,6 +27,7 @@ using ch.renrinix.mountainduck.windows.ViewModels.Factories;
 using Ch.Cyberduck.Core.Refresh;
 using Ch.Cyberduck.Core.Refresh.Services;
 using Ch.Renrinix.Mountainduck.Fs.Cbfs;
+using Ch.Renrinix.Mountainduck.Cloudfiles;
 using Ch.Cyberduck.Core.Sparkle;
 using Ch.Cyberduck.Core.TaskDialog;
 using Ch.Renrinix.Mountainduck.Fs;
@@ -707,11 +708,14 @@ namespace ch.renrinix.mountainduck.windows
 
             Tray.Show();
 
+            GetInstance<NativityControl>().connect();
             var nativity = GetInstance<FileIconService>();
             nativity.withListener(new MountRegistryBackgroundStatusListener(Sync));
 
             // Load bookmarks from central db
             Bookmarks.Load();
+            // Trash the sync folders whose bookmark no longer exists
+            new CloudFilesLocalCacheCleanupService().cleanup(BookmarkCollection.defaultCollection(), new CleanupPrompt());
             // Resolved only to create the singleton, after the bookmarks are loaded.
             GetInstance<BookmarkMountController>();
 
@@ -959,6 +963,11 @@ namespace ch.renrinix.mountainduck.windows
                     updater.register();
                 }
             }
+        }
+
+        private sealed class CleanupPrompt : ch.renrinix.mountainduck.sync.cache.LocalCacheCleanupService.Prompt
+        {
+            public bool confirm() => true;
         }
 
         private void UpdateMenu()

@@ -73,6 +73,7 @@ namespace ch.renrinix.mountainduck.windows.Controller.Preferences
             setDefault("nativity.contextmenu.icon.customaction.name", "info.ico");
             setDefault("nativity.contextmenu.icon.online.name", "online.ico");
             setDefault("nativity.contextmenu.icon.sync.name", "sync.ico");
+            setDefault("nativity.contextmenu.icon.reload.name", "application.ico");
 
             setDefault("fs.open.cache.enable", true.ToString());
             setDefault("fs.symlink.enable", false.ToString());
@@ -90,8 +91,6 @@ namespace ch.renrinix.mountainduck.windows.Controller.Preferences
             // defaults below must stay after this call.
             setDefaults(ch.renrinix.mountainduck.preferences.FilesystemDefaults.getBranding());
 
-            // The reload icon name is never set in this method, so it has to come from an earlier
-            // source; a null name would make Path.Combine throw.
             setDefault("nativity.contextmenu.icon.reload.path",
                 Path.Combine(assemblyPath, getProperty("nativity.contextmenu.icon.reload.name")));
             setDefault("nativity.contextmenu.icon.bookmark.path",
