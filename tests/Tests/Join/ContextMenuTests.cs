@@ -44,7 +44,6 @@ public class ContextMenuTests : IDisposable
     public void AFolderOnAMountOffersInfoUrlsAndVaultAndCopyUrlReachesThePasteboardServiceOfItsFactory()
     {
         var preferences = PreferencesFactory.get();
-        preferences.setProperty("cryptomator.enable", true);
         var pasteboard = preferences.getProperty("factory.pasteboardservice.class");
         preferences.setProperty("factory.pasteboardservice.class", typeof(Recorder).AssemblyQualifiedName);
         try

@@ -17,6 +17,7 @@ using ch.cyberduck.core.vault;
 using ch.renrinix.mountainduck.fs;
 using ch.renrinix.mountainduck.indexer;
 using ch.renrinix.mountainduck.service;
+using ch.renrinix.mountainduck.sync.history;
 using ch.renrinix.mountainduck.sync.queue;
 using winrt.shell.ExplorerCommands;
 using Path = ch.cyberduck.core.Path;
@@ -51,17 +52,7 @@ public class ExplorerCommandTests : IDisposable
     public void UnpinFreesTheLocalCopyOfAFileInTheSyncFolderAndTerminalStaysOffForOtherProtocols()
     {
         File.WriteAllText(System.IO.Path.Combine(remote, "kept.txt"), "remote bytes");
-        var created = fs.Stats(WatcherChangeTypes.Created);
-        using (var context = fs.Api.CreatePlaceholders(root))
-        {
-            var now = DateTimeOffset.Now;
-            context.AddFile(new CreatePlaceholderInfo { FileName = "kept.txt", Flags = PlaceholderCreateFlags.MarkInSync, CreationTime = now, ChangeTime = now, LastWriteTime = now, AccessTime = now },
-                12, new byte[] { (byte)'-' }.AsBuffer());
-            context.Execute();
-        }
-        fs.getOperations().touch(new Path("/kept.txt", java.util.EnumSet.of(AbstractPath.Type.file)));
-        Until(() => fs.Stats(WatcherChangeTypes.Created) > created);
-        var file = System.IO.Path.Combine(root, "kept.txt");
+        var file = Placeholder("kept.txt");
         Assert.Equal(State.Disabled, new UnpinCommand(new Selection(new[] { file }), PreferencesFactory.get()).State);
         fs.Api.SetPinState(file, PinState.Pinned, SetPinFlags.None);
         Until(() => File.ReadAllText(file) == "remote bytes");
@@ -82,12 +73,22 @@ public class ExplorerCommandTests : IDisposable
     }
 
     [Fact]
+    public void APinnedFileIsDownloadedAndListedInTheSyncMenuHistoryOfItsBookmark()
+    {
+        File.WriteAllText(System.IO.Path.Combine(remote, "fetched.txt"), "remote bytes");
+        fs.Api.SetPinState(Placeholder("fetched.txt"), PinState.Pinned, SetPinFlags.None);
+
+        java.util.List history = null;
+        Until(() => (history = (java.util.List)FilesystemMountRegistry.get().getStatus().history.get(fs.getHost())).size() > 0);
+        var item = (FileHistory.Item)history.get(0);
+        Assert.Equal("fetched.txt", item.remote.getName());
+        Assert.Equal(Operation.read, item.operation);
+    }
+
+    [Fact]
     public void UnlockVaultIsOfferedOnACreatedVaultUntilUnlockingPutsItInTheRegistry()
     {
         var preferences = PreferencesFactory.get();
-        preferences.setProperty("cryptomator.enable", true);
-        preferences.setProperty("nativity.contextmenu.cryptomator.unlock.enable", true);
-        preferences.setProperty("cryptomator.vault.masterkey.filename", "masterkey.cryptomator");
         var prompt = preferences.getProperty("factory.passwordcallback.class");
         preferences.setProperty("factory.passwordcallback.class", typeof(Passphrase).AssemblyQualifiedName);
         try
@@ -111,6 +112,21 @@ public class ExplorerCommandTests : IDisposable
         {
             preferences.setProperty("factory.passwordcallback.class", prompt);
         }
+    }
+
+    private string Placeholder(string name)
+    {
+        var created = fs.Stats(WatcherChangeTypes.Created);
+        using (var context = fs.Api.CreatePlaceholders(root))
+        {
+            var now = DateTimeOffset.Now;
+            context.AddFile(new CreatePlaceholderInfo { FileName = name, Flags = PlaceholderCreateFlags.MarkInSync, CreationTime = now, ChangeTime = now, LastWriteTime = now, AccessTime = now },
+                12, new byte[] { (byte)'-' }.AsBuffer());
+            context.Execute();
+        }
+        fs.getOperations().touch(new Path("/" + name, java.util.EnumSet.of(AbstractPath.Type.file)));
+        Until(() => fs.Stats(WatcherChangeTypes.Created) > created);
+        return System.IO.Path.Combine(root, name);
     }
 
     private static void Until(Func<bool> condition)

@@ -38,6 +38,9 @@ namespace ch.renrinix.mountainduck.fs
         private Local mountpoint;
         private bool closed;
         private readonly FileidMapper fileid;
+        private FileHistory history;
+        private DirectoryIndexer indexer;
+        private SyncQueue queue;
 
         public DefaultFilesystemOperations(Host bookmark, ConnectMode mode, FilesystemDirectoryGenerations generations,
             FilesystemSessionPool pool, PathLock directorylock, FileidMapper fileid = null)
@@ -339,9 +342,9 @@ namespace ch.renrinix.mountainduck.fs
 
         public MetadataService getMetadataService() => null;
 
-        public FileHistory getHistory() => null;
+        public FileHistory getHistory() => history ??= FileHistoryFactory.get(SyncQueue.directory(bookmark));
 
-        public DirectoryIndexer getIndexer() => null;
+        public DirectoryIndexer getIndexer() => indexer ??= new ch.renrinix.mountainduck.sync.indexer.BlockingDirectoryIndexer(null, null, pool, generations, null, null, this, null, null, null, directorylock);
 
         public FileidMapper getFileidMapper() => fileid;
 
@@ -351,7 +354,7 @@ namespace ch.renrinix.mountainduck.fs
 
         public SyncQueue.Listener getListener() => null;
 
-        public SyncQueue getQueue() => null;
+        public SyncQueue getQueue() => queue ??= new DefaultSyncQueue(null, null, null);
 
         public CacheCallbacks getCacheCallbacks() => null;
 

@@ -22,6 +22,13 @@ namespace ch.cyberduck.core.preferences
 
         protected virtual void setDefaults()
         {
+            setDefault("local.user.home", System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile));
+            setDefault("connection.login.name", System.Environment.UserName);
+            setDefault("connection.login.anon.name", "anonymous");
+            setDefault("cryptomator.enable", "true");
+            setDefault("cryptomator.vault.masterkey.filename", "masterkey.cryptomator");
+            setDefault("cryptomator.vault.config.filename", "vault.cryptomator");
+            setDefault("cryptomator.vault.pepper", string.Empty);
         }
 
         public virtual void load()
