@@ -27,7 +27,7 @@ namespace ch.renrinix.mountainduck.sync.indexer
         private readonly PlaceholderStatusService placeholders;
         private readonly FilesystemOperationsReachability reachability;
         private readonly PathLock @lock;
-        private volatile bool paused;
+        private volatile bool paused = ch.cyberduck.core.preferences.PreferencesFactory.get().getBoolean("fs.sync.queue.paused");
 
         public BlockingDirectoryIndexer(Controller controller, SyncOption option, FilesystemSessionPool pool, FilesystemDirectoryGenerations generations,
             MetadataService metadata, MountResolver resolver, FilesystemOperations operations, SyncOperations sync, PlaceholderStatusService placeholders,

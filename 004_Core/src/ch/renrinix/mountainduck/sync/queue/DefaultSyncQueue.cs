@@ -33,7 +33,7 @@ namespace ch.renrinix.mountainduck.sync.queue
             lock (pending)
             {
                 if (worker != null) return;
-                status = SyncQueue.Status.running;
+                status = PreferencesFactory.get().getBoolean("fs.sync.queue.paused") ? SyncQueue.Status.paused : SyncQueue.Status.running;
                 worker = new Thread(Run) { IsBackground = true, Name = "syncqueue" };
                 worker.Start();
             }
