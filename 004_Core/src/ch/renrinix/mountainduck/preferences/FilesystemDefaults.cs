@@ -56,6 +56,7 @@ namespace ch.renrinix.mountainduck.preferences
 
         public static java.util.Map getBranding() => map(
             "website.buy", "https://vendor.example/buy",
+            "website.help", "https://vendor.example/help",
             "website.upgrade", "https://vendor.example/upgrade",
             "website.crash", "https://vendor.example/crash",
             "oauth.handler.scheme", "x-vendor-action",
