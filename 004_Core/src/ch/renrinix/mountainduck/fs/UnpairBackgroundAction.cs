@@ -1,11 +1,10 @@
 using ch.cyberduck.core;
-using ch.cyberduck.core.preferences;
 using ch.cyberduck.core.threading;
 
 namespace ch.renrinix.mountainduck.fs
 {
     /// <summary>
-    /// Removes the local cache kept for a bookmark, so the next mount starts unpaired.
+    /// Removes the sync data kept for a bookmark (metadata, history, change queue), so the next mount starts unpaired.
     /// </summary>
     public class UnpairBackgroundAction : BackgroundAction
     {
@@ -18,11 +17,7 @@ namespace ch.renrinix.mountainduck.fs
 
         public object call()
         {
-            var cache = PreferencesFactory.get().getProperty("fs.sync.cache.directory");
-            if (!string.IsNullOrEmpty(cache))
-            {
-                LocalFactory.get(cache, bookmark.getUuid()).delete();
-            }
+            ch.renrinix.mountainduck.sync.queue.SyncQueue.directory(bookmark).delete();
             return bookmark;
         }
     }
