@@ -23,7 +23,6 @@ namespace Ch.Renrinix.Mountainduck.Fs.Cbfs
             _fs.MountMedia(MountTimeout);
             mountpoint = diskletter.borrow(bookmark, workdir);
             _fs.AddMountingPoint(mountpoint.getAbsolute(), 0, 0);
-            drives.Filter(mountpoint.getAbsolute()[0], true);
             operations.open(workdir, mountpoint);
             reachability.start();
             return mountpoint;
