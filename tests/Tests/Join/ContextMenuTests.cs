@@ -7,6 +7,7 @@ using ch.cyberduck.core;
 using ch.cyberduck.core.folder;
 using ch.cyberduck.core.preferences;
 using ch.renrinix.mountainduck.fs;
+using ch.renrinix.mountainduck.fs.badge;
 using ch.renrinix.mountainduck.nativity;
 using ch.renrinix.mountainduck.service;
 using com.liferay.nativity.control.win;
@@ -62,6 +63,16 @@ public class ContextMenuTests : IDisposable
         {
             preferences.setProperty("factory.pasteboardservice.class", pasteboard);
         }
+    }
+
+    [Fact]
+    public void TheFileIconCallbackAnswersTheBadgeOfAFileOnAMountAndNoIconElsewhere()
+    {
+        var folder = Directory.CreateDirectory(System.IO.Path.Combine(root, "docs")).FullName;
+        var icons = new FileIconService(new WindowsNativityControlImpl());
+        Assert.Equal(FileStatusService.SyncState.synced.ordinal(), icons.getIconForFile(folder));
+        Assert.Equal(-1, icons.getIconForFile(remote));
+        Assert.Equal(-1, new DisabledFileBadgeService().getIconForFile(folder));
     }
 
     private sealed class Recorder : PasteboardService

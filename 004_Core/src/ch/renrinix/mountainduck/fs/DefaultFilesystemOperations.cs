@@ -21,7 +21,7 @@ using Path = ch.cyberduck.core.Path;
 
 namespace ch.renrinix.mountainduck.fs
 {
-    public class DefaultFilesystemOperations : FilesystemOperations
+    public class DefaultFilesystemOperations : FilesystemOperations, SyncQueue.Listener, DirectoryIndexer.Listener
     {
         private static readonly org.apache.logging.log4j.Logger Log = org.apache.logging.log4j.LogManager.getLogger(typeof(DefaultFilesystemOperations));
 
@@ -41,10 +41,12 @@ namespace ch.renrinix.mountainduck.fs
         private FileHistory history;
         private DirectoryIndexer indexer;
         private SyncQueue queue;
+        private readonly BackgroundStatusListener listener;
 
         public DefaultFilesystemOperations(Host bookmark, ConnectMode mode, FilesystemDirectoryGenerations generations,
-            FilesystemSessionPool pool, PathLock directorylock, FileidMapper fileid = null)
+            FilesystemSessionPool pool, PathLock directorylock, FileidMapper fileid = null, BackgroundStatusListener listener = null)
         {
+            this.listener = listener;
             this.fileid = fileid;
             this.bookmark = bookmark;
             this.mode = mode;
@@ -344,7 +346,7 @@ namespace ch.renrinix.mountainduck.fs
 
         public FileHistory getHistory() => history ??= FileHistoryFactory.get(SyncQueue.directory(bookmark));
 
-        public DirectoryIndexer getIndexer() => indexer ??= new ch.renrinix.mountainduck.sync.indexer.BlockingDirectoryIndexer(null, null, pool, generations, null, null, this, null, null, null, directorylock);
+        public DirectoryIndexer getIndexer() => indexer ??= new ch.renrinix.mountainduck.sync.indexer.ReschedulingDirectoryIndexer(new ch.renrinix.mountainduck.sync.indexer.BlockingDirectoryIndexer(null, null, pool, generations, null, null, this, null, null, null, directorylock)).withListener(this);
 
         public FileidMapper getFileidMapper() => fileid;
 
@@ -352,9 +354,19 @@ namespace ch.renrinix.mountainduck.fs
 
         public FileStatusService.Status getStatus(Path file, EnumSet flags) => null;
 
-        public SyncQueue.Listener getListener() => null;
+        public SyncQueue.Listener getListener() => this;
 
-        public SyncQueue getQueue() => queue ??= new DefaultSyncQueue(null, null, null);
+        public SyncQueue getQueue() => queue ??= new DefaultSyncQueue(null, null, this);
+
+        public void fileStatusChanged(java.util.Set files, Operation operation, FileStatusService.Status status)
+        {
+        }
+
+        public void queueStatusChanged(SyncQueue.Status status) => listener?.refresh(status);
+
+        public void transferStatusChanged(TransferProgress progress) => listener?.refresh(progress);
+
+        public void indexerStatusChanged(DirectoryIndexer.Status status) => listener?.refresh(status);
 
         public CacheCallbacks getCacheCallbacks() => null;
 

@@ -76,7 +76,7 @@ namespace ch.renrinix.mountainduck.nativity
             return items;
         }
 
-        private static Path Resolve(Filesystem fs, string local)
+        internal static Path Resolve(Filesystem fs, string local)
         {
             var relative = IO.Path.GetRelativePath(fs.getMountpoint().getAbsolute(), local).Replace('\\', '/');
             var workdir = fs.getOperations().getWorkdir().getAbsolute().TrimEnd('/');

@@ -3,5 +3,6 @@ namespace ch.renrinix.mountainduck.fs.badge
 {
     public class DisabledFileBadgeService : ch.renrinix.mountainduck.nativity.FileIconService
     {
+        public override int getIconForFile(string path) => -1;
     }
 }
