@@ -18,39 +18,8 @@ using Path = ch.cyberduck.core.Path;
 
 namespace Tests.Cloudfiles;
 
-// A bookmark in sync-folder mode on the local-folder replacement of the remote. The sync root is registered with the Cloud Files
-// stand-in as the shell would on Windows (StorageProviderSyncRootManager is WinRT and does not run here); placeholders are made
-// through the stand-in because the product's own placeholder() passes a WinRT CryptographicBuffer as identity.
-public class CloudFilesSyncTests : IDisposable
+public class CloudFilesSyncTests : SyncFolderTest
 {
-
-    static CloudFilesSyncTests()
-    {
-        SyncPreferences.Apply();
-    }
-
-    private readonly string remote = Directory.CreateTempSubdirectory("cf-remote").FullName;
-    private readonly Host bookmark;
-    private readonly CloudFilesFilesystem fs;
-    private readonly string root;
-
-    public CloudFilesSyncTests()
-    {
-        bookmark = new Host(new LocalFolderProtocol(), remote);
-        root = CloudFilesDirectoryFinder.Instance.find(bookmark).getAbsolute();
-        CloudFiles.RegisterSyncRoot(root);
-        fs = new CloudFilesFilesystem(null, bookmark, new FilesystemSessionPool(bookmark), new Status(), new NoIcons(), null, CloudFilesDirectoryFinder.Instance);
-        Assert.Equal(root, fs.mount(new Path("/", java.util.EnumSet.of(AbstractPath.Type.directory))).getAbsolute());
-    }
-
-    public void Dispose()
-    {
-        fs.unmount();
-        Directory.Delete(remote, true);
-        Directory.Delete(root, true);
-        Directory.Delete(SyncQueue.directory(bookmark).getAbsolute(), true);
-    }
-
     [Fact]
     public void FilesWrittenRenamedAndDeletedInTheSyncRootReachTheRemoteAndPlaceholdersHydrate()
     {
@@ -127,51 +96,5 @@ public class CloudFilesSyncTests : IDisposable
             return CloudFiles.GetPlaceholderState(local, ref state) == null && state.HasFlag(PlaceholderState.Partial);
         });
         Assert.Null(fs.getMetadataService().read(file, MetadataStorage.Key.sync));
-    }
-
-    private string Placeholder(string name, long size)
-    {
-        var created = fs.Stats(WatcherChangeTypes.Created);
-        using (var context = fs.Api.CreatePlaceholders(root))
-        {
-            var now = DateTimeOffset.Now;
-            context.AddFile(new CreatePlaceholderInfo { FileName = name, Flags = PlaceholderCreateFlags.MarkInSync, CreationTime = now, ChangeTime = now, LastWriteTime = now, AccessTime = now },
-                size, new byte[] { (byte)'-' }.AsBuffer());
-            context.Execute();
-        }
-        fs.getOperations().touch(new Path("/" + name, java.util.EnumSet.of(AbstractPath.Type.file)));
-        // The change pipeline sees the new placeholder as a create of a file it already knows.
-        Until(() => fs.Stats(WatcherChangeTypes.Created) > created);
-        return System.IO.Path.Combine(root, name);
-    }
-
-    private static void Until(Func<bool> condition)
-    {
-        var watch = Stopwatch.StartNew();
-        while (!condition())
-        {
-            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(30), "Timed out waiting for the sync folder");
-            Thread.Sleep(50);
-        }
-    }
-
-    private sealed class NoIcons : IMountIconService
-    {
-        public string IconPath(Protocol protocol) => null;
-    }
-
-    private sealed class Status : BackgroundStatusListener
-    {
-        public void refresh(DirectoryIndexer.Status status)
-        {
-        }
-
-        public void refresh(SyncQueue.Status status)
-        {
-        }
-
-        public void refresh(TransferProgress progress)
-        {
-        }
     }
 }

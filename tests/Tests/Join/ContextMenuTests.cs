@@ -16,29 +16,10 @@ using Path = ch.cyberduck.core.Path;
 
 namespace Tests.Join;
 
-public class ContextMenuTests : IDisposable
+public class ContextMenuTests : SyncFolderTest
 {
-    private readonly string remote = Directory.CreateTempSubdirectory("menu-remote").FullName;
-    private readonly CloudFilesFilesystem fs;
-    private readonly string root;
-
-    public ContextMenuTests()
+    public ContextMenuTests() : base(bookmark => bookmark.setProperty("web.url", "https://files.example.test/"))
     {
-        SyncPreferences.Apply();
-        var bookmark = new Host(new LocalFolderProtocol(), remote);
-        bookmark.setProperty("web.url", "https://files.example.test/");
-        root = CloudFilesDirectoryFinder.Instance.find(bookmark).getAbsolute();
-        CloudFiles.RegisterSyncRoot(root);
-        fs = new CloudFilesFilesystem(null, bookmark, new FilesystemSessionPool(bookmark), new ExplorerCommandTests.Status(), new ExplorerCommandTests.NoIcons(), null, CloudFilesDirectoryFinder.Instance);
-        fs.mount(new Path("/", java.util.EnumSet.of(AbstractPath.Type.directory)));
-        FilesystemMountRegistry.get().add(fs);
-    }
-
-    public void Dispose()
-    {
-        FilesystemMountRegistry.get().remove(fs);
-        fs.unmount();
-        Directory.Delete(remote, true);
     }
 
     [Fact]

@@ -24,30 +24,8 @@ using Path = ch.cyberduck.core.Path;
 
 namespace Tests.Join;
 
-public class ExplorerCommandTests : IDisposable
+public class ExplorerCommandTests : SyncFolderTest
 {
-    private readonly string remote = Directory.CreateTempSubdirectory("cmd-remote").FullName;
-    private readonly CloudFilesFilesystem fs;
-    private readonly string root;
-
-    public ExplorerCommandTests()
-    {
-        SyncPreferences.Apply();
-        var bookmark = new Host(new LocalFolderProtocol(), remote);
-        root = CloudFilesDirectoryFinder.Instance.find(bookmark).getAbsolute();
-        CloudFiles.RegisterSyncRoot(root);
-        fs = new CloudFilesFilesystem(null, bookmark, new FilesystemSessionPool(bookmark), new Status(), new NoIcons(), null, CloudFilesDirectoryFinder.Instance);
-        fs.mount(new Path("/", java.util.EnumSet.of(AbstractPath.Type.directory)));
-        FilesystemMountRegistry.get().add(fs);
-    }
-
-    public void Dispose()
-    {
-        FilesystemMountRegistry.get().remove(fs);
-        fs.unmount();
-        Directory.Delete(remote, true);
-    }
-
     [Fact]
     public void UnpinFreesTheLocalCopyOfAFileInTheSyncFolderAndTerminalStaysOffForOtherProtocols()
     {
@@ -114,31 +92,6 @@ public class ExplorerCommandTests : IDisposable
         }
     }
 
-    private string Placeholder(string name)
-    {
-        var created = fs.Stats(WatcherChangeTypes.Created);
-        using (var context = fs.Api.CreatePlaceholders(root))
-        {
-            var now = DateTimeOffset.Now;
-            context.AddFile(new CreatePlaceholderInfo { FileName = name, Flags = PlaceholderCreateFlags.MarkInSync, CreationTime = now, ChangeTime = now, LastWriteTime = now, AccessTime = now },
-                12, new byte[] { (byte)'-' }.AsBuffer());
-            context.Execute();
-        }
-        fs.getOperations().touch(new Path("/" + name, java.util.EnumSet.of(AbstractPath.Type.file)));
-        Until(() => fs.Stats(WatcherChangeTypes.Created) > created);
-        return System.IO.Path.Combine(root, name);
-    }
-
-    private static void Until(Func<bool> condition)
-    {
-        var watch = Stopwatch.StartNew();
-        while (!condition())
-        {
-            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(30), "Timed out waiting for the sync folder");
-            Thread.Sleep(50);
-        }
-    }
-
     private sealed class Selection : ExplorerCommand
     {
         public Selection(IEnumerable<string> selection) : base(null, selection)
@@ -177,25 +130,5 @@ public class ExplorerCommandTests : IDisposable
     private sealed class Ui : AbstractController
     {
         public override void invoke(MainAction runnable, bool wait) => runnable.run();
-    }
-
-    internal sealed class NoIcons : IMountIconService
-    {
-        public string IconPath(Protocol protocol) => null;
-    }
-
-    internal sealed class Status : BackgroundStatusListener
-    {
-        public void refresh(DirectoryIndexer.Status status)
-        {
-        }
-
-        public void refresh(SyncQueue.Status status)
-        {
-        }
-
-        public void refresh(TransferProgress progress)
-        {
-        }
     }
 }

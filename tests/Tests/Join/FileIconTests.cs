@@ -32,7 +32,7 @@ public class FileIconTests : IDisposable
         icons.withListener(new MountRegistryBackgroundStatusListener(states));
         Locator.CurrentMutable.RegisterConstant(icons);
         var bookmark = new Host(new LocalFolderProtocol(), remote);
-        var drive = new CBFSFilesystem(null, bookmark, new FilesystemSessionPool(bookmark), ConnectMode.online, new ExplorerCommandTests.NoIcons(), null, null);
+        var drive = new CBFSFilesystem(null, bookmark, new FilesystemSessionPool(bookmark), ConnectMode.online, new SyncFolderTest.NoIcons(), null, null);
 
         drive.getQueue().pause(SyncQueue.Status.paused);
         drive.getIndexer().pause(DirectoryIndexer.Status.paused);

@@ -1,0 +1,94 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Runtime.InteropServices.WindowsRuntime;
+using System.Threading;
+using CfWrapper;
+using Ch.Renrinix.Mountainduck.Cloudfiles;
+using Ch.Renrinix.Mountainduck.Core.Fs;
+using ch.cyberduck.core;
+using ch.cyberduck.core.folder;
+using ch.cyberduck.core.transfer;
+using ch.renrinix.mountainduck.fs;
+using ch.renrinix.mountainduck.indexer;
+using ch.renrinix.mountainduck.sync.queue;
+using Path = ch.cyberduck.core.Path;
+
+namespace Tests;
+
+// A bookmark in sync-folder mode on the local-folder replacement of the remote, mounted and put in the mount registry as the program does.
+// The sync root is registered with the Cloud Files stand-in as the shell would on Windows (StorageProviderSyncRootManager is WinRT and does
+// not run here); placeholders are made through the stand-in because the product's own placeholder() passes a WinRT CryptographicBuffer as identity.
+public abstract class SyncFolderTest : IDisposable
+{
+    protected readonly string remote = Directory.CreateTempSubdirectory("sync-remote").FullName;
+    protected readonly Host bookmark;
+    protected readonly CloudFilesFilesystem fs;
+    protected readonly string root;
+
+    protected SyncFolderTest(Action<Host> configure = null)
+    {
+        SyncPreferences.Apply();
+        bookmark = new Host(new LocalFolderProtocol(), remote);
+        configure?.Invoke(bookmark);
+        root = CloudFilesDirectoryFinder.Instance.find(bookmark).getAbsolute();
+        CloudFiles.RegisterSyncRoot(root);
+        fs = new CloudFilesFilesystem(null, bookmark, new FilesystemSessionPool(bookmark), new Status(), new NoIcons(), null, CloudFilesDirectoryFinder.Instance);
+        Xunit.Assert.Equal(root, fs.mount(new Path("/", java.util.EnumSet.of(AbstractPath.Type.directory))).getAbsolute());
+        FilesystemMountRegistry.get().add(fs);
+    }
+
+    public void Dispose()
+    {
+        FilesystemMountRegistry.get().remove(fs);
+        fs.unmount();
+        Directory.Delete(remote, true);
+        Directory.Delete(root, true);
+    }
+
+    protected string Placeholder(string name, long size = 12)
+    {
+        var created = fs.Stats(WatcherChangeTypes.Created);
+        using (var context = fs.Api.CreatePlaceholders(root))
+        {
+            var now = DateTimeOffset.Now;
+            context.AddFile(new CreatePlaceholderInfo { FileName = name, Flags = PlaceholderCreateFlags.MarkInSync, CreationTime = now, ChangeTime = now, LastWriteTime = now, AccessTime = now },
+                size, new byte[] { (byte)'-' }.AsBuffer());
+            context.Execute();
+        }
+        fs.getOperations().touch(new Path("/" + name, java.util.EnumSet.of(AbstractPath.Type.file)));
+        // The change pipeline sees the new placeholder as a create of a file it already knows.
+        Until(() => fs.Stats(WatcherChangeTypes.Created) > created);
+        return System.IO.Path.Combine(root, name);
+    }
+
+    protected static void Until(Func<bool> condition)
+    {
+        var watch = Stopwatch.StartNew();
+        while (!condition())
+        {
+            Xunit.Assert.True(watch.Elapsed < TimeSpan.FromSeconds(30), "Timed out waiting for the sync folder");
+            Thread.Sleep(50);
+        }
+    }
+
+    internal sealed class NoIcons : IMountIconService
+    {
+        public string IconPath(Protocol protocol) => null;
+    }
+
+    internal sealed class Status : BackgroundStatusListener
+    {
+        public void refresh(DirectoryIndexer.Status status)
+        {
+        }
+
+        public void refresh(SyncQueue.Status status)
+        {
+        }
+
+        public void refresh(TransferProgress progress)
+        {
+        }
+    }
+}
