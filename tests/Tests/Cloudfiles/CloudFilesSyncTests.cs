@@ -1,19 +1,9 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Runtime.InteropServices.WindowsRuntime;
-using System.Threading;
 using CfWrapper;
-using Ch.Renrinix.Mountainduck.Cloudfiles;
-using Ch.Renrinix.Mountainduck.Core.Fs;
 using ch.cyberduck.core;
-using ch.cyberduck.core.folder;
-using ch.cyberduck.core.preferences;
-using ch.cyberduck.core.transfer;
 using ch.renrinix.mountainduck.fs;
-using ch.renrinix.mountainduck.indexer;
 using ch.renrinix.mountainduck.sync.metadata;
-using ch.renrinix.mountainduck.sync.queue;
 using Path = ch.cyberduck.core.Path;
 
 namespace Tests.Cloudfiles;
