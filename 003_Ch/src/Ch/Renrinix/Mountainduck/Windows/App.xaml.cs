@@ -714,7 +714,7 @@ namespace ch.renrinix.mountainduck.windows
 
             // Load bookmarks from central db
             Bookmarks.Load();
-            // Trash the sync folders whose bookmark no longer exists
+            // Trash the sync folders whose bookmark no longer exists, after asking
             new CloudFilesLocalCacheCleanupService().cleanup(BookmarkCollection.defaultCollection(), new CleanupPrompt());
             // Resolved only to create the singleton, after the bookmarks are loaded.
             GetInstance<BookmarkMountController>();
@@ -967,7 +967,11 @@ namespace ch.renrinix.mountainduck.windows
 
         private sealed class CleanupPrompt : ch.renrinix.mountainduck.sync.cache.LocalCacheCleanupService.Prompt
         {
-            public bool confirm() => true;
+            // Asked for each sync folder whose bookmark is gone; only the Delete button lets it go to the trash.
+            public bool confirm() => dialog.Show(IntPtr.Zero, true, BookmarkStrings.Delete, TaskDialogIcon.None,
+                LocalizableStrings.Localize("Move the local sync folder of a deleted bookmark to the Trash?"), null, null, false,
+                TASKDIALOG_COMMON_BUTTON_FLAGS.TDCBF_CANCEL_BUTTON, null, null, new[] { BookmarkStrings.Delete },
+                false, false, TaskDialogIcon.None, null, false, null, false, null, false).Button != MESSAGEBOX_RESULT.IDCANCEL;
         }
 
         private void UpdateMenu()
