@@ -277,6 +277,8 @@ namespace ch.renrinix.mountainduck.windows.Controller.Preferences
                 typeof(Ch.Renrinix.Mountainduck.Fs.Cbfs.CBFSVolumeIconService).AssemblyQualifiedName);
             setDefault("factory.diskusageservice.class",
                 typeof(ch.renrinix.mountainduck.windows.Services.DiskUsageService).AssemblyQualifiedName);
+            setDefault("factory.threaddumpservice.class",
+                typeof(ch.renrinix.mountainduck.windows.Services.MiniDumpThreadDumpService).AssemblyQualifiedName);
         }
 
         /// <summary>
