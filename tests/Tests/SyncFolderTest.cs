@@ -62,6 +62,19 @@ public abstract class SyncFolderTest : IDisposable
         return System.IO.Path.Combine(root, name);
     }
 
+    // The program marks an item synced a moment after it changes, and that sets the item's pin state back to inherit: a pin given in that
+    // moment is lost, so it is given again, as a user would, until the program has acted on it.
+    protected static void Pin(string file, PinState state, Action pin, Func<bool> done)
+    {
+        pin();
+        Until(() =>
+        {
+            if (done()) return true;
+            if (CloudFiles.GetPlaceholderStandard(file, out var info) == null && info.PinState != state) pin();
+            return false;
+        });
+    }
+
     protected static void Until(Func<bool> condition)
     {
         var watch = Stopwatch.StartNew();

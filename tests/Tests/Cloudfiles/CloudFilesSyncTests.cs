@@ -73,13 +73,11 @@ public class CloudFilesSyncTests : SyncFolderTest
         var local = Placeholder("pinned.txt", 12);
         var file = new Path("/pinned.txt", java.util.EnumSet.of(AbstractPath.Type.file));
 
-        fs.Api.SetPinState(local, PinState.Pinned, SetPinFlags.None);
-        Until(() => fs.IsFullyHydrated(LocalFactory.get(local)));
+        Pin(local, PinState.Pinned, () => fs.Api.SetPinState(local, PinState.Pinned, SetPinFlags.None), () => fs.IsFullyHydrated(LocalFactory.get(local)));
         Assert.Equal("kept locally", File.ReadAllText(local));
         Assert.NotNull(fs.getMetadataService().read(file, MetadataStorage.Key.sync));
 
-        fs.Api.SetPinState(local, PinState.Unpinned, SetPinFlags.None);
-        Until(() =>
+        Pin(local, PinState.Unpinned, () => fs.Api.SetPinState(local, PinState.Unpinned, SetPinFlags.None), () =>
         {
             fs.Flush();
             PlaceholderState state = default;

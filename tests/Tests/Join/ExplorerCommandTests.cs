@@ -24,14 +24,12 @@ public class ExplorerCommandTests : SyncFolderTest
         File.WriteAllText(System.IO.Path.Combine(remote, "kept.txt"), "remote bytes");
         var file = Placeholder("kept.txt");
         Assert.Equal(State.Disabled, new UnpinCommand(new Selection(new[] { file }), PreferencesFactory.get()).State);
-        fs.Api.SetPinState(file, PinState.Pinned, SetPinFlags.None);
-        Until(() => File.ReadAllText(file) == "remote bytes");
+        Pin(file, PinState.Pinned, () => fs.Api.SetPinState(file, PinState.Pinned, SetPinFlags.None), () => File.ReadAllText(file) == "remote bytes");
 
         var unpin = new UnpinCommand(new Selection(new[] { file }), PreferencesFactory.get());
         Assert.Equal(State.Enabled, unpin.State);
         Assert.Equal(State.Disabled, new TerminalCommand(new Selection(new[] { root })).State);
-        unpin.Invoke();
-        Until(() =>
+        Pin(file, PinState.Unpinned, unpin.Invoke, () =>
         {
             PlaceholderState state = default;
             return CloudFiles.GetPlaceholderState(file, ref state) == null && state.HasFlag(PlaceholderState.Partial);
@@ -46,10 +44,11 @@ public class ExplorerCommandTests : SyncFolderTest
     public void APinnedFileIsDownloadedAndListedInTheSyncMenuHistoryOfItsBookmark()
     {
         File.WriteAllText(System.IO.Path.Combine(remote, "fetched.txt"), "remote bytes");
-        fs.Api.SetPinState(Placeholder("fetched.txt"), PinState.Pinned, SetPinFlags.None);
+        var file = Placeholder("fetched.txt");
 
         java.util.List history = null;
-        Until(() => (history = (java.util.List)FilesystemMountRegistry.get().getStatus().history.get(fs.getHost())).size() > 0);
+        Pin(file, PinState.Pinned, () => fs.Api.SetPinState(file, PinState.Pinned, SetPinFlags.None),
+            () => (history = (java.util.List)FilesystemMountRegistry.get().getStatus().history.get(fs.getHost())).size() > 0);
         var item = (FileHistory.Item)history.get(0);
         Assert.Equal("fetched.txt", item.remote.getName());
         Assert.Equal(Operation.read, item.operation);

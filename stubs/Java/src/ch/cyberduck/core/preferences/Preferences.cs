@@ -1,5 +1,5 @@
-// Stand-in for the ch.cyberduck core library (Preferences: properties over defaults, saved to a file when one is given).
-using System.Collections.Generic;
+// Stand-in for the ch.cyberduck core library (Preferences: properties over defaults, saved to a file when one is given; read and set from any thread).
+using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 
@@ -7,8 +7,8 @@ namespace ch.cyberduck.core.preferences
 {
     public class Preferences : PreferencesReader
     {
-        private readonly Dictionary<string, string> defaults = new Dictionary<string, string>();
-        private readonly Dictionary<string, string> properties = new Dictionary<string, string>();
+        private readonly ConcurrentDictionary<string, string> defaults = new ConcurrentDictionary<string, string>();
+        private readonly ConcurrentDictionary<string, string> properties = new ConcurrentDictionary<string, string>();
         private readonly string file;
 
         public Preferences()
@@ -51,7 +51,7 @@ namespace ch.cyberduck.core.preferences
         {
             if (file != null)
             {
-                File.WriteAllLines(file, properties.Select(p => p.Key + "=" + p.Value));
+                lock (properties) File.WriteAllLines(file, properties.Select(p => p.Key + "=" + p.Value));
             }
         }
 
