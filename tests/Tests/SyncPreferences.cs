@@ -23,7 +23,7 @@ public static class SyncPreferences
         {
             preferences.setProperty(key, 50);
         }
-        preferences.setProperty("fs.sync.queue.retry.count", 20);
+        preferences.setProperty("fs.sync.queue.retry.count", 100);
         preferences.setProperty("fs.apps.blacklist.enable", true);
         preferences.setProperty("fs.apps.blacklist.regexp", "^(testhost|dotnet)(\\.exe)?$");
     }
