@@ -47,32 +47,54 @@ public class TrialControllerTests
         public void ShutdownApp() => Shutdowns++;
     }
 
-    [Fact]
-    public void InvalidKeyIsRefusedAndExpiredTrialShutsDown()
+    public class Launcher : BrowserLauncher
+    {
+        public static readonly List<string> Opened = new();
+        public bool open(string url)
+        {
+            Opened.Add(url);
+            return true;
+        }
+    }
+
+    // The user answers the notice of a refused key: Buy opens the shop and Continue goes on, both leaving the quit timer running;
+    // Request trial asks for a trial key, which no server issues here, so the refusal notice follows and the program quits.
+    // When the timer runs out the program quits.
+    [Theory]
+    [InlineData(0, true, 1, 0)]
+    [InlineData(1, false, 1, 0)]
+    [InlineData(2, false, 2, 1)]
+    public void TrialNoticeTakesTheUsersChoiceAndTheExpiredTrialShutsDown(int button, bool buys, int shown, int shutdowns)
     {
         var app = new AppService();
         Locator.CurrentMutable.RegisterConstant<IAppService>(app);
-        var dialogs = new Dialogs { Answer = (MESSAGEBOX_RESULT)101 };
+        var preferences = PreferencesFactory.get();
+        var launcherClass = preferences.getDefault("factory.browserlauncher.class");
+        preferences.setDefault("factory.browserlauncher.class", typeof(Launcher).AssemblyQualifiedName);
+        Locator.CurrentMutable.RegisterConstant(BrowserLauncherFactory.get());
+        Launcher.Opened.Clear();
+        var dialogs = new Dialogs { Answer = (MESSAGEBOX_RESULT)button };
         var trial = (TrialController)RuntimeHelpers.GetUninitializedObject(typeof(TrialController));
         void Set(string name, object value) => typeof(TrialController).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(trial, value);
         Set("<Logger>k__BackingField", LogManager.getLogger(nameof(TrialController)));
         Set("dialogService", dialogs);
         Set("dispatch", new Inline());
-        Set("preferences", PreferencesFactory.get());
+        Set("preferences", preferences);
         var key = System.IO.Path.Combine(Directory.CreateTempSubdirectory("trial").FullName, "key.license");
         File.WriteAllText(key, "<plist><dict><key>Name</key><string>Test</string><key>Expiry</key><string>2099-01-01</string></dict></plist>");
         try
         {
             trial.register(LicenseFactory.get(LocalFactory.get(key)));
-            Assert.Single(dialogs.Shown);
-            Assert.Equal(0, app.Shutdowns);
+            Assert.Equal(shown, dialogs.Shown.Count);
+            Assert.Equal(shutdowns, app.Shutdowns);
+            Assert.Equal(buys ? new[] { preferences.getProperty("website.buy") } : new string[0], Launcher.Opened);
             new TrialController.ShutdownCallback(trial).done();
-            Assert.Equal(2, dialogs.Shown.Count);
-            Assert.Equal(1, app.Shutdowns);
+            Assert.Equal(shutdowns + 1, app.Shutdowns);
         }
         finally
         {
             trial.unregister();
+            preferences.setDefault("factory.browserlauncher.class", launcherClass);
         }
     }
 }

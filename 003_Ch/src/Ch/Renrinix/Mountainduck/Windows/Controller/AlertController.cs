@@ -59,7 +59,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
             string logText = PreferencesFactory.get().getBoolean("connection.alert.transcript.enable")
                                 && log.length() > 0 ? log.toString() : null;
             string[] buttons;
-            // The second button exists only for network and quota failures, so button 129 always
+            // The second button exists only for network and quota failures, so button 1 always
             // means that extra action.
             if (FailureDiagnostics.Type.network == info)
             {
@@ -94,12 +94,12 @@ namespace ch.renrinix.mountainduck.windows.Controller
                         case Ch.Cyberduck.Core.TaskDialog.TaskDialogButtonClickedEventArgs click:
                             switch (click.ButtonId)
                             {
-                                // Custom buttons are numbered from 128 in array order: 128 is Try
-                                // Again, 129 the second button.
-                                case 128:
+                                // Custom buttons are numbered from 0 in array order: 0 is Try
+                                // Again, 1 the second button.
+                                case 0:
                                     state = true;
                                     break;
-                                case 129:
+                                case 1:
                                     if (FailureDiagnostics.Type.network == info)
                                     {
                                         ch.cyberduck.core.diagnostics.ReachabilityDiagnosticsFactory.get().diagnose(host);

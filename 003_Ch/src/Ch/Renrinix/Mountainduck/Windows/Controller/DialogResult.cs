@@ -1,8 +1,8 @@
-// Ids of the custom task dialog buttons: the dialog numbers them from 128 in array order.
+// Ids of the custom task dialog buttons: the dialog numbers them by their index from 0 in array order.
 namespace ch.renrinix.mountainduck.windows.Controller
 {
     public enum DialogResult
     {
-        Copy = 128
+        Copy = 0
     }
 }

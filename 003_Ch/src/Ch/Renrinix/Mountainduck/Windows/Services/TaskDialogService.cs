@@ -17,7 +17,9 @@ namespace ch.renrinix.mountainduck.windows.Services
             string? footerText = null, bool expandToFooter = false, string? verificationText = null,
             bool verificationByDefault = false, TaskDialog.TaskDialogHandler? callback = null, bool enableCallbackTimer = false)
         {
-            return TaskDialog.Show(title, mainInstruction, content, verificationByDefault);
+            return TaskDialog.Show(owner, allowDialogCancellation, title, mainIcon, mainInstruction, content, expandedInfo, expandedByDefault,
+                commonButtons, customButtons, radioButtons, commandLinks, showProgressBar, showMarqueeProgressBar, footerIcon, footerText,
+                expandToFooter, verificationText, verificationByDefault, callback, enableCallbackTimer);
         }
     }
 }

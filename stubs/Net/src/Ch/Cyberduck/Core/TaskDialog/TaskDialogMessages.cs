@@ -8,6 +8,7 @@ namespace Ch.Cyberduck.Core.TaskDialog
         internal const uint TDM_CLICK_BUTTON = 0x0466;
         internal const uint TDM_SET_PROGRESS_BAR_RANGE = 0x0469;
         internal const uint TDM_SET_PROGRESS_BAR_POS = 0x046A;
+        internal const uint TDM_SET_PROGRESS_BAR_MARQUEE = 0x046B;
 
         [DllImport("USER32.dll", ExactSpelling = true, EntryPoint = "SendMessageW")]
         internal static extern nint SendMessage(nint hWnd, uint Msg, nuint wParam, nint lParam);
