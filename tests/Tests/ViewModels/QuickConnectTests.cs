@@ -1,4 +1,5 @@
 using ch.cyberduck.core;
+using ch.cyberduck.core.dav;
 using ch.cyberduck.core.preferences;
 using ch.cyberduck.core.sftp.openssh;
 using ch.renrinix.mountainduck.windows.Interop;
@@ -14,6 +15,7 @@ namespace Tests.ViewModels
             "getType" => Protocol.Type.sftp,
             "getDefaultPort" => 22,
             "getDefaultHostname" => string.Empty,
+            "getSchemes" => new[] { "sftp" },
             _ => m.ReturnType == typeof(bool) ? (object)true : null
         });
 
@@ -45,6 +47,25 @@ namespace Tests.ViewModels
             server.Hostname = "plain.example";
             Assert.Equal("plain.example", bookmark.Hostname);
             Assert.Equal(2222, bookmark.Port);
+        }
+
+        // App.QuickConnect parses the URL and mounts or reveals the bookmark that the saved list finds for it, adding one only when none is found.
+        [Fact]
+        public void QuickConnectFindsTheSavedBookmarkOfTheUrl()
+        {
+            ProtocolFactory.get().register(new DAVSSLProtocol());
+            var folder = LocalFactory.get(System.IO.Directory.CreateTempSubdirectory("bookmarks").FullName);
+            var saved = new Host(ProtocolFactory.get().forName("davs"), "files.example", 8443);
+            saved.getCredentials().setUsername("alice");
+            new BookmarkCollection(folder, "duck").add(saved);
+            var loaded = new BookmarkCollection(folder, "duck");
+            loaded.load();
+            var bookmarks = new CyberduckCollection<AbstractHostCollection, Host>(loaded);
+
+            var found = bookmarks.Source.find(HostParser.parse("https://alice@files.example:8443/dav/reports"));
+            Assert.True(found.isPresent());
+            Assert.Equal(saved.getUuid(), ((Host)found.get()).getUuid());
+            Assert.False(bookmarks.Source.find(HostParser.parse("https://bob@files.example:8443/dav")).isPresent());
         }
     }
 }

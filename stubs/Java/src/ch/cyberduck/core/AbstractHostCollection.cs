@@ -26,7 +26,12 @@ namespace ch.cyberduck.core
             return null;
         }
 
-        public java.util.Optional find(Host bookmark) => java.util.Optional.ofNullable(lookup(bookmark.getUuid()));
+        // The saved bookmark of the same protocol, server and port, and of the same user when the given one names a user.
+        public java.util.Optional find(Host bookmark) => java.util.Optional.ofNullable(this.Cast<Host>().FirstOrDefault(host =>
+            host.getProtocol().getIdentifier() == bookmark.getProtocol().getIdentifier()
+            && string.Equals(host.getHostname(), bookmark.getHostname(), System.StringComparison.OrdinalIgnoreCase)
+            && host.getPort() == bookmark.getPort()
+            && (string.IsNullOrEmpty(bookmark.getCredentials().getUsername()) || host.getCredentials().getUsername() == bookmark.getCredentials().getUsername())));
 
         public java.util.Map groups(HostGroups groups, HostFilter filter, java.util.Comparator comparator)
         {

@@ -1,5 +1,6 @@
 // Stand-in for the ch.cyberduck core library: makes a bookmark from a URL scheme://user@host:port/path of a known protocol.
 using System;
+using System.Linq;
 using ch.cyberduck.core.exception;
 
 namespace ch.cyberduck.core
@@ -14,16 +15,11 @@ namespace ch.cyberduck.core
                 throw new HostParserException($"Invalid URL {url}", null);
             }
             var scheme = url.Substring(0, separator);
-            Protocol protocol = null;
-            for (var i = ProtocolFactory.get().find().iterator(); protocol == null && i.hasNext();)
-            {
-                var p = (Protocol)i.next();
-                if (string.Equals(p.getIdentifier(), scheme, StringComparison.OrdinalIgnoreCase)
-                    || string.Equals(p.getType().name(), scheme, StringComparison.OrdinalIgnoreCase))
-                {
-                    protocol = p;
-                }
-            }
+            // A protocol of that identifier first, then one that uses the scheme, then one of that type.
+            var protocols = ProtocolFactory.get().find().Cast<Protocol>().ToList();
+            var protocol = protocols.FirstOrDefault(p => string.Equals(p.getIdentifier(), scheme, StringComparison.OrdinalIgnoreCase))
+                ?? protocols.FirstOrDefault(p => p.getSchemes().Contains(scheme, StringComparer.OrdinalIgnoreCase))
+                ?? protocols.FirstOrDefault(p => string.Equals(p.getType().name(), scheme, StringComparison.OrdinalIgnoreCase));
             if (protocol == null)
             {
                 throw new HostParserException($"Unknown protocol {scheme}", null);

@@ -9,6 +9,10 @@ namespace ch.cyberduck.core
     {
         public Host read(Local file)
         {
+            if (!file.isFile())
+            {
+                return null;
+            }
             XElement dict;
             try
             {

@@ -13,6 +13,10 @@ namespace ch.cyberduck.core
         {
             public object read(Local file)
             {
+                if (!file.isFile())
+                {
+                    return null;
+                }
                 try
                 {
                     var elements = XDocument.Load(file.getAbsolute()).Root?.Element("dict")?.Elements().ToList();

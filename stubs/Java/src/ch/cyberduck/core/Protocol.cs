@@ -47,7 +47,8 @@ namespace ch.cyberduck.core
                 sftp,
                 googledrive,
                 googlestorage,
-                sds
+                sds,
+                ftp
             }
 
             public static readonly Type file = new Type("file", 0);
@@ -55,6 +56,7 @@ namespace ch.cyberduck.core
             public static readonly Type googledrive = new Type("googledrive", 2);
             public static readonly Type googlestorage = new Type("googlestorage", 3);
             public static readonly Type sds = new Type("sds", 4);
+            public static readonly Type ftp = new Type("ftp", 5);
 
             private Type(string name, int ordinal) : base(name, ordinal)
             {

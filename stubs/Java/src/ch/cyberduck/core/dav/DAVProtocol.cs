@@ -6,5 +6,7 @@ namespace ch.cyberduck.core.dav
         public override string getIdentifier() => "dav";
 
         public override string getName() => "WebDAV (HTTP)";
+
+        public override string[] getSchemes() => new[] { "dav", "http" };
     }
 }

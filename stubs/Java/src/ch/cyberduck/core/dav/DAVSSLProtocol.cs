@@ -6,5 +6,7 @@ namespace ch.cyberduck.core.dav
         public override string getIdentifier() => "davs";
 
         public override string getName() => "WebDAV (HTTPS)";
+
+        public override string[] getSchemes() => new[] { "davs", "https" };
     }
 }

@@ -7,6 +7,6 @@ namespace ch.cyberduck.core.ftp
 
         public override string getName() => "FTP-SSL (Explicit AUTH TLS)";
 
-        public override Protocol.Type getType() => Protocol.Type.sftp;
+        public override Protocol.Type getType() => Protocol.Type.ftp;
     }
 }

@@ -1,5 +1,4 @@
-// Stand-in for the core library's WPF layer: images as Windows icons (for the tray), cached; a missing image gives the system's application icon.
-using System.Collections.Concurrent;
+// Stand-in for the core library's WPF layer: images as Windows icons (for the tray), a new icon each call (its taker disposes it); a missing image gives a copy of the system's application icon.
 using System.Drawing;
 
 namespace Ch.Cyberduck.Core.Refresh.Services
@@ -7,19 +6,16 @@ namespace Ch.Cyberduck.Core.Refresh.Services
     public class IconIconProvider
     {
         private readonly IIconProviderImageSource source;
-        private readonly ConcurrentDictionary<string, Icon> cache = new ConcurrentDictionary<string, Icon>();
 
         public IconIconProvider(IIconProviderImageSource source)
         {
             this.source = source;
         }
 
-        public Icon GetResource(string name) => cache.GetOrAdd(name, Load);
-
-        private Icon Load(string name)
+        public Icon GetResource(string name)
         {
             using (var stream = source.GetStream(name)) {
-                return stream == null ? SystemIcons.Application : new Icon(stream);
+                return stream == null ? (Icon)SystemIcons.Application.Clone() : new Icon(stream);
             }
         }
     }
