@@ -858,13 +858,13 @@ namespace ch.renrinix.mountainduck.windows
             if (enable)
             {
                 new WindowsApplicationLoginRegistry().register(
-                    new ch.cyberduck.core.local.Application(Assembly.GetExecutingAssembly().Location,
+                    new ch.cyberduck.core.local.Application(Environment.ProcessPath,
                         GetInstance<Preferences>().getProperty("application.name")));
             }
             else
             {
                 new WindowsApplicationLoginRegistry().unregister(
-                    new ch.cyberduck.core.local.Application(Assembly.GetExecutingAssembly().Location,
+                    new ch.cyberduck.core.local.Application(Environment.ProcessPath,
                         GetInstance<Preferences>().getProperty("application.name")));
             }
         }

@@ -129,9 +129,9 @@ namespace ch.renrinix.mountainduck.windows.Controller
 
         public void SetDefaultHandlers()
         {
-            // The handler is bound to this executable's path, so registration follows wherever the
-            // assembly is installed.
-            Application application = new Application(System.Reflection.Assembly.GetExecutingAssembly().Location, Preferences.getProperty("application.name"));
+            // The handler is bound to the running program's path, so registration follows wherever the
+            // program is installed.
+            Application application = new Application(Environment.ProcessPath, Preferences.getProperty("application.name"));
             SchemeHandler handler = SchemeHandlerFactory.get();
             // OAuth callback schemes are registered together in one call; the Google ones are
             // added only when that protocol type is registered.

@@ -87,6 +87,11 @@ namespace ch.renrinix.mountainduck.windows.Controller.Preferences
 
             setDefault("bookmark.menu.icon.size", 64.ToString());
 
+            // Tray frames "app-<index>" in Images.resources: the animation walks 0..9, idle rests
+            // on the first frame and pause shows the last.
+            setDefault("app.icon.idle.index", "0");
+            setDefault("app.icon.pause.index", "9");
+
             // Branding runs after the generic icon names so it can override them; the path
             // defaults below must stay after this call.
             setDefaults(ch.renrinix.mountainduck.preferences.FilesystemDefaults.getBranding());
