@@ -45,6 +45,30 @@ public class ContextMenuTests : SyncFolderTest
     }
 
     [Fact]
+    public void TheInfoItemHandsTheInfoServiceTheSelectedFilesWithTheirSizesAndDates()
+    {
+        var preferences = PreferencesFactory.get();
+        var info = preferences.getProperty("factory.infoservice.class");
+        preferences.setProperty("factory.infoservice.class", typeof(Recorder).AssemblyQualifiedName);
+        try
+        {
+            var files = new[] { Placeholder("a.txt", 12), Placeholder("b.bin", 3000) };
+            File.WriteAllBytes(System.IO.Path.Combine(remote, "a.txt"), new byte[12]);
+            File.WriteAllBytes(System.IO.Path.Combine(remote, "b.bin"), new byte[3000]);
+            var items = new ContextMenuService(new WindowsNativityControlImpl(), null).getContextMenuItems(files).Cast<ContextMenuItem>().ToList();
+            Assert.Equal("Info", Assert.Single(items).getTitle());
+
+            items[0].getContextMenuAction().onSelection(files);
+            Assert.Equal(new long[] { 12, 3000 }, Recorder.Selected.Select(f => f.attributes().getSize()));
+            Assert.All(Recorder.Selected, f => Assert.True(f.attributes().getModificationDate() > 0));
+        }
+        finally
+        {
+            preferences.setProperty("factory.infoservice.class", info);
+        }
+    }
+
+    [Fact]
     public void TheFileIconCallbackAnswersTheBadgeOfAFileOnAMountAndNoIconElsewhere()
     {
         var folder = Directory.CreateDirectory(System.IO.Path.Combine(root, "docs")).FullName;
@@ -54,10 +78,13 @@ public class ContextMenuTests : SyncFolderTest
         Assert.Equal(-1, new DisabledFileBadgeService().getIconForFile(folder));
     }
 
-    private sealed class Recorder : PasteboardService
+    private sealed class Recorder : PasteboardService, InfoService
     {
         public static string Copied;
+        public static Path[] Selected;
 
         public void add(PasteboardService.Type type, string content) => Copied = content;
+
+        public void open(Controller controller, Filesystem filesystem, java.util.List selected, InfoService.Reload callback) => Selected = selected.Cast<Path>().ToArray();
     }
 }

@@ -43,7 +43,7 @@ namespace ch.renrinix.mountainduck.nativity
                 }
                 selected.add(Resolve(fs, local));
             }
-            items.add(Item("Info", "Localizable", "info", () => InfoServiceFactory.get().open(controller, fs, selected, null)));
+            items.add(Item("Info", "Localizable", "info", () => InfoServiceFactory.get().open(controller, fs, WithAttributes(fs, selected), null)));
             if (paths.Length != 1 || !IO.Path.Exists(paths[0]))
             {
                 return items;
@@ -82,6 +82,17 @@ namespace ch.renrinix.mountainduck.nativity
             var workdir = fs.getOperations().getWorkdir().getAbsolute().TrimEnd('/');
             var type = java.util.EnumSet.of(IO.Directory.Exists(local) ? AbstractPath.Type.directory : AbstractPath.Type.file);
             return relative == "." ? new Path(workdir.Length == 0 ? "/" : workdir, type) : new Path(workdir + "/" + relative, type);
+        }
+
+        // The Info window shows the remote item: each path gets the attributes the mount's operations give for it online.
+        private static java.util.List WithAttributes(Filesystem fs, java.util.List selected)
+        {
+            var files = new java.util.ArrayList();
+            foreach (Path file in selected)
+            {
+                files.add(file.withAttributes(fs.getOperations().getattr(file, FilesystemCallbacks.Flags.online)));
+            }
+            return files;
         }
 
         private static ContextMenuItem Item(string title, string table, string icon, Action action)
