@@ -26,8 +26,12 @@ namespace ch.renrinix.mountainduck.windows.Interop
 
         public static ImageSource GetNotFoundImageSource() => FromResource("notfound.tiff");
 
-        private static ImageSource FromResource(string name) =>
-            new BitmapImage(new Uri($"pack://application:,,,/Resources/images/{name}", UriKind.Absolute));
+        private static ImageSource FromResource(string name)
+        {
+            var source = new BitmapImage(new Uri($"pack://application:,,,/Resources/images/{name}", UriKind.Absolute));
+            source.Freeze();
+            return source;
+        }
 
         private static ImageSource FromShell(string filename, uint attributes, bool small)
         {
