@@ -21,7 +21,7 @@ public class ContextMenuTests : SyncFolderTest
     }
 
     [Fact]
-    public void AFolderOnAMountOffersInfoUrlsAndVaultAndCopyUrlReachesThePasteboardServiceOfItsFactory()
+    public void AFolderOnAMountOffersInfoSharesUrlsAndVaultAndCopyUrlReachesThePasteboardServiceOfItsFactory()
     {
         var preferences = PreferencesFactory.get();
         var pasteboard = preferences.getProperty("factory.pasteboardservice.class");
@@ -31,9 +31,9 @@ public class ContextMenuTests : SyncFolderTest
             var folder = Directory.CreateDirectory(System.IO.Path.Combine(root, "docs")).FullName;
             var menu = new ContextMenuService(new WindowsNativityControlImpl(), null);
             var items = menu.getContextMenuItems(new[] { folder }).Cast<ContextMenuItem>().ToList();
-            Assert.Equal(new[] { "Info", "Copy URL", "Open in Web Browser", "Create Vault" }, items.Select(i => i.getTitle()));
+            Assert.Equal(new[] { "Info", "Share", "Request Files", "Copy URL", "Open in Web Browser", "Create Vault" }, items.Select(i => i.getTitle()));
 
-            items[1].getContextMenuAction().onSelection(new[] { folder });
+            items[3].getContextMenuAction().onSelection(new[] { folder });
             Assert.Equal($"folder://{remote}/docs", Recorder.Copied);
 
             Assert.Equal(0, menu.getContextMenuItems(new[] { remote }).size());

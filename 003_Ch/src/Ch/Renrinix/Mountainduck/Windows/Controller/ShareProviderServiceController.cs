@@ -80,45 +80,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
                     controller,
                     filesystem.getPool(),
                     worker,
-                    url =>
-                    {
-                        if (DescriptiveUrl.EMPTY != url)
-                        {
-                            var str = url.getUrl();
-                            // With no owner set, IntPtr.Zero opens the dialog unowned. Long URLs
-                            // are cut in the middle to 80 characters for display, while the link
-                            // keeps the full URL.
-                            App.GetInstance<IDialogService>().Show(windowParent ?? IntPtr.Zero, false, title,
-                                TaskDialogIcon.TD_SHIELD_SUCCESS_ICON, null,
-                                $"<a href=\"{str}\">{StringUtils.abbreviateMiddle(str, "…", 80)}</a>",
-                                null, false,
-                                TASKDIALOG_COMMON_BUTTON_FLAGS.TDCBF_CLOSE_BUTTON,
-                                null, null,
-                                new string[] { MainStrings.CopyURL }, false, false, TaskDialogIcon.TD_INFORMATION_ICON,
-                                $"<a href=\"{ch.cyberduck.core.ProviderHelpServiceFactory.get().help()}\">{MainStrings.Help}</a>"
-                                , false, null, false, (sender, e) =>
-                                {
-                                    // A true result keeps the task dialog open; false lets it
-                                    // close.
-                                    switch(e)
-                                    {
-                                        case TaskDialogHyperlinkClickedEventArgs o:
-                                            return BrowserLauncherFactory.get().open(o.Url);
-                                        case TaskDialogButtonClickedEventArgs button:
-                                            {
-                                                if (button.ButtonId == (int)DialogResult.Copy)
-                                                {
-                                                    PasteboardServiceFactory.get().add(PasteboardService.Type.url, url.getUrl());
-                                                    // Prevent dialog from closing
-                                                    return true;
-                                                }
-                                                break;
-                                            }
-                                    }
-                                    return false;
-                                }, false);
-                        }
-                    });
+                    url => ShareLinkDialog.Show(windowParent ?? IntPtr.Zero, title, url));
             controller.background(background);
         }
 

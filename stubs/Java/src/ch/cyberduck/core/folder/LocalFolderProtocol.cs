@@ -31,7 +31,7 @@ namespace ch.cyberduck.core.folder
 
         public bool isUTCTimezone() => true;
 
-        public Session createSession(Host host) => new LocalFolderSession(host);
+        public virtual Session createSession(Host host) => new LocalFolderSession(host);
 
         public object getFeature(java.lang.Class type) => type.Type.IsInstanceOfType(this) ? this : null;
 

@@ -1,4 +1,5 @@
-// Stand-in for the remote storage: a session that lists, reads, writes, moves and deletes in the local folder of its bookmark.
+// Stand-in for the remote storage: a session that lists, reads, writes, moves and deletes in the local folder of its bookmark,
+// and shares an item (a file or folder to download, a folder to upload into) by its file: URL.
 using System;
 using System.IO;
 using ch.cyberduck.core.exception;
@@ -7,7 +8,7 @@ using java.util;
 
 namespace ch.cyberduck.core.folder
 {
-    public class LocalFolderSession : Session, ListService, AttributesFinder, Read, Write, features.Directory, Touch, Delete, Move, Timestamp, Quota
+    public class LocalFolderSession : Session, ListService, AttributesFinder, Read, Write, features.Directory, Touch, Delete, Move, Timestamp, Quota, Share
     {
         private bool connected;
 
@@ -160,6 +161,18 @@ namespace ch.cyberduck.core.folder
             }
             return true;
         });
+
+        public bool isSupported(Path file, Share.Type type) => type == Share.Type.download || file.isDirectory();
+
+        public virtual DescriptiveUrl toDownloadUrl(Path file, object options, PasswordCallback callback) => Link(file);
+
+        public virtual DescriptiveUrl toUploadUrl(Path file, object options, PasswordCallback callback) => Link(file);
+
+        private DescriptiveUrl Link(Path file)
+        {
+            find(file);
+            return new DescriptiveUrl(new Uri(System.IO.Path.GetFullPath(ToLocal(file))).AbsoluteUri, DescriptiveUrl.Type.provider);
+        }
 
         public Quota.Space get()
         {

@@ -8,5 +8,7 @@ namespace ch.cyberduck.core.sds
         public override string getName() => "DRACOON";
 
         public override Protocol.Type getType() => Protocol.Type.sds;
+
+        public override Session createSession(Host host) => new SDSSession(host);
     }
 }

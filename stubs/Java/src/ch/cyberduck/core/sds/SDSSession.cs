@@ -1,24 +1,42 @@
-// Stand-in for the ch.cyberduck core library: a session whose server settings come from the preferences.
+// Stand-in for the ch.cyberduck core library: a DRACOON session over the local folder of its bookmark, whose server settings come from
+// the preferences. A share is kept beside the folder (in "<folder>.shares", one file named by its key holding the item, the kind and the
+// values of the options it was created from) and its link names the server and the share.
+using System;
+using System.Collections.Generic;
+using System.Text.Json;
 using ch.cyberduck.core.preferences;
 
 namespace ch.cyberduck.core.sds
 {
-    public class SDSSession : Session
+    public class SDSSession : folder.LocalFolderSession
     {
         private readonly Preferences preferences = PreferencesFactory.get();
-        private bool connected;
 
         public SDSSession(Host host) : base(host)
         {
         }
 
-        public override bool isConnected() => connected;
+        public override DescriptiveUrl toDownloadUrl(Path file, object options, PasswordCallback callback) => Create(file, "download", options);
 
-        public override void open() => connected = true;
+        public override DescriptiveUrl toUploadUrl(Path file, object options, PasswordCallback callback) => Create(file, "upload", options);
 
-        public override void close() => connected = false;
-
-        public override object getFeature(java.lang.Class type) => null;
+        private DescriptiveUrl Create(Path file, string kind, object options)
+        {
+            find(file);
+            var share = new Dictionary<string, object> { ["path"] = file.getAbsolute(), ["type"] = kind };
+            foreach (var property in options?.GetType().GetProperties() ?? Array.Empty<System.Reflection.PropertyInfo>())
+            {
+                var type = property.PropertyType;
+                if (property.GetIndexParameters().Length == 0 && (type.IsPrimitive || type == typeof(string) || type == typeof(DateTime)))
+                {
+                    share[property.Name] = property.GetValue(options);
+                }
+            }
+            var key = Guid.NewGuid().ToString("N");
+            var folder = System.IO.Directory.CreateDirectory(System.IO.Path.GetFullPath(host.getHostname()).TrimEnd(System.IO.Path.DirectorySeparatorChar) + ".shares");
+            System.IO.File.WriteAllText(System.IO.Path.Combine(folder.FullName, key + ".json"), JsonSerializer.Serialize(share));
+            return new DescriptiveUrl($"{new HostUrlProvider(false, false).get(host)}/public/{kind}-shares/{key}", DescriptiveUrl.Type.http);
+        }
 
         public GeneralSettingsInfo generalSettingsInfo() => new GeneralSettingsInfo(preferences.getBoolean("sds.share.sms.enable"));
 

@@ -1,7 +1,7 @@
 using System;
 using ch.cyberduck.core;
-using ch.cyberduck.core.threading;
 using ch.cyberduck.core.worker;
+using ch.renrinix.mountainduck.windows.i18n;
 using ch.renrinix.mountainduck.windows.Model.Shares.SDS;
 using ch.renrinix.mountainduck.windows.Validation.SDS;
 
@@ -34,8 +34,8 @@ namespace ch.renrinix.mountainduck.windows.ViewModels.SDS
 
         protected override void OnCreate()
         {
-            Model.Controller.background(new WorkerBackgroundAction(Model.Controller, Model.Filesystem.getPool(),
-                new DownloadShareWorker(Model.Path, Model, PasswordCallbackFactory.get(Model.Controller))));
+            Share(ShareStrings.CreateDownloadShare, Model.Controller, Model.Filesystem,
+                new DownloadShareWorker(Model.Path, Model, PasswordCallbackFactory.get(Model.Controller)));
         }
     }
 }
