@@ -21,7 +21,7 @@ public class ContextMenuTests : SyncFolderTest
     }
 
     [Fact]
-    public void AFolderOnAMountOffersInfoUrlsAndVaultAndCopyUrlReachesThePasteboardServiceOfItsFactory()
+    public void AFolderOnAMountOffersInfoSharesUrlsAndVaultAndCopyUrlReachesThePasteboardServiceOfItsFactory()
     {
         var preferences = PreferencesFactory.get();
         var pasteboard = preferences.getProperty("factory.pasteboardservice.class");
@@ -31,9 +31,9 @@ public class ContextMenuTests : SyncFolderTest
             var folder = Directory.CreateDirectory(System.IO.Path.Combine(root, "docs")).FullName;
             var menu = new ContextMenuService(new WindowsNativityControlImpl(), null);
             var items = menu.getContextMenuItems(new[] { folder }).Cast<ContextMenuItem>().ToList();
-            Assert.Equal(new[] { "Info", "Copy URL", "Open in Web Browser", "Create Vault" }, items.Select(i => i.getTitle()));
+            Assert.Equal(new[] { "Info", "Share", "Request Files", "Copy URL", "Open in Web Browser", "Create Vault" }, items.Select(i => i.getTitle()));
 
-            items[1].getContextMenuAction().onSelection(new[] { folder });
+            items[3].getContextMenuAction().onSelection(new[] { folder });
             Assert.Equal($"folder://{remote}/docs", Recorder.Copied);
 
             Assert.Equal(0, menu.getContextMenuItems(new[] { remote }).size());
@@ -41,6 +41,30 @@ public class ContextMenuTests : SyncFolderTest
         finally
         {
             preferences.setProperty("factory.pasteboardservice.class", pasteboard);
+        }
+    }
+
+    [Fact]
+    public void TheInfoItemHandsTheInfoServiceTheSelectedFilesWithTheirSizesAndDates()
+    {
+        var preferences = PreferencesFactory.get();
+        var info = preferences.getProperty("factory.infoservice.class");
+        preferences.setProperty("factory.infoservice.class", typeof(Recorder).AssemblyQualifiedName);
+        try
+        {
+            var files = new[] { Placeholder("a.txt", 12), Placeholder("b.bin", 3000) };
+            File.WriteAllBytes(System.IO.Path.Combine(remote, "a.txt"), new byte[12]);
+            File.WriteAllBytes(System.IO.Path.Combine(remote, "b.bin"), new byte[3000]);
+            var items = new ContextMenuService(new WindowsNativityControlImpl(), null).getContextMenuItems(files).Cast<ContextMenuItem>().ToList();
+            Assert.Equal("Info", Assert.Single(items).getTitle());
+
+            items[0].getContextMenuAction().onSelection(files);
+            Assert.Equal(new long[] { 12, 3000 }, Recorder.Selected.Select(f => f.attributes().getSize()));
+            Assert.All(Recorder.Selected, f => Assert.True(f.attributes().getModificationDate() > 0));
+        }
+        finally
+        {
+            preferences.setProperty("factory.infoservice.class", info);
         }
     }
 
@@ -54,10 +78,13 @@ public class ContextMenuTests : SyncFolderTest
         Assert.Equal(-1, new DisabledFileBadgeService().getIconForFile(folder));
     }
 
-    private sealed class Recorder : PasteboardService
+    private sealed class Recorder : PasteboardService, InfoService
     {
         public static string Copied;
+        public static Path[] Selected;
 
         public void add(PasteboardService.Type type, string content) => Copied = content;
+
+        public void open(Controller controller, Filesystem filesystem, java.util.List selected, InfoService.Reload callback) => Selected = selected.Cast<Path>().ToArray();
     }
 }
