@@ -503,6 +503,8 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
 
         public override Filesystem.State getMountStatus()
         {
+            // Closed until opened and once closed, as the operations below tell.
+            if (Filesystem.State.closed == base.getMountStatus()) return Filesystem.State.closed;
             return status.getMountStatus();
         }
 

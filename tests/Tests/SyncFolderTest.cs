@@ -23,7 +23,8 @@ public abstract class SyncFolderTest : IDisposable
 {
     protected readonly string remote = Directory.CreateTempSubdirectory("sync-remote").FullName;
     protected readonly Host bookmark;
-    protected readonly CloudFilesFilesystem fs;
+    internal readonly Status status = new Status();
+    protected CloudFilesFilesystem fs;
     protected readonly string root;
 
     protected SyncFolderTest(Action<Host> configure = null)
@@ -33,9 +34,22 @@ public abstract class SyncFolderTest : IDisposable
         configure?.Invoke(bookmark);
         root = CloudFilesDirectoryFinder.Instance.find(bookmark).getAbsolute();
         CloudFiles.RegisterSyncRoot(root);
-        fs = new CloudFilesFilesystem(null, bookmark, new FilesystemSessionPool(bookmark), new Status(), new NoIcons(), null, CloudFilesDirectoryFinder.Instance);
+        Mount();
+    }
+
+    private void Mount()
+    {
+        fs = new CloudFilesFilesystem(null, bookmark, new FilesystemSessionPool(bookmark), status, new NoIcons(), null, CloudFilesDirectoryFinder.Instance);
         Xunit.Assert.Equal(root, fs.mount(new Path("/", java.util.EnumSet.of(AbstractPath.Type.directory))).getAbsolute());
         FilesystemMountRegistry.get().add(fs);
+    }
+
+    // Unmounts the sync folder and mounts it again, as the tray menu's disconnect and connect do.
+    protected void Remount()
+    {
+        FilesystemMountRegistry.get().remove(fs);
+        fs.unmount();
+        Mount();
     }
 
     public void Dispose()
@@ -49,10 +63,10 @@ public abstract class SyncFolderTest : IDisposable
     protected string Placeholder(string name, long size = 12)
     {
         var created = fs.Stats(WatcherChangeTypes.Created);
-        using (var context = fs.Api.CreatePlaceholders(root))
+        using (var context = fs.Api.CreatePlaceholders(System.IO.Path.GetDirectoryName(System.IO.Path.Combine(root, name))))
         {
             var now = DateTimeOffset.Now;
-            context.AddFile(new CreatePlaceholderInfo { FileName = name, Flags = PlaceholderCreateFlags.MarkInSync, CreationTime = now, ChangeTime = now, LastWriteTime = now, AccessTime = now },
+            context.AddFile(new CreatePlaceholderInfo { FileName = System.IO.Path.GetFileName(name), Flags = PlaceholderCreateFlags.MarkInSync, CreationTime = now, ChangeTime = now, LastWriteTime = now, AccessTime = now },
                 size, new byte[] { (byte)'-' }.AsBuffer());
             context.Execute();
         }
@@ -90,14 +104,26 @@ public abstract class SyncFolderTest : IDisposable
         public string IconPath(Protocol protocol) => null;
     }
 
+    // Keeps the queue states it hears, as the sync menu's tray icon would follow them.
     internal sealed class Status : BackgroundStatusListener
     {
+        private readonly System.Collections.Generic.List<SyncQueue.Status> queue = new();
+
+        public SyncQueue.Status[] Queue
+        {
+            get
+            {
+                lock (queue) return queue.ToArray();
+            }
+        }
+
         public void refresh(DirectoryIndexer.Status status)
         {
         }
 
         public void refresh(SyncQueue.Status status)
         {
+            lock (queue) queue.Add(status);
         }
 
         public void refresh(TransferProgress progress)

@@ -1,9 +1,12 @@
 using System;
 using System.IO;
+using System.Linq;
 using CfWrapper;
 using ch.cyberduck.core;
 using ch.renrinix.mountainduck.fs;
+using ch.renrinix.mountainduck.sync.history;
 using ch.renrinix.mountainduck.sync.metadata;
+using ch.renrinix.mountainduck.sync.queue;
 using Path = ch.cyberduck.core.Path;
 
 namespace Tests.Cloudfiles;
@@ -84,5 +87,61 @@ public class CloudFilesSyncTests : SyncFolderTest
             return CloudFiles.GetPlaceholderState(local, ref state) == null && state.HasFlag(PlaceholderState.Partial);
         });
         Assert.Null(fs.getMetadataService().read(file, MetadataStorage.Key.sync));
+    }
+
+    [Fact]
+    public void AFileWaitingToUploadMakesTheSyncStatusActiveWithTheFileInProgressAndIdleOnceSent()
+    {
+        Directory.CreateDirectory(System.IO.Path.Combine(remote, "waiting.txt"));
+        File.WriteAllText(System.IO.Path.Combine(root, "waiting.txt"), "sent later");
+        FilesystemMountRegistry.Status status = null;
+        Until(() => (status = FilesystemMountRegistry.get().getStatus()).sync == FilesystemMountRegistry.Status.Sync.active
+                    && Items(status.inprogress).Contains("waiting.txt write local"));
+        Assert.True(status.queue.files > 0);
+
+        Directory.Delete(System.IO.Path.Combine(remote, "waiting.txt"));
+        Until(() => (status = FilesystemMountRegistry.get().getStatus()).sync == FilesystemMountRegistry.Status.Sync.idle);
+        Assert.Empty(Items(status.inprogress));
+        Assert.Equal("sent later", File.ReadAllText(System.IO.Path.Combine(remote, "waiting.txt")));
+    }
+
+    [Fact]
+    public void TheSyncHistoryListsUploadsDeletesAndDownloadsWithTheirOperationAndOriginAlsoAfterMountingAgain()
+    {
+        File.WriteAllText(System.IO.Path.Combine(root, "up.txt"), "sent");
+        File.WriteAllText(System.IO.Path.Combine(root, "gone.txt"), "short lived");
+        Until(() => File.Exists(System.IO.Path.Combine(remote, "gone.txt")));
+        File.Delete(System.IO.Path.Combine(root, "gone.txt"));
+        File.WriteAllText(System.IO.Path.Combine(remote, "down.txt"), "remote bytes");
+        var down = Placeholder("down.txt");
+        var expected = new[] { "up.txt write local", "gone.txt delete local", "down.txt read remote" };
+        Pin(down, PinState.Pinned, () => fs.Api.SetPinState(down, PinState.Pinned, SetPinFlags.None), () => expected.All(History().Contains));
+
+        Remount();
+
+        Assert.Subset(History().ToHashSet(), expected.ToHashSet());
+    }
+
+    [Fact]
+    public void TheQueueReportsRunningToTheTrayIconWhileItUploadsAndStoppedOnceDone()
+    {
+        // SyncController.UpdateTrayIcon animates the tray icon on running and stops it on any other state the queue reports.
+        Until(() => status.Queue.LastOrDefault() == SyncQueue.Status.stopped);
+        var heard = status.Queue.Length;
+
+        File.WriteAllText(System.IO.Path.Combine(root, "tray.txt"), "animated");
+
+        Until(() => status.Queue.Skip(heard).Contains(SyncQueue.Status.running));
+        Until(() => File.Exists(System.IO.Path.Combine(remote, "tray.txt")) && File.ReadAllText(System.IO.Path.Combine(remote, "tray.txt")) == "animated");
+        Until(() => status.Queue.Last() == SyncQueue.Status.stopped && fs.getQueue().getStatus() == SyncQueue.Status.stopped);
+    }
+
+    private string[] History() => Items(FilesystemMountRegistry.get().getStatus().history);
+
+    private string[] Items(java.util.Map items)
+    {
+        var list = (java.util.List)items.get(bookmark);
+        return Enumerable.Range(0, list.size()).Select(i => (FileHistory.Item)list.get(i))
+            .Select(item => $"{item.remote.getName()} {item.operation.name()} {item.origin.name()}").ToArray();
     }
 }

@@ -49,7 +49,8 @@ public class ContextMenuTests : SyncFolderTest
     {
         var folder = Directory.CreateDirectory(System.IO.Path.Combine(root, "docs")).FullName;
         var icons = new FileIconService(new WindowsNativityControlImpl());
-        Assert.Equal(FileStatusService.SyncState.synced.ordinal(), icons.getIconForFile(folder));
+        // A new folder reads as not there until the change pipeline has taken it in.
+        Until(() => icons.getIconForFile(folder) == FileStatusService.SyncState.synced.ordinal());
         Assert.Equal(-1, icons.getIconForFile(remote));
         Assert.Equal(-1, new DisabledFileBadgeService().getIconForFile(folder));
     }

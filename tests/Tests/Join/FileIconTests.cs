@@ -39,7 +39,7 @@ public class FileIconTests : IDisposable
         drive.getQueue().resume(Filesystem.Resume.user);
         drive.getIndexer().resume(Filesystem.Resume.user);
 
-        Assert.Equal(new object[] { SyncQueue.Status.paused, DirectoryIndexer.Status.paused, SyncQueue.Status.running, DirectoryIndexer.Status.running }, states.Seen);
+        Assert.Equal(new object[] { SyncQueue.Status.paused, DirectoryIndexer.Status.paused, SyncQueue.Status.stopped, DirectoryIndexer.Status.running }, states.Seen);
     }
 
     private sealed class Recorder : BackgroundStatusListener

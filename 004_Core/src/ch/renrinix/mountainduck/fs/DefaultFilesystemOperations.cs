@@ -36,7 +36,7 @@ namespace ch.renrinix.mountainduck.fs
         private Quota.Space quotaCache;
         private Path workdir;
         private Local mountpoint;
-        private bool closed;
+        private bool closed = true;
         private readonly FileidMapper fileid;
         private FileHistory history;
         private DirectoryIndexer indexer;
@@ -356,7 +356,7 @@ namespace ch.renrinix.mountainduck.fs
 
         public SyncQueue.Listener getListener() => this;
 
-        public SyncQueue getQueue() => queue ??= new DefaultSyncQueue(null, null, this);
+        public SyncQueue getQueue() => queue ??= new DefaultSyncQueue(null, null, null, this);
 
         public void fileStatusChanged(java.util.Set files, Operation operation, FileStatusService.Status status)
         {

@@ -93,14 +93,15 @@ namespace ch.renrinix.mountainduck.fs
         }
 
         /// <summary>
-        /// The sync state over all mounts: paused when a queue is paused, with the recent
-        /// transfers of each bookmark.
+        /// The sync state over all mounts: paused when a queue is paused, active while a queue or
+        /// indexer has work, with the pending and recent transfers of each bookmark.
         /// </summary>
         public Status getStatus()
         {
             var history = new java.util.HashMap();
             var inprogress = new java.util.HashMap();
             var paused = false;
+            long files = 0, bytes = 0, folders = 0;
             Filesystem[] mounted;
             lock (filesystems)
             {
@@ -108,13 +109,18 @@ namespace ch.renrinix.mountainduck.fs
             }
             foreach (var fs in mounted)
             {
-                var queue = fs.getQueue()?.getStatus();
-                paused |= queue == SyncQueue.Status.paused || queue == SyncQueue.Status.paused_connection;
+                var queue = fs.getQueue();
+                var state = queue?.getStatus();
+                paused |= state == SyncQueue.Status.paused || state == SyncQueue.Status.paused_connection;
+                var stats = queue?.getStats() ?? SyncQueue.Stats.IDLE;
+                files += stats.files;
+                bytes += stats.bytes;
+                folders += fs.getIndexer()?.getStats().files ?? 0;
                 history.put(fs.getHost(), fs.getHistory()?.list() ?? new java.util.ArrayList());
-                inprogress.put(fs.getHost(), new java.util.ArrayList());
+                inprogress.put(fs.getHost(), queue?.list() ?? new java.util.ArrayList());
             }
-            var sync = paused ? Status.Sync.paused : Status.Sync.idle;
-            return new Status(sync, sync.name(), SyncQueue.Stats.IDLE, DirectoryIndexer.Stats.IDLE, history, inprogress);
+            var sync = paused ? Status.Sync.paused : files > 0 || folders > 0 ? Status.Sync.active : Status.Sync.idle;
+            return new Status(sync, sync.name(), new SyncQueue.Stats(files, bytes), new DirectoryIndexer.Stats(folders), history, inprogress);
         }
 
         public void addListener(Listener listener)

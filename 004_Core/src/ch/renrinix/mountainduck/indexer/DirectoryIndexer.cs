@@ -22,6 +22,8 @@ namespace ch.renrinix.mountainduck.indexer
 
         void shutdown();
 
+        Stats getStats();
+
         public interface Listener
         {
             void indexerStatusChanged(Status status);

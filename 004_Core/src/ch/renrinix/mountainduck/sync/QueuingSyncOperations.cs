@@ -21,7 +21,7 @@ namespace ch.renrinix.mountainduck.sync
             this.alias = alias;
         }
 
-        public void write(Local local, Path file, Application application) => queue.add(new SerializableOperation(Operation.write, local, file));
+        public void write(Local local, Path file, Application application) => queue.add(new SerializableOperation(Operation.write, local, file) { application = application });
 
         public void read(Local local, Path file) => queue.add(new SerializableOperation(Operation.read, local, file));
 

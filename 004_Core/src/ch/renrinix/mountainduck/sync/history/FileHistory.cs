@@ -11,6 +11,8 @@ namespace ch.renrinix.mountainduck.sync.history
 
         void add(Path file, Local local);
 
+        void add(Item item);
+
         java.util.List list();
 
         void clear();

@@ -84,5 +84,8 @@ namespace ch.renrinix.mountainduck.sync.indexer
         }
 
         public void shutdown() => paused = true;
+
+        // Nothing waits here: a folder is indexed on the caller's thread.
+        public DirectoryIndexer.Stats getStats() => DirectoryIndexer.Stats.IDLE;
     }
 }

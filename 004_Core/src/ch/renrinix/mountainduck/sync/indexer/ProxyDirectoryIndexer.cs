@@ -30,5 +30,7 @@ namespace ch.renrinix.mountainduck.sync.indexer
         public virtual java.util.concurrent.Future resume(Filesystem.Resume cause) => proxy.resume(cause);
 
         public virtual void shutdown() => proxy.shutdown();
+
+        public virtual DirectoryIndexer.Stats getStats() => proxy.getStats();
     }
 }

@@ -1,4 +1,5 @@
-// Indexes folders on a background worker, one at a time in the order asked; cache() still runs on the caller's thread.
+// Indexes folders on a background worker, one at a time in the order asked; cache() still runs on the caller's thread. Its stats count the
+// folders asked for and not yet indexed.
 using System.Collections.Concurrent;
 using System.Threading;
 using ch.cyberduck.core;
@@ -17,6 +18,7 @@ namespace ch.renrinix.mountainduck.sync.indexer
         private static readonly Logger Log = LogManager.getLogger(typeof(ThreadedDirectoryIndexer).FullName);
         private readonly BlockingCollection<global::System.Action> work = new BlockingCollection<global::System.Action>();
         private readonly Thread worker;
+        private int waiting;
 
         public ThreadedDirectoryIndexer(DirectoryIndexer proxy) : base(proxy)
         {
@@ -38,6 +40,10 @@ namespace ch.renrinix.mountainduck.sync.indexer
                     {
                         Log.warn("Failure indexing", e);
                     }
+                    finally
+                    {
+                        Interlocked.Decrement(ref waiting);
+                    }
                 }
             }
             catch (global::System.ObjectDisposedException)
@@ -47,8 +53,12 @@ namespace ch.renrinix.mountainduck.sync.indexer
 
         public override void index(Path directory, IndexerCallback callback, QueueReadSubmitter submitter, CacheCallbacks callbacks, ReloadService reload, ThreadPool.Priority priority)
         {
-            if (!work.IsAddingCompleted) work.Add(() => base.index(directory, callback, submitter, callbacks, reload, priority));
+            if (work.IsAddingCompleted) return;
+            Interlocked.Increment(ref waiting);
+            work.Add(() => base.index(directory, callback, submitter, callbacks, reload, priority));
         }
+
+        public override DirectoryIndexer.Stats getStats() => new DirectoryIndexer.Stats(Volatile.Read(ref waiting));
 
         public override void shutdown()
         {

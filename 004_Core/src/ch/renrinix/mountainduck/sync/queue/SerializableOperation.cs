@@ -1,4 +1,5 @@
-// One queued sync operation: its kind, the local item and remote file, and what the kind needs besides (rename target, times, lock id).
+// One queued sync operation: its kind, the local item and remote file, and what the kind needs besides (rename target, times, lock id,
+// the application that wrote the file).
 using ch.cyberduck.core;
 using ch.renrinix.mountainduck.fs;
 
@@ -22,6 +23,7 @@ namespace ch.renrinix.mountainduck.sync.queue
         public java.lang.Long mtime;
         public java.lang.Long atime;
         public string lockId;
+        public ch.cyberduck.core.local.Application application;
         public FileStatusService.Status status;
         public int attempts;
 

@@ -19,6 +19,10 @@ namespace ch.renrinix.mountainduck.sync.queue
 
         Status getStatus();
 
+        Stats getStats();
+
+        java.util.List list();
+
         java.util.concurrent.Future pause(Filesystem.Pause cause);
 
         java.util.concurrent.Future pause(Status status);

@@ -10,6 +10,6 @@ namespace ch.renrinix.mountainduck.sync.queue
     {
         public static SyncQueue get(SyncOperations executor, FilesystemSessionPool pool, MetadataService metadata, FileHistory history,
             CacheCallbacks callbacks, MountResolver resolver, FilesystemOperationsReachability reachability, SyncQueue.Listener listener)
-            => new DefaultSyncQueue(executor, metadata, listener);
+            => new DefaultSyncQueue(executor, metadata, history, listener);
     }
 }

@@ -1,4 +1,5 @@
-// A sync folder is busy while its queue is paused, closed once the queue stopped, else mounted.
+// A sync folder is busy while its queue is paused, else mounted (a queue with nothing to do reports stopped; the operations tell a closed
+// sync folder).
 using ch.renrinix.mountainduck.fs;
 
 namespace ch.renrinix.mountainduck.sync.queue
@@ -15,8 +16,7 @@ namespace ch.renrinix.mountainduck.sync.queue
         public Filesystem.State getMountStatus()
         {
             var status = queue.getStatus();
-            if (status == SyncQueue.Status.stopped) return Filesystem.State.closed;
-            if (status == SyncQueue.Status.running) return Filesystem.State.mounted;
+            if (status == SyncQueue.Status.running || status == SyncQueue.Status.stopped) return Filesystem.State.mounted;
             return Filesystem.State.busy;
         }
     }
