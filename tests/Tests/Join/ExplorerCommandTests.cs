@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using CfWrapper;
 using Ch.Renrinix.Mountainduck.Windows.Shell.Commands;
 using ch.cyberduck.core;
@@ -10,6 +11,7 @@ using ch.cyberduck.core.vault;
 using ch.renrinix.mountainduck.fs;
 using ch.renrinix.mountainduck.service;
 using ch.renrinix.mountainduck.sync.history;
+using ch.renrinix.mountainduck.sync.metadata;
 using ch.renrinix.mountainduck.sync.queue;
 using winrt.shell.ExplorerCommands;
 using Path = ch.cyberduck.core.Path;
@@ -55,32 +57,83 @@ public class ExplorerCommandTests : SyncFolderTest
     }
 
     [Fact]
-    public void UnlockVaultIsOfferedOnACreatedVaultUntilUnlockingPutsItInTheRegistry()
+    public void UnlockVaultIsOfferedOnAVaultsFolderAndNotOnAPlainOneUntilUnlockingPutsItInTheRegistry()
+    {
+        var folder = Vault("Vault");
+        var plain = Directory.CreateDirectory(System.IO.Path.Combine(root, "docs")).FullName;
+        Assert.Equal(State.Disabled, new UnlockVaultCommand(new Selection(new[] { plain }), new Ui(), PreferencesFactory.get()).State);
+
+        var unlock = new UnlockVaultCommand(new Selection(new[] { folder }), new Ui(), PreferencesFactory.get());
+        Assert.Equal(State.Enabled, unlock.State);
+        Unlock(unlock, "secret");
+        Assert.True(fs.getVaultRegistry().contains(new Path("/Vault/file.txt", java.util.EnumSet.of(AbstractPath.Type.file)), false));
+    }
+
+    [Fact]
+    public void AWrongPassphraseIsRefusedAndAskedForAgainUntilTheRightOneUnlocksTheVault()
+    {
+        var unlock = new UnlockVaultCommand(new Selection(new[] { Vault("Vault") }), new Ui(), PreferencesFactory.get());
+
+        var reasons = Unlock(unlock, "wrong", "secret");
+
+        Assert.Equal(2, reasons.Count);
+        Assert.NotEqual(reasons[0], reasons[1]);
+    }
+
+    [Fact]
+    public void AVaultCreatedWhileSyncIsPausedIsCompleteOnceSyncResumes()
+    {
+        fs.getQueue().pause(SyncQueue.Status.paused);
+        var home = Create("Paused");
+        Assert.True(File.Exists(System.IO.Path.Combine(remote, "Paused", "vault.cryptomator")));
+
+        fs.getQueue().resume(Filesystem.Resume.user);
+
+        Until(() => fs.getQueue().getStatus() == SyncQueue.Status.stopped);
+        Assert.Null(fs.getMetadataService().read(home, MetadataStorage.Key.error));
+        Assert.Equal(new[] { "masterkey.cryptomator", "vault.cryptomator" },
+            Directory.GetFiles(System.IO.Path.Combine(remote, "Paused")).Select(System.IO.Path.GetFileName).Order());
+    }
+
+    // A vault created through the program's worker with the passphrase "secret", and its folder in the sync folder with the masterkey's placeholder.
+    private string Vault(string name)
+    {
+        Create(name);
+        var folder = Directory.CreateDirectory(System.IO.Path.Combine(root, name)).FullName;
+        Placeholder(name + "/masterkey.cryptomator");
+        return folder;
+    }
+
+    private Path Create(string name)
+    {
+        var home = new Path("/" + name, java.util.EnumSet.of(AbstractPath.Type.directory));
+        var preferences = HostPreferencesFactory.get(bookmark);
+        var done = false;
+        new WorkerBackgroundAction(null, fs.getPool(), new FilesystemCreateVaultWorker(fs.getOperations(), null, new VaultCredentials("secret"),
+            VaultFactory.get(home, preferences.getProperty("cryptomator.vault.masterkey.filename"), preferences.getProperty("cryptomator.vault.config.filename"),
+                System.Text.Encoding.UTF8.GetBytes(preferences.getProperty("cryptomator.vault.pepper"))), new Done(() => done = true))).call();
+        Assert.True(done);
+        return home;
+    }
+
+    // Invokes the command with the password prompt answering the passphrases given in turn, and gives the reasons the prompt was shown with.
+    private static List<string> Unlock(UnlockVaultCommand unlock, params string[] answers)
     {
         var preferences = PreferencesFactory.get();
         var prompt = preferences.getProperty("factory.passwordcallback.class");
         preferences.setProperty("factory.passwordcallback.class", typeof(Passphrase).AssemblyQualifiedName);
+        Passphrase.Answers = new Queue<string>(answers);
+        Passphrase.Reasons.Clear();
         try
         {
-            var home = new Path("/Vault", java.util.EnumSet.of(AbstractPath.Type.directory));
-            var done = false;
-            new WorkerBackgroundAction(null, fs.getPool(), new FilesystemCreateVaultWorker(fs.getOperations(), null, new VaultCredentials("secret"),
-                VaultFactory.get(home, "masterkey.cryptomator", "vault.cryptomator", new byte[16]), new Done(() => done = true))).call();
-            Assert.True(done);
-            Assert.True(File.Exists(System.IO.Path.Combine(remote, "Vault", "masterkey.cryptomator")));
-            var folder = System.IO.Path.Combine(root, "Vault");
-            Directory.CreateDirectory(folder);
-
-            var unlock = new UnlockVaultCommand(new Selection(new[] { folder }), new Ui(), preferences);
-            Assert.Equal(State.Enabled, unlock.State);
             unlock.Invoke();
             Until(() => unlock.State == State.Disabled);
-            Assert.True(fs.getVaultRegistry().contains(new Path("/Vault/file.txt", java.util.EnumSet.of(AbstractPath.Type.file)), false));
         }
         finally
         {
             preferences.setProperty("factory.passwordcallback.class", prompt);
         }
+        return Passphrase.Reasons;
     }
 
     private sealed class Selection : ExplorerCommand
@@ -102,7 +155,14 @@ public class ExplorerCommandTests : SyncFolderTest
 
     private sealed class Passphrase : PasswordCallback
     {
-        public Credentials prompt(Host bookmark, string title, string reason, LoginOptions options) => new VaultCredentials("secret");
+        public static Queue<string> Answers = new Queue<string>();
+        public static readonly List<string> Reasons = new List<string>();
+
+        public Credentials prompt(Host bookmark, string title, string reason, LoginOptions options)
+        {
+            Reasons.Add(reason);
+            return Answers.TryDequeue(out var answer) ? new VaultCredentials(answer) : throw new ch.cyberduck.core.exception.LoginCanceledException();
+        }
 
         public void close(string input)
         {

@@ -1,5 +1,8 @@
-// Creates a vault: its folder through the filesystem's operations, then the vault's files, and tells the callback when done.
+// Creates a vault: its folder through the filesystem's operations and, where those only queue it (a sync folder), on the remote too, then the
+// vault's files, and tells the callback when done.
 using ch.cyberduck.core;
+using ch.cyberduck.core.exception;
+using ch.cyberduck.core.features;
 using ch.cyberduck.core.vault;
 using ch.cyberduck.core.worker;
 using ch.renrinix.mountainduck.fs;
@@ -26,6 +29,14 @@ namespace ch.renrinix.mountainduck.service
         public override object run(Session session)
         {
             operations.mkdir(vault.getHome());
+            try
+            {
+                ((AttributesFinder)session.getFeature(typeof(AttributesFinder))).find(vault.getHome());
+            }
+            catch (NotfoundException)
+            {
+                ((Directory)session.getFeature(typeof(Directory))).mkdir(vault.getHome());
+            }
             return vault.create(session, region, credentials);
         }
 

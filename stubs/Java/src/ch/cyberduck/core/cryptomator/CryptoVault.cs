@@ -1,8 +1,10 @@
-// Stand-in for the ch.cyberduck core library (CryptoVault: writes a vault's masterkey, a salted key derived from the passphrase and pepper, and its config).
+// Stand-in for the ch.cyberduck core library (CryptoVault: writes a vault's masterkey, a salted key derived from the passphrase and pepper, and its config;
+// unlocking derives the key again from the passphrase given and refuses one whose key differs).
 using System;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
+using ch.cyberduck.core.exception;
 using ch.cyberduck.core.features;
 using ch.cyberduck.core.vault;
 
@@ -28,12 +30,29 @@ namespace ch.cyberduck.core.cryptomator
         public Path create(Session session, string region, VaultCredentials credentials)
         {
             var salt = RandomNumberGenerator.GetBytes(16);
-            var secret = Encoding.UTF8.GetBytes(credentials.getPassword() ?? string.Empty);
-            byte[] salted = [.. salt, .. pepper ?? []];
-            var key = Rfc2898DeriveBytes.Pbkdf2(secret, salted, 100000, HashAlgorithmName.SHA256, 32);
-            Write(session, masterkey, new { salt = Convert.ToBase64String(salt), key = Convert.ToBase64String(SHA256.HashData(key)) });
+            Write(session, masterkey, new { salt = Convert.ToBase64String(salt), key = Convert.ToBase64String(Key(credentials, salt)) });
             Write(session, config, new { format = 8, region });
             return home;
+        }
+
+        public Path load(Session session, Credentials credentials)
+        {
+            var file = new Path(home, masterkey, java.util.EnumSet.of(AbstractPath.Type.file));
+            using var stream = ((Read)session.getFeature(typeof(Read))).read(file);
+            var written = JsonDocument.Parse(stream).RootElement;
+            if (!CryptographicOperations.FixedTimeEquals(Key(credentials, Convert.FromBase64String(written.GetProperty("salt").GetString()!)),
+                    Convert.FromBase64String(written.GetProperty("key").GetString()!)))
+            {
+                throw new LoginFailureException($"Failure to unlock vault {home.getName()}", "The passphrase is not the one of this vault.");
+            }
+            return home;
+        }
+
+        private byte[] Key(Credentials credentials, byte[] salt)
+        {
+            var secret = Encoding.UTF8.GetBytes(credentials.getPassword() ?? string.Empty);
+            byte[] salted = [.. salt, .. pepper ?? []];
+            return SHA256.HashData(Rfc2898DeriveBytes.Pbkdf2(secret, salted, 100000, HashAlgorithmName.SHA256, 32));
         }
 
         private void Write(Session session, string name, object content)

@@ -6,5 +6,7 @@ namespace ch.cyberduck.core.vault
         Path getHome();
 
         Path create(Session session, string region, VaultCredentials credentials);
+
+        Path load(Session session, Credentials credentials);
     }
 }
