@@ -48,4 +48,72 @@ public class MountControllerTests
         var action = (FilesystemMountBackgroundAction)((Background)(object)controller).Action;
         Assert.Throws<DllNotFoundException>(() => action.call());
     }
+
+    [Fact]
+    public void AMountWhoseRemoteFolderIsMissingGoesToTheAlertAndTryAgainMountsItOnceTheFolderIsThere()
+    {
+        SyncPreferences.Apply();
+        Splat.Locator.CurrentMutable.RegisterConstant<ICbfsSupport>(new CbfsSupport());
+        var controller = DispatchProxy.Create<Controller, Background>();
+        var user = new User();
+        var mounts = (MountController)RuntimeHelpers.GetUninitializedObject(typeof(MountController));
+        GC.SuppressFinalize(mounts);
+        typeof(MountController).GetField("controller", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(mounts, controller);
+        typeof(MountController).GetField("alertCallback", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(mounts, user);
+        typeof(MountController).GetField("<IconProvider>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(mounts, new Icons());
+        foreach (var (mode, windowsOnly) in new[] { ("online", "KERNEL32"), ("integrated", "shell32") })
+        {
+            var remote = System.IO.Path.Combine(Directory.CreateTempSubdirectory("mount-gone").FullName, "remote");
+            var bookmark = new Host(new LocalFolderProtocol(), remote);
+            bookmark.setProperty("fs.connect.mode", mode);
+            user.Folder = remote;
+            ((ConnectCallback)mounts).connect(bookmark, new ch.renrinix.mountainduck.service.DisabledRevealService());
+            var first = (FilesystemMountBackgroundAction)((Background)(object)controller).Action;
+
+            Assert.Null(first.call());
+            Assert.IsType<ch.cyberduck.core.exception.NotfoundException>(Assert.Single(user.Failures));
+            Assert.Null(FilesystemMountRegistry.get().get(bookmark));
+
+            // Try Again was answered once the folder was there: the bookmark is mounted anew, past its session, up to
+            // the first Windows call of the mount (the drive letter, or the sync folder's icon).
+            var again = (FilesystemMountBackgroundAction)((Background)(object)controller).Action;
+            Assert.NotSame(first, again);
+            var fs = (Filesystem)typeof(FilesystemMountBackgroundAction).GetField("fs", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(again);
+            try
+            {
+                Assert.Contains(windowsOnly, Assert.IsType<DllNotFoundException>(Record.Exception(() => again.call())).Message, StringComparison.OrdinalIgnoreCase);
+                Assert.Single(user.Failures);
+                Assert.True(fs is not CBFSFilesystem drive || drive.FS.Active);
+            }
+            finally
+            {
+                if (fs is CBFSFilesystem) fs.unmount();
+                user.Failures.Clear();
+                Directory.Delete(System.IO.Path.GetDirectoryName(remote)!, true);
+            }
+        }
+    }
+
+    private sealed class User : AlertCallback
+    {
+        public readonly System.Collections.Generic.List<ch.cyberduck.core.exception.BackgroundException> Failures = new();
+        public string Folder;
+
+        public bool alert(Host host, ch.cyberduck.core.exception.BackgroundException failure, java.lang.StringBuilder log)
+        {
+            // The user creates the missing folder and answers Try Again.
+            Failures.Add(failure);
+            Directory.CreateDirectory(Folder);
+            return true;
+        }
+    }
+
+    private sealed class Icons : ch.renrinix.mountainduck.windows.Services.ICbfsIconService
+    {
+        public void CopyTo(Host bookmark, java.io.OutputStream output)
+        {
+        }
+
+        public string CopyIconProperty(string property) => string.Empty;
+    }
 }

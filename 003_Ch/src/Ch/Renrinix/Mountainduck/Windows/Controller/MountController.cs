@@ -262,7 +262,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
         {
             try
             {
-                controller.background(new FilesystemMountBackgroundAction(controller, fs, reveal));
+                controller.background(new FilesystemMountBackgroundAction(controller, fs, reveal, alertCallback, this));
             }
             catch (BackgroundException e)
             {
