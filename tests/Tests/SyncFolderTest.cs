@@ -75,7 +75,7 @@ public abstract class SyncFolderTest : IDisposable
         });
     }
 
-    protected static void Until(Func<bool> condition)
+    internal static void Until(Func<bool> condition)
     {
         var watch = Stopwatch.StartNew();
         while (!condition())

@@ -19,7 +19,7 @@ public static class SyncPreferences
         {
             preferences.setProperty("fs.sync.root.directory", Directory.CreateTempSubdirectory("sync-group").FullName);
         }
-        foreach (var key in new[] { "cfapi.cache.expiry.ms", "cfapi.cache.retry.ms", "cfapi.setstate.expiry.ms", "cfapi.setstate.retry.ms", "cfapi.updateplaceholder.expiry.ms", "cfapi.updateplaceholder.retry.ms", "fs.sync.queue.retry.ms" })
+        foreach (var key in new[] { "cfapi.cache.expiry.ms", "cfapi.cache.retry.ms", "cfapi.setstate.expiry.ms", "cfapi.setstate.retry.ms", "cfapi.updateplaceholder.expiry.ms", "cfapi.updateplaceholder.retry.ms", "fs.sync.queue.retry.ms", "fs.monitor.delay.ms" })
         {
             preferences.setProperty(key, 50);
         }

@@ -140,6 +140,31 @@ public class CbfsMountTests : IDisposable
         Assert.All(fs.FS.Notifications, n => Assert.EndsWith("a.txt", n.FileName));
     }
 
+    [Fact]
+    public void AFileAddedOnTheRemoteReachesExplorerAfterRefreshAndTheDriverInAWatchedFolder()
+    {
+        SyncPreferences.Apply();
+        var root = new Path("/", java.util.EnumSet.of(AbstractPath.Type.directory));
+        // The mount stopped at the drive letter: the operations are opened on one as the mount goes on to do.
+        fs.getOperations().open(root, LocalFactory.get(@"Z:\"));
+        File.WriteAllText(System.IO.Path.Combine(remote, "refreshed.txt"), "new");
+
+        // F5: Explorer is asked to refresh the whole folder (through shell32, which is not here).
+        var refresh = Record.Exception(() => new ch.renrinix.mountainduck.service.InvalidatingReloadService(fs).reload(root, LocalFactory.get(@"Z:\")));
+        Assert.Contains("shell32", refresh?.Message);
+
+        // Explorer then lists the folder again through the driver, and watches it while it shows it.
+        fs.monitor(root, true);
+        var listed = fs.FS.Raise(new CBFSEnumerateDirectoryEventArgs { DirectoryName = @"\", Mask = "*" });
+        Assert.Equal("refreshed.txt", listed.FileName);
+        fs.FS.Raise(new CBFSCloseDirectoryEnumerationEventArgs { DirectoryName = @"\", EnumerationContext = listed.EnumerationContext });
+        File.WriteAllText(System.IO.Path.Combine(remote, "watched.txt"), "new");
+
+        SyncFolderTest.Until(() => fs.FS.Notifications.Count > 0);
+        Assert.Equal(1, fs.FS.Notifications[0].Action);
+        Assert.EndsWith("watched.txt", fs.FS.Notifications[0].FileName);
+    }
+
     private CBFSWriteFileEventArgs Write(string name, nint context, string text, long position)
     {
         var bytes = Encoding.ASCII.GetBytes(text);

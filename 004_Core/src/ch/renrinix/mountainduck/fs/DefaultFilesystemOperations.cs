@@ -7,12 +7,15 @@ using ch.cyberduck.core.exception;
 using ch.cyberduck.core.features;
 using ch.cyberduck.core.local;
 using ch.cyberduck.core.io;
+using ch.cyberduck.core.preferences;
 using ch.cyberduck.core.transfer;
 using ch.renrinix.mountainduck.fs.badge;
 using ch.renrinix.mountainduck.indexer;
+using ch.renrinix.mountainduck.service;
 using ch.renrinix.mountainduck.sync;
 using ch.renrinix.mountainduck.sync.cache;
 using ch.renrinix.mountainduck.sync.history;
+using ch.renrinix.mountainduck.sync.indexer;
 using ch.renrinix.mountainduck.sync.metadata;
 using ch.renrinix.mountainduck.sync.queue;
 using ch.renrinix.mountainduck.sync.@lock;
@@ -32,7 +35,10 @@ namespace ch.renrinix.mountainduck.fs
         private readonly PathLock directorylock;
         private readonly PathFilenameComposer composer = new SimplePathNameComposer();
         private readonly Dictionary<(string, FilesystemCallbacks.Mode), Stream> handles = new Dictionary<(string, FilesystemCallbacks.Mode), Stream>();
-        private readonly System.Collections.Generic.HashSet<string> monitored = new System.Collections.Generic.HashSet<string>();
+        // The listing last seen of each watched folder, by its path; null until the folder is listed.
+        private readonly Dictionary<string, Dictionary<string, Path>> monitored = new Dictionary<string, Dictionary<string, Path>>();
+        private readonly DelayedIndexerSubmitter watch;
+        private readonly ReloadService reload;
         private Quota.Space quotaCache;
         private Path workdir;
         private Local mountpoint;
@@ -44,8 +50,10 @@ namespace ch.renrinix.mountainduck.fs
         private readonly BackgroundStatusListener listener;
 
         public DefaultFilesystemOperations(Host bookmark, ConnectMode mode, FilesystemDirectoryGenerations generations,
-            FilesystemSessionPool pool, PathLock directorylock, FileidMapper fileid = null, BackgroundStatusListener listener = null)
+            FilesystemSessionPool pool, PathLock directorylock, FileidMapper fileid = null, BackgroundStatusListener listener = null, ReloadService reload = null)
         {
+            this.reload = reload;
+            watch = new DelayedIndexerSubmitter(this, null, null, null, new WatchCallback(this));
             this.listener = listener;
             this.fileid = fileid;
             this.bookmark = bookmark;
@@ -60,6 +68,7 @@ namespace ch.renrinix.mountainduck.fs
             this.workdir = workdir;
             this.mountpoint = mountpoint;
             closed = false;
+            watch.open();
             return this;
         }
 
@@ -133,7 +142,15 @@ namespace ch.renrinix.mountainduck.fs
             directorylock.@lock(directory);
             try
             {
-                listener.chunk(directory, Run(session => Feature<ListService>(session).list(directory)));
+                var children = Run(session => Feature<ListService>(session).list(directory));
+                lock (monitored)
+                {
+                    if (monitored.ContainsKey(directory.getAbsolute()))
+                    {
+                        monitored[directory.getAbsolute()] = Listing(children);
+                    }
+                }
+                listener.chunk(directory, children);
             }
             finally
             {
@@ -281,6 +298,11 @@ namespace ch.renrinix.mountainduck.fs
 
         public void close()
         {
+            lock (monitored)
+            {
+                monitored.Clear();
+                watch.close();
+            }
             lock (handles)
             {
                 foreach (var stream in handles.Values)
@@ -302,19 +324,109 @@ namespace ch.renrinix.mountainduck.fs
             return quotaCache = Run(session => Feature<Quota>(session).get());
         }
 
+        /// <summary>
+        /// A watched folder is listed again every fs.monitor.delay.ms while it is watched, and the
+        /// reload service is told what was created, modified or deleted since it was last listed.
+        /// </summary>
         public void monitor(Path directory, bool enable)
         {
             lock (monitored)
             {
-                if (enable)
-                {
-                    monitored.Add(directory.getAbsolute());
-                }
-                else
+                if (!enable)
                 {
                     monitored.Remove(directory.getAbsolute());
+                    watch.remove(new FilesystemCacheReference(directory));
+                }
+                else if (reload != null && monitored.TryAdd(directory.getAbsolute(), null))
+                {
+                    Schedule(directory);
                 }
             }
+        }
+
+        private void Schedule(Path directory) => watch.submit(new FilesystemCacheReference(directory), new SerializableOperation(Operation.list, null, directory),
+            java.lang.Long.valueOf(java.lang.System.currentTimeMillis()), java.lang.Long.valueOf(HostPreferencesFactory.get(bookmark).getLong("fs.monitor.delay.ms")), false);
+
+        private static Dictionary<string, Path> Listing(java.util.List children)
+        {
+            var listing = new Dictionary<string, Path>();
+            foreach (Path child in children)
+            {
+                listing[child.getName()] = child;
+            }
+            return listing;
+        }
+
+        private void Watch(Path directory)
+        {
+            lock (monitored)
+            {
+                if (!monitored.ContainsKey(directory.getAbsolute()))
+                {
+                    return;
+                }
+            }
+            try
+            {
+                var listing = Listing(Run(session => Feature<ListService>(session).list(directory)));
+                var changes = new HashMap();
+                lock (monitored)
+                {
+                    if (!monitored.TryGetValue(directory.getAbsolute(), out var previous))
+                    {
+                        return;
+                    }
+                    monitored[directory.getAbsolute()] = listing;
+                    if (previous == null)
+                    {
+                        return;
+                    }
+                    foreach (var child in listing.Values)
+                    {
+                        if (!previous.TryGetValue(child.getName(), out var known))
+                        {
+                            changes.put(child, ReloadService.Change.created);
+                        }
+                        else if (known.attributes().getSize() != child.attributes().getSize() || known.attributes().getModificationDate() != child.attributes().getModificationDate())
+                        {
+                            changes.put(child, ReloadService.Change.modified);
+                        }
+                    }
+                    foreach (var known in previous.Values)
+                    {
+                        if (!listing.ContainsKey(known.getName()))
+                        {
+                            changes.put(known, ReloadService.Change.deleted);
+                        }
+                    }
+                }
+                if (!changes.isEmpty())
+                {
+                    reload.reload(directory, new FilesystemMountResolver(this).resolve(directory), changes);
+                }
+            }
+            finally
+            {
+                lock (monitored)
+                {
+                    if (monitored.ContainsKey(directory.getAbsolute()))
+                    {
+                        Schedule(directory);
+                    }
+                }
+            }
+        }
+
+        private sealed class WatchCallback : IndexerCallback
+        {
+            private readonly DefaultFilesystemOperations operations;
+
+            public WatchCallback(DefaultFilesystemOperations operations)
+            {
+                this.operations = operations;
+            }
+
+            public void index(Path directory, QueueReadSubmitter submitter, CacheCallbacks callbacks) => operations.Watch(directory);
         }
 
         public java.util.concurrent.Future pause(Filesystem.Pause cause) => java.util.concurrent.CompletableFuture.completedFuture(cause);

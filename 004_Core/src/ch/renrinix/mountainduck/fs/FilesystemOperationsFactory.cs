@@ -12,7 +12,7 @@ namespace ch.renrinix.mountainduck.fs
             FilesystemDirectoryGenerations generations, FileIconService icons, ReloadService reload, ConnectCallback connect,
             FilesystemSessionPool pool, PathLock directorylock, FilesystemOperationsReachability reachability)
         {
-            return new DefaultFilesystemOperations(bookmark, mode, generations, pool, directorylock, fileid, icons);
+            return new DefaultFilesystemOperations(bookmark, mode, generations, pool, directorylock, fileid, icons, reload);
         }
     }
 }

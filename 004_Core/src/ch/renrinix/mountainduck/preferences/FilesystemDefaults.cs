@@ -21,6 +21,7 @@ namespace ch.renrinix.mountainduck.preferences
             "fs.sync.queue.retry.ms", "5000",
             "fs.getattr.cache.expiry.ms", "60000",
             "fs.lock.delay.ms", "1000",
+            "fs.monitor.delay.ms", "5000",
             "cfapi.transfer.buffersize", "1048576",
             "cfapi.filesystemwatcher.buffer", "65536",
             "cfapi.debouncewindow.ms", "500",

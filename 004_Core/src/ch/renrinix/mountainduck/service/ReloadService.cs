@@ -32,12 +32,8 @@ namespace ch.renrinix.mountainduck.service
 
         public static class __DefaultMethods
         {
-            public static void reload(ReloadService self, Path file, Local local)
-            {
-                var changes = new HashMap();
-                changes.put(file, Change.changed);
-                self.reload(file, local, changes);
-            }
+            // No change named: the whole folder is refreshed.
+            public static void reload(ReloadService self, Path file, Local local) => self.reload(file, local, new HashMap());
         }
     }
 }
