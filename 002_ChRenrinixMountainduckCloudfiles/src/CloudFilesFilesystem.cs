@@ -635,9 +635,9 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
         private bool UpdateAttributes(CfWrapper.Callbacks.CallbackInfo info, CfWrapper.TransferContext transfer, Path path, bool force = false)
         {
             Log.debug("Determine if cached file attributes for {} have expired", path);
-            // Ordinals 0 and 6 of the expiry state are the values that trigger a fresh remote
-            // lookup. Any other state keeps the cached attributes and returns false.
-            if (new CacheExpiryStatusService(MetadataStorage.Key.timestamp, metadata)
+            // Ordinals 0 and 6 of the expiry state, or force, trigger a fresh remote lookup. Any
+            // other state keeps the cached attributes and returns false.
+            if (force || new CacheExpiryStatusService(MetadataStorage.Key.timestamp, metadata)
                         .withExpiry(preferences.getLong("fs.getattr.cache.expiry.ms")).getStatus(path).getState().ordinal() is 0 or 6)
             {
                 Log.info("Read latest remote attributes for {}", path);
@@ -646,10 +646,11 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
                     var attributes = (PathAttributes)pool.@await(new AttributesWorker(getCache(), path));
                     var comparison = new MetadataConflictResolutionStrategy((ComparisonService)operations.getFeature((java.lang.Class)typeof(ComparisonService)), this.metadata).resolve(AbstractPath.Type.@file, path, attributes);
                     Log.debug("Attributes comparison status for {} is {}", path, comparison.ToString());
-                    // For comparison ordinals 0, 3 and 4 the cache takes the remote attributes.
-                    // Hydration then restarts with the remote size, and true tells the caller the
-                    // request is already answered. Any other outcome only renews the timestamp.
-                    switch (comparison.ordinal())
+                    // For comparison ordinals 0, 3 and 4, or with force (the data fetched did not
+                    // match the cached size), the cache takes the remote attributes. Hydration then
+                    // restarts with the remote size, and true tells the caller the request is
+                    // already answered. Any other outcome only renews the timestamp.
+                    switch (force ? 0 : comparison.ordinal())
                     {
                         case 0:
                         case 3:
