@@ -41,6 +41,23 @@ public class ExplorerCommandTests : SyncFolderTest
     }
 
     [Fact]
+    public void UnpinOnAFolderWithATemporaryFileFreesTheRestOfIt()
+    {
+        File.WriteAllText(System.IO.Path.Combine(remote, "r1.docx"), "remote bytes");
+        var file = Placeholder("r1.docx");
+        Pin(file, PinState.Pinned, () => fs.Api.SetPinState(file, PinState.Pinned, SetPinFlags.None), () => File.ReadAllText(file) == "remote bytes");
+        // The owner file an editor keeps beside an open document, which the program never makes a placeholder.
+        File.WriteAllText(System.IO.Path.Combine(root, "~$r1.docx"), "owner");
+
+        var unpin = new UnpinCommand(new Selection(new[] { root }), PreferencesFactory.get());
+        Pin(file, PinState.Unpinned, unpin.Invoke, () =>
+        {
+            PlaceholderState state = default;
+            return CloudFiles.GetPlaceholderState(file, ref state) == null && state.HasFlag(PlaceholderState.Partial);
+        });
+    }
+
+    [Fact]
     public void APinnedFileIsDownloadedAndListedInTheSyncMenuHistoryOfItsBookmark()
     {
         File.WriteAllText(System.IO.Path.Combine(remote, "fetched.txt"), "remote bytes");

@@ -67,6 +67,8 @@ public class UnpinCommand : ExplorerCommand
 
     private static void SetPinState(CloudFiles cf,Local local, PinState state)
     {
+        // Items that are no placeholders (such as temporary files) are skipped, as in GetState.
+        if (GetPlaceholderStandard(local.getAbsolute(), out _) is not null) return;
         cf.SetPinState(local.getAbsolute(), state, SetPinFlags.None);
         // Pin state is applied to each child too, walking the whole tree below a folder.
         if (!local.isDirectory()) return;
