@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using CfWrapper;
 using ch.cyberduck.core;
@@ -67,6 +68,21 @@ public class CloudFilesSyncTests : SyncFolderTest
     }
 
     [Fact]
+    public void AFileWhoseRemoteGrewAfterARefreshStoredItsNewSizeOpensWithAllItsBytes()
+    {
+        File.WriteAllText(System.IO.Path.Combine(remote, "grown.txt"), "twelve bytes");
+        var local = Placeholder("grown.txt", 12);
+        var file = new Path("/grown.txt", java.util.EnumSet.of(AbstractPath.Type.file));
+        File.WriteAllText(System.IO.Path.Combine(remote, "grown.txt"), "twenty-four bytes by now");
+        // A re-index keeps the new attributes with a fresh timestamp before the placeholder itself is updated.
+        fs.getCacheCallbacks().setattr(file, (PathAttributes)fs.getPool().@await(new AttributesWorker(null, file)), false);
+
+        fs.Api.Hydrate(local);
+
+        Assert.Equal("twenty-four bytes by now", File.ReadAllText(local));
+    }
+
+    [Fact]
     public void PinningAPlaceholderDownloadsItAndFreeingItDropsTheLocalCopy()
     {
         File.WriteAllText(System.IO.Path.Combine(remote, "pinned.txt"), "kept locally");
@@ -84,5 +100,31 @@ public class CloudFilesSyncTests : SyncFolderTest
             return CloudFiles.GetPlaceholderState(local, ref state) == null && state.HasFlag(PlaceholderState.Partial);
         });
         Assert.Null(fs.getMetadataService().read(file, MetadataStorage.Key.sync));
+    }
+
+    [Fact]
+    public void AnUnpinnedFileIsDehydratedOnce()
+    {
+        File.WriteAllText(System.IO.Path.Combine(remote, "freed.txt"), "kept locally");
+        var local = Placeholder("freed.txt", 12);
+        Pin(local, PinState.Pinned, () => fs.Api.SetPinState(local, PinState.Pinned, SetPinFlags.None), () => fs.IsFullyHydrated(LocalFactory.get(local)));
+        Pin(local, PinState.Unpinned, () => fs.Api.SetPinState(local, PinState.Unpinned, SetPinFlags.None), () =>
+        {
+            PlaceholderState state = default;
+            return CloudFiles.GetPlaceholderState(local, ref state) == null && state.HasFlag(PlaceholderState.Partial);
+        });
+
+        // A dehydration rewrites the file, which the sync folder sees as a change: dehydrated once, it comes to rest.
+        var changes = fs.Stats(WatcherChangeTypes.Changed);
+        var quiet = Stopwatch.StartNew();
+        Until(() =>
+        {
+            if (fs.Stats(WatcherChangeTypes.Changed) != changes)
+            {
+                changes = fs.Stats(WatcherChangeTypes.Changed);
+                quiet.Restart();
+            }
+            return quiet.Elapsed > TimeSpan.FromSeconds(3);
+        });
     }
 }

@@ -202,8 +202,13 @@ namespace CfWrapper
                 if (identity != null) e.Identity = identity.ToArray();
                 if (flags.HasFlag(UpdateFlags.Dehydrate) && !e.Dir)
                 {
-                    e.Size = size ?? new FileInfo(full).Length;
-                    Dehydrated(full, e);
+                    // As on Windows, a placeholder with no data on disk is left untouched.
+                    var length = size ?? new FileInfo(full).Length;
+                    if (!e.Partial && length > 0 || e.Size != length)
+                    {
+                        e.Size = length;
+                        Dehydrated(full, e);
+                    }
                 }
                 else if (size.HasValue && !e.Dir)
                 {
