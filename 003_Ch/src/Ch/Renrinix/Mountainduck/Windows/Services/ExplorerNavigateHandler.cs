@@ -471,6 +471,8 @@ namespace ch.renrinix.mountainduck.windows.Services {
 
             private void ReloadImpl() {
                 reload.reload(Path, local);
+                // The folder is listed anew from the remote; a sync folder's watch lists it only when it starts.
+                fs.monitor(Path, true);
             }
         }
 
