@@ -152,6 +152,21 @@ public class CloudFilesSyncTests : SyncFolderTest
         Until(() => status.Queue.Last() == SyncQueue.Status.stopped && fs.getQueue().getStatus() == SyncQueue.Status.stopped);
     }
 
+    [Fact]
+    public void AFileSavedAndDeletedBeforeItsUploadRanLeavesNoErrorAndTheHistoryShowsItsDelete()
+    {
+        fs.getQueue().pause(SyncQueue.Status.paused);
+        File.WriteAllText(System.IO.Path.Combine(root, "oops.txt"), "short lived");
+        Until(() => fs.getQueue().getStats().files == 1);
+        File.Delete(System.IO.Path.Combine(root, "oops.txt"));
+        Until(() => fs.getQueue().getStats().files == 2);
+
+        fs.getQueue().resume(Filesystem.Resume.user);
+
+        Until(() => fs.getQueue().getStatus() == SyncQueue.Status.stopped && History().Contains("oops.txt delete local"));
+        Assert.Null(fs.getMetadataService().read(new Path("/oops.txt", java.util.EnumSet.of(AbstractPath.Type.file)), MetadataStorage.Key.error));
+    }
+
     private string[] History() => Items(FilesystemMountRegistry.get().getStatus().history);
 
     private string[] Items(java.util.Map items)

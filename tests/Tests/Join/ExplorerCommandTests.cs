@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using CfWrapper;
 using Ch.Renrinix.Mountainduck.Windows.Shell.Commands;
 using ch.cyberduck.core;
@@ -13,6 +15,7 @@ using ch.renrinix.mountainduck.service;
 using ch.renrinix.mountainduck.sync.history;
 using ch.renrinix.mountainduck.sync.metadata;
 using ch.renrinix.mountainduck.sync.queue;
+using ch.renrinix.mountainduck.windows.Services;
 using winrt.shell.ExplorerCommands;
 using Path = ch.cyberduck.core.Path;
 
@@ -20,6 +23,26 @@ namespace Tests.Join;
 
 public class ExplorerCommandTests : SyncFolderTest
 {
+    [Fact]
+    public void ExplorerShowingTheSyncFolderOrASubfolderWatchesThatFolderOnTheRemote()
+    {
+        // ExplorerNavigateHandler as the shell's navigation reaches it; its COM hook and dispatcher thread are not here.
+        var handler = (ExplorerNavigateHandler)RuntimeHelpers.GetUninitializedObject(typeof(ExplorerNavigateHandler));
+        GC.SuppressFinalize(handler);
+        foreach (var field in typeof(ExplorerNavigateHandler).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.Name is "monitors" or "revMonitors" or "sessionCache"))
+            field.SetValue(handler, Activator.CreateInstance(field.FieldType));
+        typeof(ExplorerNavigateHandler).GetField("registry", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(handler, FilesystemMountRegistry.get());
+        string Watched(string folder)
+        {
+            var monitor = typeof(ExplorerNavigateHandler).GetMethod("Monitor", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(handler, new object[] { new Uri(folder).AbsoluteUri });
+            return ((Path)monitor.GetType().GetProperty("Path")!.GetValue(monitor)).getAbsolute();
+        }
+
+        Directory.CreateDirectory(System.IO.Path.Combine(remote, "docs"));
+        Assert.Equal("/", Watched(root));
+        Assert.Equal("/docs", Watched(System.IO.Path.Combine(root, "docs")));
+    }
+
     [Fact]
     public void UnpinFreesTheLocalCopyOfAFileInTheSyncFolderAndTerminalStaysOffForOtherProtocols()
     {

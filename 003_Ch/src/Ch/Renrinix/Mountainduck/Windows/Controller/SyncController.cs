@@ -156,6 +156,10 @@ namespace ch.renrinix.mountainduck.windows.Controller
 
         void BackgroundStatusListener.refresh(SyncQueue.Status status)
         {
+            // Every mount's queue reports here: the tray keeps animating while any of them runs.
+            foreach (var mount in mountSet)
+                if (mount.getQueue()?.getStatus() == SyncQueue.Status.running)
+                    status = SyncQueue.Status.running;
             UpdateTrayIcon(status);
             updateSyncStatus.Invoke();
         }

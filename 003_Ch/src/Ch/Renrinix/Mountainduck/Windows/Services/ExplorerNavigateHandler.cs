@@ -187,10 +187,13 @@ namespace ch.renrinix.mountainduck.windows.Services {
             }
 
             if (!monitors.TryGetValue((f, local), out RefCountMonitor monitor)) {
-                Uri mount = new Uri(f.getMountpoint().getAbsolute(), UriKind.Absolute);
+                // Both end in a separator, as a drive's "E:\" does and a sync root does not, so the
+                // relative path starts below the mount point.
+                static Uri Folder(String p) => new Uri(System.IO.Path.EndsInDirectorySeparator(p) ? p : p + System.IO.Path.DirectorySeparatorChar, UriKind.Absolute);
+                Uri mount = Folder(f.getMountpoint().getAbsolute());
                 // The relative URI is percent-encoded, so it is decoded before composing the
                 // remote path; for example "My%20Docs" becomes "My Docs".
-                String relative = HttpUtility.UrlDecode(mount.MakeRelativeUri(uri).OriginalString);
+                String relative = HttpUtility.UrlDecode(mount.MakeRelativeUri(Folder(local)).OriginalString);
                 Path remote = f.getComposer().compose(f.getOperations().getWorkdir(), relative, EnumSet.of(AbstractPath.Type.directory));
                 (Filesystem, string) key = (f, local);
 

@@ -160,7 +160,13 @@ namespace ch.renrinix.mountainduck.sync.queue
                     }
                 }
                 if (reported != SyncQueue.Status.running) Report(SyncQueue.Status.running);
-                try
+                // A file saved and removed before its upload ran has nothing to upload: the write leaves the queue, its delete is what the
+                // history keeps.
+                if (next.operation == Operation.write && !next.local.exists())
+                {
+                    lock (pending) current = null;
+                }
+                else try
                 {
                     Execute(next);
                     metadata.delete(next.file, MetadataStorage.Key.error);
