@@ -94,6 +94,17 @@ public class MountControllerTests
         }
     }
 
+    // Open in Terminal from the tray on a mounted bookmark (MountController.ShowTerminal, whose preferences come through the WPF App, so it
+    // does not run here) starts the terminal in the home that the bookmark's filesystem finds: the bookmark's default path.
+    [Fact]
+    public void AMountedBookmarkFindsItsHomeInItsDefaultPath()
+    {
+        var bookmark = new Host(new ch.cyberduck.core.sftp.SFTPProtocol(), Directory.CreateTempSubdirectory("terminal-remote").FullName);
+        bookmark.setDefaultPath("/home/alice");
+        var fs = new CBFSFilesystem(null, bookmark, new FilesystemSessionPool(bookmark), ConnectMode.online, new SyncFolderTest.NoIcons(), null, null);
+        Assert.Equal("/home/alice", ((ch.cyberduck.core.features.Home)fs.getFeature(typeof(ch.cyberduck.core.features.Home))).find().getAbsolute());
+    }
+
     private sealed class User : AlertCallback
     {
         public readonly System.Collections.Generic.List<ch.cyberduck.core.exception.BackgroundException> Failures = new();

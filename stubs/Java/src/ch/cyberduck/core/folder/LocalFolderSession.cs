@@ -1,5 +1,5 @@
 // Stand-in for the remote storage: a session that lists, reads, writes, moves and deletes in the local folder of its bookmark,
-// and shares an item (a file or folder to download, a folder to upload into) by its file: URL.
+// shares an item (a file or folder to download, a folder to upload into) by its file: URL, and finds its home in the bookmark's default path.
 using System;
 using System.IO;
 using ch.cyberduck.core.exception;
@@ -8,7 +8,7 @@ using java.util;
 
 namespace ch.cyberduck.core.folder
 {
-    public class LocalFolderSession : Session, ListService, AttributesFinder, Read, Write, features.Directory, Touch, Delete, Move, Timestamp, Quota, Share
+    public class LocalFolderSession : Session, ListService, AttributesFinder, Read, Write, features.Directory, Touch, Delete, Move, Timestamp, Quota, Share, Home
     {
         private bool connected;
 
@@ -173,6 +173,8 @@ namespace ch.cyberduck.core.folder
             find(file);
             return new DescriptiveUrl(new Uri(System.IO.Path.GetFullPath(ToLocal(file))).AbsoluteUri, DescriptiveUrl.Type.provider);
         }
+
+        public Path find() => new Path(string.IsNullOrWhiteSpace(host.getDefaultPath()) ? "/" : host.getDefaultPath(), EnumSet.of(AbstractPath.Type.directory));
 
         public Quota.Space get()
         {
