@@ -49,23 +49,24 @@ namespace Tests.ViewModels
             Assert.Equal(2222, bookmark.Port);
         }
 
-        // App.QuickConnect parses the URL and mounts or reveals the bookmark that the saved list finds for it, adding one only when none is found.
+        // App.QuickConnect parses the URL and mounts or reveals the bookmark that the saved list finds for it, adding one only when none is found;
+        // a URL without a port names the protocol's default port.
         [Fact]
         public void QuickConnectFindsTheSavedBookmarkOfTheUrl()
         {
             ProtocolFactory.get().register(new DAVSSLProtocol());
             var folder = LocalFactory.get(System.IO.Directory.CreateTempSubdirectory("bookmarks").FullName);
-            var saved = new Host(ProtocolFactory.get().forName("davs"), "files.example", 8443);
+            var saved = new Host(ProtocolFactory.get().forName("davs"), "files.example", 443);
             saved.getCredentials().setUsername("alice");
             new BookmarkCollection(folder, "duck").add(saved);
             var loaded = new BookmarkCollection(folder, "duck");
             loaded.load();
             var bookmarks = new CyberduckCollection<AbstractHostCollection, Host>(loaded);
 
-            var found = bookmarks.Source.find(HostParser.parse("https://alice@files.example:8443/dav/reports"));
+            var found = bookmarks.Source.find(HostParser.parse("https://alice@files.example/dav/reports"));
             Assert.True(found.isPresent());
             Assert.Equal(saved.getUuid(), ((Host)found.get()).getUuid());
-            Assert.False(bookmarks.Source.find(HostParser.parse("https://bob@files.example:8443/dav")).isPresent());
+            Assert.False(bookmarks.Source.find(HostParser.parse("https://bob@files.example/dav")).isPresent());
         }
     }
 }

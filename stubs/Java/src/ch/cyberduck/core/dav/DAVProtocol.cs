@@ -7,6 +7,8 @@ namespace ch.cyberduck.core.dav
 
         public override string getName() => "WebDAV (HTTP)";
 
+        public override int getDefaultPort() => 80;
+
         public override string[] getSchemes() => new[] { "dav", "http" };
     }
 }

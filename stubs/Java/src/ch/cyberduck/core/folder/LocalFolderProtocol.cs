@@ -11,7 +11,8 @@ namespace ch.cyberduck.core.folder
 
         public string getDefaultHostname() => string.Empty;
 
-        public int getDefaultPort() => 0;
+        // No port for a local folder or the local disk; the remote protocols that this stands in for go over HTTPS unless they say otherwise.
+        public virtual int getDefaultPort() => getIdentifier() is "folder" or "local" ? 0 : 443;
 
         public string getDefaultPath() => "/";
 

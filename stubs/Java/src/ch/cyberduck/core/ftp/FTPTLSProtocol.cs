@@ -7,6 +7,8 @@ namespace ch.cyberduck.core.ftp
 
         public override string getName() => "FTP-SSL (Explicit AUTH TLS)";
 
+        public override int getDefaultPort() => 21;
+
         public override Protocol.Type getType() => Protocol.Type.ftp;
     }
 }

@@ -6,5 +6,7 @@ namespace ch.cyberduck.core.irods
         public override string getIdentifier() => "irods";
 
         public override string getName() => "iRODS";
+
+        public override int getDefaultPort() => 1247;
     }
 }

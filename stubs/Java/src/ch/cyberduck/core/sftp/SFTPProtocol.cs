@@ -7,6 +7,8 @@ namespace ch.cyberduck.core.sftp
 
         public override string getName() => "SFTP (SSH File Transfer Protocol)";
 
+        public override int getDefaultPort() => 22;
+
         public override Protocol.Type getType() => Protocol.Type.sftp;
     }
 }
