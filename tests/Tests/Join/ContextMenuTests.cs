@@ -69,6 +69,25 @@ public class ContextMenuTests : SyncFolderTest
     }
 
     [Fact]
+    public void TheInfoItemOnAFileGoneFromTheServerStillHandsTheInfoServiceItsPath()
+    {
+        var preferences = PreferencesFactory.get();
+        var info = preferences.getProperty("factory.infoservice.class");
+        preferences.setProperty("factory.infoservice.class", typeof(Recorder).AssemblyQualifiedName);
+        try
+        {
+            var file = Placeholder("gone.txt");
+            File.Delete(System.IO.Path.Combine(remote, "gone.txt"));
+            new ContextMenuService(new WindowsNativityControlImpl(), null).getContextMenuItems(new[] { file }).Cast<ContextMenuItem>().First().getContextMenuAction().onSelection(new[] { file });
+            Assert.Equal("/gone.txt", Assert.Single(Recorder.Selected).getAbsolute());
+        }
+        finally
+        {
+            preferences.setProperty("factory.infoservice.class", info);
+        }
+    }
+
+    [Fact]
     public void TheFileIconCallbackAnswersTheBadgeOfAFileOnAMountAndNoIconElsewhere()
     {
         var folder = Directory.CreateDirectory(System.IO.Path.Combine(root, "docs")).FullName;

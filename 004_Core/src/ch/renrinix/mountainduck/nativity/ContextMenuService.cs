@@ -1,5 +1,6 @@
 using System;
 using ch.cyberduck.core;
+using ch.cyberduck.core.exception;
 using ch.cyberduck.core.features;
 using ch.cyberduck.core.preferences;
 using ch.renrinix.mountainduck.fs;
@@ -84,13 +85,21 @@ namespace ch.renrinix.mountainduck.nativity
             return relative == "." ? new Path(workdir.Length == 0 ? "/" : workdir, type) : new Path(workdir + "/" + relative, type);
         }
 
-        // The Info window shows the remote item: each path gets the attributes the mount's operations give for it online.
+        // The Info window shows the remote item: each path gets the attributes the mount's operations give for it online,
+        // and keeps those it was given when that lookup fails (the item is gone or the server unreachable), so the window still opens.
         private static java.util.List WithAttributes(Filesystem fs, java.util.List selected)
         {
             var files = new java.util.ArrayList();
             foreach (Path file in selected)
             {
-                files.add(file.withAttributes(fs.getOperations().getattr(file, FilesystemCallbacks.Flags.online)));
+                try
+                {
+                    files.add(file.withAttributes(fs.getOperations().getattr(file, FilesystemCallbacks.Flags.online)));
+                }
+                catch (BackgroundException)
+                {
+                    files.add(file);
+                }
             }
             return files;
         }
