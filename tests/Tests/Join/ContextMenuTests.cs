@@ -8,6 +8,9 @@ using ch.renrinix.mountainduck.fs;
 using ch.renrinix.mountainduck.fs.badge;
 using ch.renrinix.mountainduck.nativity;
 using ch.renrinix.mountainduck.service;
+using ch.cyberduck.core.worker;
+using Ch.Cyberduck.Core.Refresh.Model;
+using Tests.ViewModels;
 using com.liferay.nativity.control.win;
 using com.liferay.nativity.modules.contextmenu.model;
 using Path = ch.cyberduck.core.Path;
@@ -84,6 +87,28 @@ public class ContextMenuTests : SyncFolderTest
         finally
         {
             preferences.setProperty("factory.infoservice.class", info);
+        }
+    }
+
+    // Share and Request Files on a non-DRACOON mount run their worker as ShareProviderServiceController does (that class names WPF
+    // windows, so it does not load here); the user answers the alert with Cancel.
+    [Fact]
+    public void AShareThatCannotBeCreatedReachesTheAlert()
+    {
+        var preferences = PreferencesFactory.get();
+        var alert = preferences.getProperty("factory.alertcallback.class");
+        preferences.setProperty("factory.alertcallback.class", typeof(SdsShareTests.User).AssemblyQualifiedName);
+        SdsShareTests.User.Failure = null;
+        try
+        {
+            var user = new SdsShareTests.User(null);
+            var gone = new Path("/gone.txt", java.util.EnumSet.of(AbstractPath.Type.file));
+            user.background(new NativeWorkerBackgroundAction<DescriptiveUrl>(user, fs.getPool(), new DownloadShareWorker(gone, null, user), url => { }));
+            Assert.IsType<ch.cyberduck.core.exception.NotfoundException>(SdsShareTests.User.Failure);
+        }
+        finally
+        {
+            preferences.setProperty("factory.alertcallback.class", alert);
         }
     }
 

@@ -162,7 +162,7 @@ namespace Tests.ViewModels
             Assert.False(viewModel.HasErrors);
         }
 
-        private sealed class User : Controller, PasswordCallback, AlertCallback
+        internal sealed class User : Controller, PasswordCallback, AlertCallback
         {
             public static BackgroundException Failure;
 

@@ -14,6 +14,8 @@ namespace ch.renrinix.mountainduck.fs
             this.bookmark = bookmark;
         }
 
+        public Host getHost() => bookmark;
+
         public Session borrow()
         {
             lock (this)

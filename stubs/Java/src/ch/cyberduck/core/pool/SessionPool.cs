@@ -5,6 +5,8 @@ namespace ch.cyberduck.core.pool
 {
     public interface SessionPool
     {
+        Host getHost();
+
         Session borrow();
 
         void release(Session session, BackgroundException failure);
