@@ -153,18 +153,25 @@ public class CloudFilesSyncTests : SyncFolderTest
     }
 
     [Fact]
-    public void AFileSavedAndDeletedBeforeItsUploadRanLeavesNoErrorAndTheHistoryShowsItsDelete()
+    public void FilesSavedThenDeletedOrRenamedBeforeTheirUploadRanLeaveNoErrorAndTheRenamedOneReachesTheRemote()
     {
         fs.getQueue().pause(SyncQueue.Status.paused);
         File.WriteAllText(System.IO.Path.Combine(root, "oops.txt"), "short lived");
-        Until(() => fs.getQueue().getStats().files == 1);
-        File.Delete(System.IO.Path.Combine(root, "oops.txt"));
+        File.WriteAllText(System.IO.Path.Combine(root, "draft.txt"), "kept");
         Until(() => fs.getQueue().getStats().files == 2);
+        File.Delete(System.IO.Path.Combine(root, "oops.txt"));
+        File.Move(System.IO.Path.Combine(root, "draft.txt"), System.IO.Path.Combine(root, "final.txt"));
+        Until(() => fs.getQueue().getStats().files == 4);
 
         fs.getQueue().resume(Filesystem.Resume.user);
 
-        Until(() => fs.getQueue().getStatus() == SyncQueue.Status.stopped && History().Contains("oops.txt delete local"));
-        Assert.Null(fs.getMetadataService().read(new Path("/oops.txt", java.util.EnumSet.of(AbstractPath.Type.file)), MetadataStorage.Key.error));
+        Until(() => fs.getQueue().getStatus() == SyncQueue.Status.stopped && History().Contains("oops.txt delete local") && History().Contains("final.txt rename local"));
+        Assert.Equal("kept", File.ReadAllText(System.IO.Path.Combine(remote, "final.txt")));
+        Assert.False(File.Exists(System.IO.Path.Combine(remote, "draft.txt")));
+        var history = (java.util.List)FilesystemMountRegistry.get().getStatus().history.get(bookmark);
+        Assert.All(Enumerable.Range(0, history.size()), i => Assert.Null(((FileHistory.Item)history.get(i)).failure));
+        foreach (var name in new[] { "/oops.txt", "/draft.txt", "/final.txt" })
+            Assert.Null(fs.getMetadataService().read(new Path(name, java.util.EnumSet.of(AbstractPath.Type.file)), MetadataStorage.Key.error));
     }
 
     private string[] History() => Items(FilesystemMountRegistry.get().getStatus().history);

@@ -160,18 +160,18 @@ namespace ch.renrinix.mountainduck.sync.queue
                     }
                 }
                 if (reported != SyncQueue.Status.running) Report(SyncQueue.Status.running);
-                // A file saved and removed before its upload ran has nothing to upload: the write leaves the queue, its delete is what the
-                // history keeps.
-                if (next.operation == Operation.write && !next.local.exists())
-                {
-                    lock (pending) current = null;
-                }
-                else try
+                try
                 {
                     Execute(next);
                     metadata.delete(next.file, MetadataStorage.Key.error);
                     Done(next, null);
                     Notify(next, FileStatusService.SyncState.synced);
+                }
+                // A file saved and removed before its upload ran, found neither at its path nor by its alias, has nothing to upload: the
+                // write leaves the queue, its delete is what the history keeps.
+                catch (global::System.Exception) when (next.operation == Operation.write && !next.local.exists())
+                {
+                    lock (pending) current = null;
                 }
                 catch (global::System.Exception e)
                 {
