@@ -136,7 +136,7 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles {
             identifiers.add(fileId);
             metadata.update(workdir.getWorkdir(), MetadataStorage.Key.cf_pending_cache_delete, new NSDictionary(), identifiers);
             // Continue with remove
-            base.remove(file);
+            base.remove(reference);
         }
 
         private class SubmitterCacheDeleteCallback : DelayedSubmitter.Callback

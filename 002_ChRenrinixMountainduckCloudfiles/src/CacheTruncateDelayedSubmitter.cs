@@ -136,7 +136,7 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
             metadata.update(workdir.getWorkdir(), ch.renrinix.mountainduck.sync.metadata.MetadataStorage.Key.cf_pending_cache_truncate, new NSDictionary(), identifiers);
 
             // Continue with remove
-            base.remove(file);
+            base.remove(reference);
         }
 
         private class SubmitterCacheTruncateCallback : DelayedSubmitter.Callback

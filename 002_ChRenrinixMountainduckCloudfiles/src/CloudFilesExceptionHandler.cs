@@ -49,6 +49,7 @@ public partial class CloudFilesExceptionHandler
                 global::System.IO.DirectoryNotFoundException e => new NotfoundException(e.Message),
                 global::System.UnauthorizedAccessException e => new AccessDeniedException(e.Message),
                 AggregateException e => HandleAggregate(e),
+                Win32Exception e => ToBackground((WIN32_ERROR)e.NativeErrorCode, e, memberName),
                 ExternalException e => ToBackground((HRESULT)e.ErrorCode, e, memberName),
                 _ => ToBackground((HRESULT)error.HResult, error, memberName),
             };

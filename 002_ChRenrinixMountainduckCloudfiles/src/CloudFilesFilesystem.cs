@@ -1245,7 +1245,7 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
             else
             {
                 PlaceholderState placeholderState = default;
-                if (CloudFiles.GetPlaceholderState(path, ref placeholderState) != null)
+                if (CloudFiles.GetPlaceholderState(path, ref placeholderState) != null || !placeholderState.HasFlag(PlaceholderState.Placeholder))
                 {
                     try
                     {

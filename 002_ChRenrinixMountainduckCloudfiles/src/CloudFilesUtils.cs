@@ -131,7 +131,7 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles {
                     return Marshal.GetExceptionForHR(results[0].Result);
                 }
             }
-            else if (CfWrapper.CloudFiles.GetPlaceholderState(path, ref state) != null) {
+            else if (CfWrapper.CloudFiles.GetPlaceholderState(path, ref state) != null || !state.HasFlag(PlaceholderState.Placeholder)) {
                 // turn path to placeholder.
                 try {
                     cfApi.ConvertToPlaceholder(path, CryptographicBuffer.ConvertStringToBinary(name, BinaryStringEncoding.Utf8));

@@ -126,7 +126,7 @@ public class SetStateDelayedSubmitter : DelayedSubmitter
         }
         removeFiles.add(fileId);
         metadata.update(workdir.getWorkdir(), MetadataStorage.Key.cf_pending_setstate, new NSDictionary(), removeFiles);
-        base.remove(path);
+        base.remove(reference);
     }
 
     public class PathAndState

@@ -119,7 +119,7 @@ public class UpdatePlaceholderDelayedSubmitter : DelayedSubmitter
         }
         removeFiles.add(fileId);
         metadata.update(workdir.getWorkdir(), MetadataStorage.Key.cf_pending_update_placeholder, new NSDictionary(), removeFiles);
-        base.remove(path);
+        base.remove(reference);
     }
 
     public class PathAndAttributes

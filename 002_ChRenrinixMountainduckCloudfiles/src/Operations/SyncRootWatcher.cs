@@ -67,6 +67,7 @@ class SyncRootWatcher : IHostedService
         watcher.EnableRaisingEvents = false;
         // Throws if StartAsync was never called, because stoppingCts is only created there.
         stoppingCts!.Cancel();
+        stoppingCts.Dispose();
         // Completing the writer lets the reader finish once the buffered events are drained, which
         // Reader.Completion then signals.
         channel.Writer.Complete();

@@ -241,9 +241,9 @@ class BlockingLocalCacheSyncer : LocalCacheIndexer
                 return bookmark;
             }
         }
-        catch (Exception e)
+        catch (global::System.Exception e)
         {
-            Log.warn("Unable to process {} with error {}", l, e.getMessage());
+            Log.warn("Unable to process {} with error {}", l, e.Message);
         }
 
         return fileid.generateIdentifier(p);

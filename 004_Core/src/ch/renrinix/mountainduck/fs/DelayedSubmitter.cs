@@ -64,7 +64,7 @@ namespace ch.renrinix.mountainduck.fs
         {
             lock (jobs)
             {
-                jobs.Remove(reference is ch.cyberduck.core.Path p ? new FilesystemCacheReference(p) : reference);
+                jobs.Remove(reference);
             }
         }
 
