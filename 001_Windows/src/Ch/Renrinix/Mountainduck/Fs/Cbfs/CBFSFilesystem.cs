@@ -372,10 +372,10 @@ namespace Ch.Renrinix.Mountainduck.Fs.Cbfs
             }
 
             string path = Translate(fileName);
-            var parent = FindFile(workdir, PathNormalizer.parent(path, '/'));
-            var file = getComposer().compose(parent, PathNormalizer.name(path), EnumSet.of((java.lang.Enum)type));
             try
             {
+                var parent = FindFile(workdir, PathNormalizer.parent(path, '/'));
+                var file = getComposer().compose(parent, PathNormalizer.name(path), EnumSet.of((java.lang.Enum)type));
                 create.Invoke(operations, file);
 
                 // AddRef keeps the registered context alive past the disposal at method exit. On

@@ -364,7 +364,7 @@ internal static class EnumerationContextRegistry
         var contains = @this.Get(cookie, out var contextHandle);
         if ((handle = Map(contextHandle)) is null && contains)
         {
-            logger.debug($"{caller}: Tried retrieving {cookie:X}, got \"{contextHandle.Value?.GetType().Name ?? "null"}\" instead of EnumerationContext");
+            logger.debug($"{caller}: Tried retrieving {cookie:X}, got \"{contextHandle?.Value?.GetType().Name ?? "null"}\" instead of EnumerationContext");
         }
 
         return contains;
@@ -399,7 +399,7 @@ internal static class FileContextRegistry
         var contains = @this.Get(cookie, out var contextHandle);
         if ((handle = Map(contextHandle)) is null && contains)
         {
-            logger.debug($"{caller}: Tried retrieving {cookie:X}, got \"{contextHandle.Value?.GetType().Name ?? "null"}\" instead of FileContext");
+            logger.debug($"{caller}: Tried retrieving {cookie:X}, got \"{contextHandle?.Value?.GetType().Name ?? "null"}\" instead of FileContext");
         }
 
         return contains;

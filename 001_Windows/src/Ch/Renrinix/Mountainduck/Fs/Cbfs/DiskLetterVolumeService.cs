@@ -62,7 +62,11 @@ public sealed class DiskLetterVolumeService : VolumeService
                 // The UNC result is looked up once and passed on, so IsFreeDisk does not query it
                 // again.
                 var hasUnc = GetUNCPath(drive, true, out var uncPath);
-                var free = IsFreeDisk(letter, true, hasUnc);
+                bool free;
+                lock (mounts)
+                {
+                    free = IsFreeDisk(letter, true, hasUnc);
+                }
                 var volumeLabel = GetVolumeLabel(path);
                 mappings[l] = new Mapping(letter, free, uncPath, volumeLabel);
             }
