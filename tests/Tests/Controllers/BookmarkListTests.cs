@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -57,6 +58,24 @@ public class BookmarkListTests
         loaded.remove(archive);
         Assert.Equal(2, Directory.GetFiles(folder, "*.duck").Length);
         Assert.Null(loaded.lookup(archive.getUuid()));
+    }
+
+    // A projection whose source is replaced follows the new source's changes and no longer the old one's.
+    [Fact]
+    public void DerivedCollectionFollowsAReplacedSource()
+    {
+        var first = new ObservableCollection<string> { "a" };
+        var second = new ObservableCollection<string>();
+        var derived = new DerivedCyberduckCollection<string, string>(first, s => s.ToUpper());
+        derived.Source = second;
+        var changes = 0;
+        derived.CollectionChanged += (_, _) => changes++;
+
+        first.Add("b");
+        Assert.Equal(0, changes);
+        second.Add("c");
+        Assert.Equal(1, changes);
+        Assert.Equal(new[] { "C" }, derived.ToArray());
     }
 
     public class Calls : DispatchProxy

@@ -19,9 +19,11 @@ public class CyberduckCollection<TCollection, T> : SourceBridge<TCollection>, IL
     where TCollection : Collection
 {
     /// <summary>
-    /// The listener is registered only on the source passed here.
+    /// The listener is registered on the source passed here and moves to each replacing source.
     /// </summary>
-    public CyberduckCollection(TCollection source) : base(source) => Source?.addListener(this);
+    public CyberduckCollection(TCollection source) : base(source) => (listened = Source)?.addListener(this);
+
+    private TCollection listened;
 
     /// <summary>
     /// Gets a value indicating whether the <see cref="T:System.Collections.IList" /> has a fixed size.
@@ -39,13 +41,13 @@ public class CyberduckCollection<TCollection, T> : SourceBridge<TCollection>, IL
     /// Gets a value indicating whether access to the <see cref="T:System.Collections.ICollection" /> is synchronized (thread safe).
     /// </summary>
     /// <returns>true if access to the <see cref="T:System.Collections.ICollection" /> is synchronized (thread safe); otherwise, false.</returns>
-    public bool IsSynchronized => true;
+    public bool IsSynchronized => false;
 
     /// <summary>
     /// Gets an object that can be used to synchronize access to the <see cref="T:System.Collections.ICollection" />.
     /// </summary>
     /// <returns>An object that can be used to synchronize access to the <see cref="T:System.Collections.ICollection" />.</returns>
-    public object SyncRoot => null;
+    public object SyncRoot => this;
 
     /// <summary>
     /// Occurs when the collection changes.
@@ -133,7 +135,12 @@ public class CyberduckCollection<TCollection, T> : SourceBridge<TCollection>, IL
     IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
     /// <summary>
-    /// Replacing the source always raises a full reset.
+    /// Replacing the source moves the listener to it and always raises a full reset.
     /// </summary>
-    protected override void OnSourceChanged(TCollection value) => Reset();
+    protected override void OnSourceChanged(TCollection value)
+    {
+        listened?.removeListener(this);
+        (listened = value)?.addListener(this);
+        Reset();
+    }
 }

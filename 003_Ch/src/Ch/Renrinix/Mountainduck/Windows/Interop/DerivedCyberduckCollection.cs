@@ -23,9 +23,11 @@ public class
 
         if (Source is INotifyCollectionChanged notifyCollectionChanged)
         {
-            notifyCollectionChanged.CollectionChanged += Source_CollectionChanged;
+            (observed = notifyCollectionChanged).CollectionChanged += Source_CollectionChanged;
         }
     }
+
+    private INotifyCollectionChanged observed;
 
     public Predicate<TSource> Filter { get; set; }
 
@@ -162,7 +164,21 @@ public class
 
     IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
-    protected override void OnSourceChanged(IEnumerable<TSource> value) => Reset();
+    protected override void OnSourceChanged(IEnumerable<TSource> value)
+    {
+        // The change handler moves from the replaced source to the new one.
+        if (observed != null)
+        {
+            observed.CollectionChanged -= Source_CollectionChanged;
+        }
+
+        if ((observed = value as INotifyCollectionChanged) != null)
+        {
+            observed.CollectionChanged += Source_CollectionChanged;
+        }
+
+        Reset();
+    }
 
     private void Source_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
     {

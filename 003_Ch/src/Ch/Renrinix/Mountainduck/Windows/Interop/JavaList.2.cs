@@ -136,9 +136,8 @@ public class JavaList<T> : SourceBridge<java.util.List>, IList<T>
         var iterator = value?.iterator();
         while (iterator?.hasNext() ?? false)
         {
-            // The null fallback means T must accept null; a value type would throw on a null
-            // element.
-            yield return (T)(iterator?.next() ?? null);
+            // A null element reads as default(T), as in the indexer and the enumerator.
+            yield return (T)(iterator?.next() ?? default(T));
         }
     }
 }

@@ -131,7 +131,13 @@ public class JavaMap<TKey, TValue> : SourceBridge<java.util.Map>, IDictionary<TK
     /// <exception cref="T:System.ArgumentNullException">
     ///   <paramref name="key" /> is null.</exception>
     /// <exception cref="T:System.NotSupportedException">The <see cref="T:System.Collections.Generic.IDictionary`2" /> is read-only.</exception>
-    public bool Remove(TKey key) => Source?.remove(key) != null;
+    public bool Remove(TKey key)
+    {
+        // Java's remove answers the old value, which is null for a key mapped to null as well.
+        var found = ContainsKey(key);
+        Source?.remove(key);
+        return found;
+    }
 
     /// <summary>
     /// Removes the first occurrence of a specific object from the <see cref="T:System.Collections.Generic.ICollection`1" />.
