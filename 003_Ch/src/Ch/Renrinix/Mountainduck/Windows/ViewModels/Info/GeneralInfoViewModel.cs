@@ -190,7 +190,7 @@ namespace ch.renrinix.mountainduck.windows.ViewModels.Info {
 
                 // The size is read outside the lock for all selected files, so a multi-file
                 // selection still shows a total.
-                SizeReader.Update(InfoController.Files);
+                SizeReader?.Update(InfoController.Files);
                 NotifyAll();
             });
         }

@@ -14,6 +14,7 @@ namespace ch.renrinix.mountainduck.windows.ViewModels.Info
     using System.Collections.Specialized;
     using System.Globalization;
     using System.Threading;
+    using System.Threading.Tasks;
     using System.Windows.Controls;
     using System.Windows.Input;
 
@@ -84,7 +85,7 @@ namespace ch.renrinix.mountainduck.windows.ViewModels.Info
         /// Held while a read result repopulates the collection, so Metadata_CollectionChanged skips
         /// the Clear and Add calls it causes. Without this, a reload would write the headers back.
         /// </summary>
-        private SpinLock                                                     updater;
+        private SpinLock                                                     updater = new SpinLock(false);
 
         public Command AddCustomHeader
             => addCustomHeader ?? (addCustomHeader = new Command(() => Metadata.Add(new MetadataEntry(this, "Meta", "Data"))));
@@ -132,7 +133,7 @@ namespace ch.renrinix.mountainduck.windows.ViewModels.Info
                 new MenuItem {
                     Header           = "Expires",
                     Command          = AddMetadata,
-                    CommandParameter = new MetadataTemplate("Expires", DateTime.Now.AddSeconds(Preferences.getInteger("s3.cache.seconds")).ToString(CultureInfo.GetCultureInfo("en-US")))
+                    CommandParameter = new MetadataTemplate("Expires", DateTime.UtcNow.AddSeconds(Preferences.getInteger("s3.cache.seconds")).ToString("r", CultureInfo.InvariantCulture))
                 },
                 new MenuItem {
                     Header           = "Pragma",
@@ -158,10 +159,11 @@ namespace ch.renrinix.mountainduck.windows.ViewModels.Info
         protected override void OnUpdateFiles() {
             bool lockTaken = false;
             // The lock is taken before the read starts and released in the completion callback, so
-            // it spans the whole repopulation. SpinLock is not reentrant, so an overlapping update
-            // spins until the earlier one exits.
+            // it spans the whole repopulation. The callback runs on a pool thread, so the lock does
+            // not track its owner; it is not reentrant, so an overlapping update spins until the
+            // earlier one exits.
             updater.Enter(ref lockTaken);
-            RunWorkerAsync<java.util.Map>(new ReadMetadataWorker(Controller.Files.Source), cleanup => {
+            var read = RunWorkerAsync<java.util.Map>(new ReadMetadataWorker(Controller.Files.Source), cleanup => {
                 Metadata.Clear();
                 JavaMetadata.Source = cleanup;
 
@@ -169,7 +171,10 @@ namespace ch.renrinix.mountainduck.windows.ViewModels.Info
                     Metadata.Add(new MetadataEntry(this, entry.Key, entry.Value));
                 }
                 updater.Exit(true);
-            }).FireAndForget(App.Logger);
+            });
+            // A failed read releases the lock as well, so the next update does not spin forever.
+            read.ContinueWith(_ => updater.Exit(true), TaskContinuationOptions.OnlyOnFaulted);
+            read.FireAndForget(App.Logger);
         }
 
         private void Metadata_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e) {

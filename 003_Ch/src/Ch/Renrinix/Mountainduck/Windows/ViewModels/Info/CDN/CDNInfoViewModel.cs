@@ -363,6 +363,7 @@ namespace ch.renrinix.mountainduck.windows.ViewModels.Info.CDN
 
         protected override void OnDistributionChanged(Distribution value)
         {
+            base.OnDistributionChanged(value);
             Status = value.getInvalidationStatus();
             // Tooltip lists one selected file path per line, naming what a purge applies to.
             Tooltip = string.Join(Environment.NewLine, Controller.Files.Select(x => x.getAbsolute()));

@@ -20,13 +20,13 @@ namespace ch.renrinix.mountainduck.windows.ViewModels.Info.S3 {
 
         public Encryption.Algorithm SelectedAlgorithm {
             get => selectedAlgorithm;
-            // Every assignment writes, including the one from UpdateFeature, and a changed value
-            // triggers a fresh read.
+            // Only a changed, non-null choice writes, and the write is followed by a fresh read;
+            // UpdateFeature sets the field, so showing the read values writes nothing.
             set {
-                RaiseSetIfChanged(ref selectedAlgorithm, value);
-                RunWorkerAsync(new WriteEncryptionWorker(Controller.Files.Source, value,
-                                   new DialogRecursiveCallback(Controller.Window), new ch.cyberduck.core.DisabledProgressListener()),
-                               UpdateFeature).FireAndForget(App.Logger);
+                if (RaiseSetIfChanged(ref selectedAlgorithm, value) && value != null)
+                    RunWorkerAsync(new WriteEncryptionWorker(Controller.Files.Source, value,
+                                       new DialogRecursiveCallback(Controller.Window), new ch.cyberduck.core.DisabledProgressListener()),
+                                   UpdateFeature).FireAndForget(App.Logger);
             }
         }
 
@@ -71,10 +71,11 @@ namespace ch.renrinix.mountainduck.windows.ViewModels.Info.S3 {
 
                         // Resolves to the common algorithm when all files agree, and to null for
                         // mixed selections. For example, {A, A} gives A, while {A, B} gives null.
-                        SelectedAlgorithm = algorithms.Distinct().Aggregate((l, r) => Equals(l, r) ? l : (Encryption.Algorithm) null);
+                        selectedAlgorithm = algorithms.Distinct().Aggregate((l, r) => Equals(l, r) ? l : (Encryption.Algorithm) null);
+                        Notify(nameof(SelectedAlgorithm));
                     }
                 }
-            });
+            }).FireAndForget(App.Logger);
         }
     }
 }

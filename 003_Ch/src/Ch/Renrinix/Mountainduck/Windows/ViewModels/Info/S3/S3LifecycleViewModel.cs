@@ -110,7 +110,7 @@ namespace ch.renrinix.mountainduck.windows.ViewModels.Info.S3 {
                         NotifyAll();
                     }
                 }
-            });
+            }).FireAndForget(App.Logger);
         }
 
         private void WriteFeature() {
