@@ -39,13 +39,13 @@ namespace Windows.Win32
         }
 
         /// <summary>An overload for <see cref="M:Windows.Win32.UI.Shell.IShellFolder.CompareIDs(Windows.Win32.Foundation.LPARAM,Windows.Win32.UI.Shell.Common.ITEMIDLIST*,Windows.Win32.UI.Shell.Common.ITEMIDLIST*)" />.</summary>
-        internal static void CompareIDs(this Windows.Win32.UI.Shell.IShellFolder @this, Windows.Win32.Foundation.LPARAM lParam, in Windows.Win32.UI.Shell.Common.ITEMIDLIST pidl1, in Windows.Win32.UI.Shell.Common.ITEMIDLIST pidl2)
+        internal static Windows.Win32.Foundation.HRESULT CompareIDs(this Windows.Win32.UI.Shell.IShellFolder @this, Windows.Win32.Foundation.LPARAM lParam, in Windows.Win32.UI.Shell.Common.ITEMIDLIST pidl1, in Windows.Win32.UI.Shell.Common.ITEMIDLIST pidl2)
         {
             // pidl2 and pidl1 are pinned in reverse order, which does not matter because both stay
-            // fixed until the call returns; the comparison result is not returned.
+            // fixed until the call returns; the returned HRESULT carries the order in its code.
             fixed (Windows.Win32.UI.Shell.Common.ITEMIDLIST* @pidl2Local = &pidl2)
             fixed (Windows.Win32.UI.Shell.Common.ITEMIDLIST* @pidl1Local = &pidl1)
-                @this.CompareIDs(lParam, @pidl1Local, @pidl2Local);
+                return @this.CompareIDs(lParam, @pidl1Local, @pidl2Local);
         }
 
         /// <summary>An overload for <see cref="M:Windows.Win32.UI.Shell.IShellFolder.CreateViewObject(Windows.Win32.Foundation.HWND,System.Guid*,System.Void**)" />.</summary>

@@ -886,7 +886,7 @@ namespace ch.renrinix.mountainduck.windows
         /// </summary>
         private IEnumerable MenuCallback()
         {
-            update = false;
+            update = true;
             // ReSharper disable TooManyChainedReferences
             var preferences = PreferencesFactory.get();
             if (Sync.IsAvailable)

@@ -27,7 +27,8 @@ namespace Windows.Win32.UI.Shell
 
         unsafe void BindToStorage(global::Windows.Win32.UI.Shell.Common.ITEMIDLIST* pidl, global::Windows.Win32.System.Com.IBindCtx pbc, global::System.Guid* riid, [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.IUnknown)] out object ppv);
 
-        unsafe void CompareIDs(global::Windows.Win32.Foundation.LPARAM lParam, global::Windows.Win32.UI.Shell.Common.ITEMIDLIST* pidl1, global::Windows.Win32.UI.Shell.Common.ITEMIDLIST* pidl2);
+        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+        unsafe global::Windows.Win32.Foundation.HRESULT CompareIDs(global::Windows.Win32.Foundation.LPARAM lParam, global::Windows.Win32.UI.Shell.Common.ITEMIDLIST* pidl1, global::Windows.Win32.UI.Shell.Common.ITEMIDLIST* pidl2);
 
         unsafe void CreateViewObject(global::Windows.Win32.Foundation.HWND hwndOwner, global::System.Guid* riid, [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.IUnknown)] out object ppv);
 

@@ -521,7 +521,12 @@ namespace ch.renrinix.mountainduck.windows.Controller
             // chosen below.
             if (timer != null)
             {
-                timer.Dispose();
+                // Waits for a callback that is already running, so it cannot set a frame afterwards.
+                using (var stopped = new ManualResetEvent(false))
+                {
+                    timer.Dispose(stopped);
+                    stopped.WaitOne();
+                }
                 timer = null;
             }
 

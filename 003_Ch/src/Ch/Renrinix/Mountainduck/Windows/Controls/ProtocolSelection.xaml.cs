@@ -49,12 +49,12 @@ namespace ch.renrinix.mountainduck.windows.Controls
         private static void SetBinding(DependencyObject target, DependencyProperty property, string name,
             object source)
         {
-            // IsAsync keeps reading the source off the UI thread; TwoWay with PropertyChanged
-            // pushes each selection change back at once.
+            // The source is read on the UI thread, since it is this control's own dependency
+            // properties; TwoWay with PropertyChanged pushes each selection change back at once.
             BindingOperations.SetBinding(target, property, new Binding(name)
             {
                 Source = source,
-                IsAsync = true,
+                IsAsync = false,
                 Mode = BindingMode.TwoWay,
                 UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
             });

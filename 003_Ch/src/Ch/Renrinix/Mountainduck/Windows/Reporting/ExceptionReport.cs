@@ -16,7 +16,7 @@ namespace ch.renrinix.mountainduck.windows.Reporting {
         }
 
         public override int GetHashCode() {
-            return _reportString.GetHashCode();
+            return _reportString.ToString().GetHashCode();
         }
 
         public override string ToString() {

@@ -12,11 +12,12 @@ namespace ch.renrinix.mountainduck.windows.Reporting
         /// </summary>
         public static ManagementInfoResult Retrieve(ManagementQuery sysInfoQuery)
         {
-            var searcherNic = new ManagementObjectSearcher(
+            using var searcherNic = new ManagementObjectSearcher(
                 string.Format("SELECT * FROM {0}", sysInfoQuery.QueryText));
             var result = new ManagementInfoResult(sysInfoQuery.Name);
 
-            foreach (ManagementObject managementObject in searcherNic.Get())
+            using var managementObjects = searcherNic.Get();
+            foreach (ManagementObject managementObject in managementObjects)
             {
                 // If the display property is null, ToString throws here.
                 result.AddNode(managementObject.GetPropertyValue(sysInfoQuery.DisplayField).ToString().Trim());

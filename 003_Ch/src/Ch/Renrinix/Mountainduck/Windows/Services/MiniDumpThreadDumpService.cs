@@ -44,8 +44,10 @@ namespace ch.renrinix.mountainduck.windows.Services {
                 try {
                     // FileMode.Create overwrites the previous dump each time.
                     using (FileStream minidump = new FileStream(path, FileMode.Create)) {
-                        PInvoke.MiniDumpWriteDump((Microsoft.Win32.SafeHandles.SafeProcessHandle)process.SafeHandle, (uint)process.Id,
-                          (Microsoft.Win32.SafeHandles.SafeFileHandle)minidump.SafeFileHandle, MINIDUMP_TYPE.MiniDumpNormal, exp, null, null);
+                        // A failed write throws, so it is logged and the dump file deleted below.
+                        if (!PInvoke.MiniDumpWriteDump((Microsoft.Win32.SafeHandles.SafeProcessHandle)process.SafeHandle, (uint)process.Id,
+                          (Microsoft.Win32.SafeHandles.SafeFileHandle)minidump.SafeFileHandle, MINIDUMP_TYPE.MiniDumpNormal, exp, null, null))
+                            throw new System.ComponentModel.Win32Exception();
                         minidump.Flush();
                     }
                 } catch (System.Exception exception) {

@@ -200,8 +200,8 @@ namespace ch.renrinix.mountainduck.windows.ViewModels
             var connected = mount.Events().Mounted.Where(x => host.Source.Equals(x)).Publish().RefCount();
             
             // While the window is disabled after Connect, a successful mount for this host closes
-            // the window through Cancel.
-            connected.Where(_ => !Enabled).Select(_ => Unit.Default).InvokeCommand(Cancel).DisposeWith(self);
+            // the window through Cancel, on the dispatcher thread like the unmount path below.
+            connected.Where(_ => !Enabled).Select(_ => Unit.Default).ObserveOnDispatcher().InvokeCommand(Cancel).DisposeWith(self);
             var disconnected = mount.Events().Unmounted.Where(x => host.Source.Equals(x)).Publish().RefCount();
             
             // When this host unmounts, the window is enabled again on the dispatcher thread, since
@@ -230,7 +230,7 @@ namespace ch.renrinix.mountainduck.windows.ViewModels
             
             // WhenAnyValue fires right away with the current protocol, so activeProtocol and
             // loginOptions are set during construction.
-            host.WhenAnyValue(x => x.Protocol).Subscribe(ProtocolChanged);
+            host.WhenAnyValue(x => x.Protocol).Subscribe(ProtocolChanged).DisposeWith(self);
 
             // The stored password is looked up again whenever the login options, the username or
             // the hostname change, because the keychain lookup depends on them.
@@ -238,7 +238,7 @@ namespace ch.renrinix.mountainduck.windows.ViewModels
                 protocolChanged.Select(_ => Unit.Default),
                 credentials.WhenAnyValue(x => x.Username).Select(_ => Unit.Default),
                 host.WhenAnyValue(x => x.Hostname).Select(_ => Unit.Default))
-                .Subscribe(_ => FindPassword());
+                .Subscribe(_ => FindPassword()).DisposeWith(self);
         }
         #endregion Constructors
 
