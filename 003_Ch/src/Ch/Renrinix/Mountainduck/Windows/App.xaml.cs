@@ -882,7 +882,7 @@ namespace ch.renrinix.mountainduck.windows
 
         /// <summary>
         /// The menu is enumerated lazily each time it changes, so preference checks are made at
-        /// build time. It also resets update so the next open refreshes the menu in place.
+        /// build time. It also sets update so the next open refreshes the menu in place.
         /// </summary>
         private IEnumerable MenuCallback()
         {
