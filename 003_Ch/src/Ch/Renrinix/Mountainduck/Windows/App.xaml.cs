@@ -882,11 +882,11 @@ namespace ch.renrinix.mountainduck.windows
 
         /// <summary>
         /// The menu is enumerated lazily each time it changes, so preference checks are made at
-        /// build time. It also resets update so the next open refreshes the menu in place.
+        /// build time. It also sets update so the next open refreshes the menu in place.
         /// </summary>
         private IEnumerable MenuCallback()
         {
-            update = false;
+            update = true;
             // ReSharper disable TooManyChainedReferences
             var preferences = PreferencesFactory.get();
             if (Sync.IsAvailable)
