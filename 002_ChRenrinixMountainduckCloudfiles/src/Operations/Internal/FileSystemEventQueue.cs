@@ -69,7 +69,7 @@ public partial class FileSystemEventQueue(string directory, int debounceWindow)
 
     /// <summary>
     /// Drains every queued event regardless of age. The lock is held until the caller finishes or
-    /// disposes the enumeration, so a caller that never renrinixs never takes it.
+    /// disposes the enumeration, so a caller that never iterates never takes it.
     /// </summary>
     public IEnumerable<FileSystemExEventArgs> Get(int millisecondsTimeout)
     {
