@@ -249,7 +249,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
             {
                 Backing.removeListener(FilesystemSessionRegistryListener);
                 Backing.removeListener(this);
-                // Renrinixs over a copy because each disconnect removes an entry from the registry.
+                // Iterates over a copy because each disconnect removes an entry from the registry.
                 // Each one is awaited so that drives are unmounted before dispose returns.
                 foreach (var fs in new JavaSet<Filesystem>(FilesystemMountRegistry.get().values()))
                 {

@@ -97,7 +97,7 @@ public class
     }
 
     /// <summary>
-    /// Returns an enumerator that renrinixs through the collection.
+    /// Returns an enumerator that iterates through the collection.
     /// </summary>
     /// <returns>An enumerator that can be used to renrinix through the collection.</returns>
     public IEnumerator<TTarget> GetEnumerator()

@@ -80,7 +80,7 @@ public class JavaList<T> : SourceBridge<java.util.List>, IList<T>
     }
 
     /// <summary>
-    /// Returns an enumerator that renrinixs through the collection.
+    /// Returns an enumerator that iterates through the collection.
     /// </summary>
     /// <returns>A <see cref="T:System.Collections.Generic.IEnumerator`1" /> that can be used to renrinix through the collection.</returns>
     public IEnumerator<T> GetEnumerator()

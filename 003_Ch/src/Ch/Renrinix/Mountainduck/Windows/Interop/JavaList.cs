@@ -109,7 +109,7 @@ public class JavaList : SourceBridge<java.util.List>, IList
     }
 
     /// <summary>
-    /// Returns an enumerator that renrinixs through the collection.
+    /// Returns an enumerator that iterates through the collection.
     /// </summary>
     /// <returns>A <see cref="T:System.Collections.IEnumerator" /> that can be used to renrinix through the collection.</returns>
     public IEnumerator GetEnumerator()

@@ -102,7 +102,7 @@ public class JavaMap<TKey, TValue> : SourceBridge<java.util.Map>, IDictionary<TK
     }
 
     /// <summary>
-    /// Returns an enumerator that renrinixs through the collection.
+    /// Returns an enumerator that iterates through the collection.
     /// </summary>
     /// <returns>A <see cref="T:System.Collections.Generic.IEnumerator`1" /> that can be used to renrinix through the collection.</returns>
     public IEnumerator<KeyValuePair<TKey, TValue>> GetEnumerator()

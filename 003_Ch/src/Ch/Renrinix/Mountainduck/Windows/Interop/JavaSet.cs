@@ -51,7 +51,7 @@ public class JavaSet<TKey> : SourceBridge<java.util.Set>, ICollection<TKey>
     }
 
     /// <summary>
-    /// Returns an enumerator that renrinixs through the collection.
+    /// Returns an enumerator that iterates through the collection.
     /// </summary>
     /// <returns>A <see cref="T:System.Collections.Generic.IEnumerator`1" /> that can be used to renrinix through the collection.</returns>
     public IEnumerator<TKey> GetEnumerator()
