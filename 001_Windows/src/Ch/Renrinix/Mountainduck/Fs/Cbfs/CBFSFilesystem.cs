@@ -301,8 +301,7 @@ namespace Ch.Renrinix.Mountainduck.Fs.Cbfs
 
             if (!FileContextRegistry.TryGetFileContext(contexts, (int)args.FileContext, out var ctxHandle, nameof(CbFsCloseFile)) || ctxHandle is null)
             {
-                global::org.apache.logging.log4j.Logger _ = Log;
-                _.warn($"CbFsCloseFile: Erroneously called with invalid FileContext {args.FileContext:X} ({ctxHandle?.Value.GetType().Name ?? "null"})");
+                Log.warn($"CbFsCloseFile: Erroneously called with invalid FileContext {args.FileContext:X} ({ctxHandle?.Value.GetType().Name ?? "null"})");
             }
 
             try
