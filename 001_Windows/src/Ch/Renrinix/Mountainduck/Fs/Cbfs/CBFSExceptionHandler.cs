@@ -132,7 +132,7 @@ namespace Ch.Renrinix.Mountainduck.Fs.Cbfs
             {
 
                 // WIN32_ERROR is narrowed to int to match the compiled setter's signature.
-                compiled((T)args, (int)value);
+                compiled(args, (int)value);
             }
         }
     }

@@ -374,7 +374,7 @@ namespace Ch.Renrinix.Mountainduck.Fs.Cbfs
             try
             {
                 var parent = FindFile(workdir, PathNormalizer.parent(path, '/'));
-                var file = getComposer().compose(parent, PathNormalizer.name(path), EnumSet.of((java.lang.Enum)type));
+                var file = getComposer().compose(parent, PathNormalizer.name(path), EnumSet.of(type));
                 create.Invoke(operations, file);
 
                 // AddRef keeps the registered context alive past the disposal at method exit. On
@@ -1079,7 +1079,7 @@ namespace Ch.Renrinix.Mountainduck.Fs.Cbfs
             }
 
             var parent = getComposer().compose(workdir, PathNormalizer.parent(path, '/'),
-                EnumSet.of((java.lang.Enum)AbstractPath.Type.directory));
+                EnumSet.of(AbstractPath.Type.directory));
             return operations.find(parent, PathNormalizer.name(path));
         }
 
@@ -1202,7 +1202,7 @@ namespace Ch.Renrinix.Mountainduck.Fs.Cbfs
 
         private bool IsDirectory(int attributes)
         {
-            return ((long)attributes & FILE_ATTRIBUTE_DIRECTORY) != 0;
+            return (attributes & FILE_ATTRIBUTE_DIRECTORY) != 0;
         }
 
         private void ToAttributes<T>(T t,
