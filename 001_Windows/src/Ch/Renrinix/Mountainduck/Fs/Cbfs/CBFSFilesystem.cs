@@ -845,14 +845,14 @@ namespace Ch.Renrinix.Mountainduck.Fs.Cbfs
                 Log.debug($"CbFsReadFile: {fileName}, position {position}, bytesToRead {buffSize}, bufferSize {buffSize}");
             }
 
-            var fileNotFound = ToPath((args.FileContext, fileName, args.HandleInfo), nameof(CbFsReadFile));
-            if (!fileNotFound.found)
+            var lookup = ToPath((args.FileContext, fileName, args.HandleInfo), nameof(CbFsReadFile));
+            if (!lookup.found)
             {
-                CBFSExceptionHandler.Set(args, fileNotFound.error);
+                CBFSExceptionHandler.Set(args, lookup.error);
                 return;
             }
 
-            Path file = fileNotFound.file;
+            Path file = lookup.file;
 
             ArrayPool<byte> sharedPool = ArrayPool<byte>.Shared;
             byte[] bytesRead = sharedPool.Rent(buffSize);
@@ -919,21 +919,21 @@ namespace Ch.Renrinix.Mountainduck.Fs.Cbfs
                 Log.debug($"CbFsSetFileAttributes: {args.FileName}, creationTime {timeCreation}, lastAccessTime {timeAccess}, lastWriteTime {timeWrite}, fileAttributes {fileAttributes}");
             }
 
-            var handle = ToPath((args.FileContext, args.FileName, args.HandleInfo), nameof(CbFsSetFileAttributes));
-            if (!handle.found)
+            var lookup = ToPath((args.FileContext, args.FileName, args.HandleInfo), nameof(CbFsSetFileAttributes));
+            if (!lookup.found)
             {
-                CBFSExceptionHandler.Set(args, handle.error);
+                CBFSExceptionHandler.Set(args, lookup.error);
                 return;
             }
 
-            var File = handle.file;
+            var file = lookup.file;
 
             // A zero file time means the caller left that timestamp unchanged, so only non-zero
             // times are cached and sent.
             if (timeWrite.ToFileTime() != 0)
             {
                 // Only update if time is specified
-                ticksCache.put(File.getAbsolute(), timeWrite.Ticks);
+                ticksCache.put(file.getAbsolute(), timeWrite.Ticks);
             }
 
             try
@@ -942,7 +942,7 @@ namespace Ch.Renrinix.Mountainduck.Fs.Cbfs
                     timeWrite.ToFileTime() != 0 ||
                     timeAccess.ToFileTime() != 0)
                 {
-                    operations.setattr(File,
+                    operations.setattr(file,
                         timeCreation.ToFileTime() != 0 ? new java.lang.Long(ConvertDateTimeToJavaMilliseconds(timeCreation)) : null,
                         timeWrite.ToFileTime() != 0 ? new java.lang.Long(ConvertDateTimeToJavaMilliseconds(timeWrite)) : null,
                         timeAccess.ToFileTime() != 0 ? new java.lang.Long(ConvertDateTimeToJavaMilliseconds(timeAccess)) : null
@@ -973,14 +973,14 @@ namespace Ch.Renrinix.Mountainduck.Fs.Cbfs
                 return;
             }
 
-            var fileNotFound = ToPath((args.FileContext, args.FileName, args.HandleInfo), nameof(CbFsSetFileSize));
-            if (!fileNotFound.found)
+            var lookup = ToPath((args.FileContext, args.FileName, args.HandleInfo), nameof(CbFsSetFileSize));
+            if (!lookup.found)
             {
-                CBFSExceptionHandler.Set(args, fileNotFound.error);
+                CBFSExceptionHandler.Set(args, lookup.error);
                 return;
             }
 
-            Path file = fileNotFound.file;
+            Path file = lookup.file;
 
             try
             {
