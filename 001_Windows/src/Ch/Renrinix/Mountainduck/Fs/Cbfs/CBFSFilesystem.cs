@@ -865,9 +865,9 @@ namespace Ch.Renrinix.Mountainduck.Fs.Cbfs
                 // Only the first BytesRead bytes hold file data.
                 buf.WriteArray(0, bytesRead, 0, buffSize);
             }
-            catch (Exception e2)
+            catch (Exception e)
             {
-                _exceptionHandler.Handle(e2, args);
+                _exceptionHandler.Handle(e, args);
             }
             finally
             {
@@ -1046,15 +1046,15 @@ namespace Ch.Renrinix.Mountainduck.Fs.Cbfs
                 buf.ReadArray(0, bytesWritten, 0, bufferSize);
                 args.BytesWritten = operations.write(file, bytesWritten, bufferSize, args.Position);
             }
-            catch (Exception e2)
+            catch (Exception e)
             {
                 // A QuotaException is kept on the context so that later writes through the same
                 // handle fail immediately.
-                if (e2 is QuotaException)
+                if (e is QuotaException)
                 {
-                    context.exception = e2;
+                    context.exception = e;
                 }
-                _exceptionHandler.Handle(e2, args, true);
+                _exceptionHandler.Handle(e, args, true);
             }
             finally
             {
