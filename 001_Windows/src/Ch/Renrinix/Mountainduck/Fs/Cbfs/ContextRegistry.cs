@@ -220,9 +220,9 @@ internal class ContextHandle : IDisposable
 
     private void ReleaseContext()
     {
-        if (context is IDisposable handle)
+        if (context is IDisposable disposable)
         {
-            handle.Dispose();
+            disposable.Dispose();
         }
     }
 
