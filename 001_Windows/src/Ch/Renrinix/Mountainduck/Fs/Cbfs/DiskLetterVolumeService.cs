@@ -126,7 +126,7 @@ public sealed class DiskLetterVolumeService : VolumeService
         var drive = letter + @":\";
         var driveType = PInvoke.GetDriveType(drive);
         // only if nothing mounted on the probed letter
-        const int DRIVE_FREE = 1;
+        const uint DRIVE_FREE = PInvoke.DRIVE_NO_ROOT_DIR;
         if (driveType != DRIVE_FREE)
         {
             return false;
