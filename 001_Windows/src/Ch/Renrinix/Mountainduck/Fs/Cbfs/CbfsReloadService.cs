@@ -58,7 +58,7 @@ public class CbfsReloadService : ReloadService
             }
 
             // The cast relies on the IKVM __Enum order matching the Java ordinal. Any change other
-            // than Add, Modify or Delete is ignored.
+            // than created, modified or deleted is ignored.
             switch ((ReloadService.Change.__Enum)entry.Value.ordinal())
             {
                 case ReloadService.Change.__Enum.created:
