@@ -301,8 +301,7 @@ namespace Ch.Renrinix.Mountainduck.Fs.Cbfs
 
             if (!FileContextRegistry.TryGetFileContext(contexts, (int)args.FileContext, out var ctxHandle, nameof(CbFsCloseFile)) || ctxHandle is null)
             {
-                global::org.apache.logging.log4j.Logger _ = Log;
-                _.warn($"CbFsCloseFile: Erroneously called with invalid FileContext {args.FileContext:X} ({ctxHandle?.Value.GetType().Name ?? "null"})");
+                Log.warn($"CbFsCloseFile: Erroneously called with invalid FileContext {args.FileContext:X} ({ctxHandle?.Value.GetType().Name ?? "null"})");
             }
 
             try
@@ -375,7 +374,7 @@ namespace Ch.Renrinix.Mountainduck.Fs.Cbfs
             try
             {
                 var parent = FindFile(workdir, PathNormalizer.parent(path, '/'));
-                var file = getComposer().compose(parent, PathNormalizer.name(path), EnumSet.of((java.lang.Enum)type));
+                var file = getComposer().compose(parent, PathNormalizer.name(path), EnumSet.of(type));
                 create.Invoke(operations, file);
 
                 // AddRef keeps the registered context alive past the disposal at method exit. On
@@ -846,14 +845,14 @@ namespace Ch.Renrinix.Mountainduck.Fs.Cbfs
                 Log.debug($"CbFsReadFile: {fileName}, position {position}, bytesToRead {buffSize}, bufferSize {buffSize}");
             }
 
-            var fileNotFound = ToPath((args.FileContext, fileName, args.HandleInfo), nameof(CbFsReadFile));
-            if (!fileNotFound.found)
+            var lookup = ToPath((args.FileContext, fileName, args.HandleInfo), nameof(CbFsReadFile));
+            if (!lookup.found)
             {
-                CBFSExceptionHandler.Set(args, fileNotFound.error);
+                CBFSExceptionHandler.Set(args, lookup.error);
                 return;
             }
 
-            Path file = fileNotFound.file;
+            Path file = lookup.file;
 
             ArrayPool<byte> sharedPool = ArrayPool<byte>.Shared;
             byte[] bytesRead = sharedPool.Rent(buffSize);
@@ -866,9 +865,9 @@ namespace Ch.Renrinix.Mountainduck.Fs.Cbfs
                 // Only the first BytesRead bytes hold file data.
                 buf.WriteArray(0, bytesRead, 0, buffSize);
             }
-            catch (Exception e2)
+            catch (Exception e)
             {
-                _exceptionHandler.Handle(e2, args);
+                _exceptionHandler.Handle(e, args);
             }
             finally
             {
@@ -920,21 +919,21 @@ namespace Ch.Renrinix.Mountainduck.Fs.Cbfs
                 Log.debug($"CbFsSetFileAttributes: {args.FileName}, creationTime {timeCreation}, lastAccessTime {timeAccess}, lastWriteTime {timeWrite}, fileAttributes {fileAttributes}");
             }
 
-            var handle = ToPath((args.FileContext, args.FileName, args.HandleInfo), nameof(CbFsSetFileAttributes));
-            if (!handle.found)
+            var lookup = ToPath((args.FileContext, args.FileName, args.HandleInfo), nameof(CbFsSetFileAttributes));
+            if (!lookup.found)
             {
-                CBFSExceptionHandler.Set(args, handle.error);
+                CBFSExceptionHandler.Set(args, lookup.error);
                 return;
             }
 
-            var File = handle.file;
+            var file = lookup.file;
 
             // A zero file time means the caller left that timestamp unchanged, so only non-zero
             // times are cached and sent.
             if (timeWrite.ToFileTime() != 0)
             {
                 // Only update if time is specified
-                ticksCache.put(File.getAbsolute(), timeWrite.Ticks);
+                ticksCache.put(file.getAbsolute(), timeWrite.Ticks);
             }
 
             try
@@ -943,7 +942,7 @@ namespace Ch.Renrinix.Mountainduck.Fs.Cbfs
                     timeWrite.ToFileTime() != 0 ||
                     timeAccess.ToFileTime() != 0)
                 {
-                    operations.setattr(File,
+                    operations.setattr(file,
                         timeCreation.ToFileTime() != 0 ? new java.lang.Long(ConvertDateTimeToJavaMilliseconds(timeCreation)) : null,
                         timeWrite.ToFileTime() != 0 ? new java.lang.Long(ConvertDateTimeToJavaMilliseconds(timeWrite)) : null,
                         timeAccess.ToFileTime() != 0 ? new java.lang.Long(ConvertDateTimeToJavaMilliseconds(timeAccess)) : null
@@ -974,14 +973,14 @@ namespace Ch.Renrinix.Mountainduck.Fs.Cbfs
                 return;
             }
 
-            var fileNotFound = ToPath((args.FileContext, args.FileName, args.HandleInfo), nameof(CbFsSetFileSize));
-            if (!fileNotFound.found)
+            var lookup = ToPath((args.FileContext, args.FileName, args.HandleInfo), nameof(CbFsSetFileSize));
+            if (!lookup.found)
             {
-                CBFSExceptionHandler.Set(args, fileNotFound.error);
+                CBFSExceptionHandler.Set(args, lookup.error);
                 return;
             }
 
-            Path file = fileNotFound.file;
+            Path file = lookup.file;
 
             try
             {
@@ -1047,15 +1046,15 @@ namespace Ch.Renrinix.Mountainduck.Fs.Cbfs
                 buf.ReadArray(0, bytesWritten, 0, bufferSize);
                 args.BytesWritten = operations.write(file, bytesWritten, bufferSize, args.Position);
             }
-            catch (Exception e2)
+            catch (Exception e)
             {
                 // A QuotaException is kept on the context so that later writes through the same
                 // handle fail immediately.
-                if (e2 is QuotaException)
+                if (e is QuotaException)
                 {
-                    context.exception = e2;
+                    context.exception = e;
                 }
-                _exceptionHandler.Handle(e2, args, true);
+                _exceptionHandler.Handle(e, args, true);
             }
             finally
             {
@@ -1080,7 +1079,7 @@ namespace Ch.Renrinix.Mountainduck.Fs.Cbfs
             }
 
             var parent = getComposer().compose(workdir, PathNormalizer.parent(path, '/'),
-                EnumSet.of((java.lang.Enum)AbstractPath.Type.directory));
+                EnumSet.of(AbstractPath.Type.directory));
             return operations.find(parent, PathNormalizer.name(path));
         }
 
@@ -1203,7 +1202,7 @@ namespace Ch.Renrinix.Mountainduck.Fs.Cbfs
 
         private bool IsDirectory(int attributes)
         {
-            return ((long)attributes & FILE_ATTRIBUTE_DIRECTORY) != 0;
+            return (attributes & FILE_ATTRIBUTE_DIRECTORY) != 0;
         }
 
         private void ToAttributes<T>(T t,
