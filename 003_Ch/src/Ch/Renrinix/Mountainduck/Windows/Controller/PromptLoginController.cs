@@ -92,9 +92,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
             string preference)
         {
             var dialog = App.GetInstance<IDialogService>();
-            var task = title;
             var heading = CredentialsStrings.Localize(title) + " - " + BookmarkNameProvider.toString(host);
-            var msg = message;
             var buttons = new[] {continueButton, disconnectButton};
             // The "don't show again" checkbox appears only when a preference key is given, and
             // checking it sets that key to true.
@@ -102,7 +100,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
             var help = "<a href=\"" + ProviderHelpServiceFactory.get().help(host.getProtocol())
                        + "\">" + MainStrings.Help + "</a>";
 
-            var result = dialog.Show(default, allowDialogCancellation:false, title: task, TaskDialogIcon.Error,  heading,  msg,
+            var result = dialog.Show(default, allowDialogCancellation:false, title: title, TaskDialogIcon.Error,  heading,  message,
                 null, false, default(Windows.Win32.UI.Controls.TASKDIALOG_COMMON_BUTTON_FLAGS), null, null, buttons,
                 false, false, TaskDialogIcon.Blank, help, false, pref, false,
                 (sender, e) =>

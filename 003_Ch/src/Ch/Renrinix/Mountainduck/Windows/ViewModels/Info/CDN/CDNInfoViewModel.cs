@@ -164,8 +164,7 @@ namespace ch.renrinix.mountainduck.windows.ViewModels.Info.CDN
 
             // Same object as value here, because the base setter assigns the field before calling
             // this method.
-            Boolean logging = Distribution.isLogging();
-            enabled = logging;
+            enabled = Distribution.isLogging();
 
             if (!string.IsNullOrWhiteSpace(value.getLoggingContainer()))
             {
