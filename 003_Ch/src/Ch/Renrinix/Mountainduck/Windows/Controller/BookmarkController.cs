@@ -297,11 +297,11 @@ namespace ch.renrinix.mountainduck.windows.Controller
             groups.Remove(string.Empty);
             // The remaining names are not used after this, so groups for vanished labels stay in
             // hostGroups.
-            var groupCache = new HashSet<string>(hostGroups.Keys);
+            var staleGroups = new HashSet<string>(hostGroups.Keys);
             foreach (var entry in groups)
             {
                 var viewModel = GetOrCreateHostGroup(entry.Key);
-                groupCache.Remove(entry.Key);
+                staleGroups.Remove(entry.Key);
                 // Hosts are refilled on each rebuild so the group matches the current filter and
                 // sort.
                 viewModel.Hosts.Clear();

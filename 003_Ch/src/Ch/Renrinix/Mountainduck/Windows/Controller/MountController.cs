@@ -357,7 +357,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
             var fs = Backing.get(bookmark);
             try
             {
-                Path und;
+                Path workdir;
                 // Without a mounted filesystem the start folder comes from the bookmark's default
                 // path, or the root delimiter when that path is blank. A mounted filesystem asks
                 // the server for its home folder instead.
@@ -365,19 +365,19 @@ namespace ch.renrinix.mountainduck.windows.Controller
                 {
                     if (Utils.IsNotBlank(bookmark.getDefaultPath()))
                     {
-                        und = new Path(bookmark.getDefaultPath(), EnumSet.of(Path.Type.directory));
+                        workdir = new Path(bookmark.getDefaultPath(), EnumSet.of(Path.Type.directory));
                     }
                     else
                     {
-                        und = new Path(char.ToString(Path.DELIMITER), EnumSet.of(Path.Type.directory));
+                        workdir = new Path(char.ToString(Path.DELIMITER), EnumSet.of(Path.Type.directory));
                     }
                 }
                 else
                 {
-                    und = ((Home) fs.getFeature(typeof(Home))).find();
+                    workdir = ((Home) fs.getFeature(typeof(Home))).find();
                 }
 
-                TerminalServiceFactory.get().open(bookmark, und);
+                TerminalServiceFactory.get().open(bookmark, workdir);
             }
             catch (BackgroundException e)
             {

@@ -515,7 +515,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
             }
         }
 
-        private void Stop(SyncQueue.Status queue)
+        private void Stop(SyncQueue.Status status)
         {
             // Stopping the animation first ensures the timer cannot overwrite the static icon
             // chosen below.
@@ -530,7 +530,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
                 timer = null;
             }
 
-            switch ((SyncQueue.Status.__Enum)queue.ordinal())
+            switch ((SyncQueue.Status.__Enum)status.ordinal())
             {
                 // Paused, connection-paused and error states all show the pause icon; every other
                 // state shows the idle icon.

@@ -18,20 +18,20 @@ namespace Ch.Renrinix.Mountainduck.Windows.Controls
             AddHandler(MenuItem.ClickEvent, new RoutedEventHandler(OnClicked));
         }
 
-        public bool handle(ch.cyberduck.core.updater.UpdateChecker.Update ucu)
+        public bool handle(ch.cyberduck.core.updater.UpdateChecker.Update update)
         {
             // handle may be called off the UI thread, so the header and visibility change is
             // marshalled to the dispatcher.
-            Dispatcher.Invoke(() => {this.WithUpdate(ucu); });
+            Dispatcher.Invoke(() => {this.WithUpdate(update); });
             // Returns false after only updating this menu entry.
             return false;
         }
 
         public void quit() { }
 
-        private void WithUpdate(ch.cyberduck.core.updater.UpdateChecker.Update ucu)
+        private void WithUpdate(ch.cyberduck.core.updater.UpdateChecker.Update update)
         {
-            this.Header = string.Format(UpdaterStrings.VersionP1IsNowAvailable, ucu.getDisplayVersionString()) + ". " + UpdaterStrings.InstallAndRelaunch + "…";
+            this.Header = string.Format(UpdaterStrings.VersionP1IsNowAvailable, update.getDisplayVersionString()) + ". " + UpdaterStrings.InstallAndRelaunch + "…";
             this.Visibility = Visibility.Visible;
         }
 

@@ -163,9 +163,9 @@ namespace ch.renrinix.mountainduck.windows.ViewModels.Info
             // not track its owner; it is not reentrant, so an overlapping update spins until the
             // earlier one exits.
             updater.Enter(ref lockTaken);
-            var read = RunWorkerAsync<java.util.Map>(new ReadMetadataWorker(Controller.Files.Source), cleanup => {
+            var read = RunWorkerAsync<java.util.Map>(new ReadMetadataWorker(Controller.Files.Source), result => {
                 Metadata.Clear();
-                JavaMetadata.Source = cleanup;
+                JavaMetadata.Source = result;
 
                 foreach (var entry in JavaMetadata) {
                     Metadata.Add(new MetadataEntry(this, entry.Key, entry.Value));

@@ -84,7 +84,7 @@ namespace ch.renrinix.mountainduck.windows.Views.Adorner
             return result;
         }
 
-        private static void OnValuePropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs baseValue)
+        private static void OnValuePropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             // Only the adorner layer of the adorned element is refreshed; d is always this adorner
             // type because the property is registered on it.

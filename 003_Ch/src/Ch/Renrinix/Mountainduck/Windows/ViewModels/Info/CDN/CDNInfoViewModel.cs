@@ -74,7 +74,7 @@ namespace ch.renrinix.mountainduck.windows.ViewModels.Info.CDN
             // Reads the distribution for the currently selected method; the result replaces
             // Distribution, which fans out to all sections.
             this.RunWorkerAsync(new ReadDistributionWorker(Controller.Files.Source, App.GetInstance<LoginCallback>(), Method.DistributionMethod),
-                cleanup => Distribution = cleanup).FireAndForget(App.Logger);
+                result => Distribution = result).FireAndForget(App.Logger);
         }
 
         public void WriteToServer()
@@ -295,9 +295,9 @@ namespace ch.renrinix.mountainduck.windows.ViewModels.Info.CDN
                 UrlTooltip = null;
             }
 
-            string[] c = value.getCNAMEs();
+            string[] cnames = value.getCNAMEs();
             // With no CNAMEs all CNAME fields are cleared and the URL lookup is skipped.
-            if (!c.Any())
+            if (!cnames.Any())
             {
                 CName = string.Empty;
 
@@ -308,7 +308,7 @@ namespace ch.renrinix.mountainduck.windows.ViewModels.Info.CDN
                 return;
             }
 
-            CName = string.Join(" ", c);
+            CName = string.Join(" ", cnames);
 
             var urlProvider = new DistributionUrlProvider(value);
             // Only the cname-type address is shown; EMPTY marks that none was found.
