@@ -85,7 +85,7 @@ namespace ch.renrinix.mountainduck.windows.Controller.Preferences
 
             setDefault("mount.volume.icon.enable", true.ToString());
 
-            setDefault("bookmark.menu.icon.size", 64.ToString());
+            setDefault("bookmark.menu.icon.size", Controls.HostMenuItem.LargeBookmarkSize.ToString());
 
             // Tray frames "app-<index>" in Images.resources: the animation walks 0..9, idle rests
             // on the first frame and pause shows the last.
