@@ -56,7 +56,7 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles {
             {
                 try
                 {
-                    Path path = (Path)fileid.reverse(id);
+                    Path path = fileid.reverse(id);
                     submit(new FilesystemCacheReference(path), path);
                 }
                 catch (NotfoundException ignored)

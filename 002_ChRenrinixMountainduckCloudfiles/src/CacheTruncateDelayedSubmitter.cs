@@ -48,7 +48,7 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
                 {
                     // A NotfoundException here means the file behind the stored id is gone, so the
                     // saved job can be dropped.
-                    Path path = (Path)fileid.reverse(id);
+                    Path path = fileid.reverse(id);
                     submit(new FilesystemCacheReference(path), path);
                 }
                 catch (NotfoundException ignored)

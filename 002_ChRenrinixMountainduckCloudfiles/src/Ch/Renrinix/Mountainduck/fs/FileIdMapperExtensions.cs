@@ -15,7 +15,7 @@ internal static class FileIdMapperExtensions
     {
         try
         {
-            path = (Path)@this.reverse(fileid);
+            path = @this.reverse(fileid);
             return true;
         }
         catch (NotfoundException)
