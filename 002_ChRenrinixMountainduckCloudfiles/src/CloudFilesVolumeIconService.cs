@@ -32,11 +32,10 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles {
 
                 var hr = SHGetSetFolderCustomSettings(ref settings, path, FCS_FORCEWRITE);
                 if (hr.Failed) {
-                    var mark = hr.Value;
                     // The warning is only emitted when debug is enabled, so failures are silent at
                     // normal levels.
                     if (Log.isDebugEnabled()) {
-                        Log.warn("Failure setting cloud files mount point icon", Marshal.GetExceptionForHR(mark));
+                        Log.warn("Failure setting cloud files mount point icon", Marshal.GetExceptionForHR(hr.Value));
                     }
                 }
             }

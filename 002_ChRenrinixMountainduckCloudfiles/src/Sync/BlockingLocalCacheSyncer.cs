@@ -146,8 +146,7 @@ class BlockingLocalCacheSyncer : LocalCacheIndexer
                 int? r = CfWrapper.CloudFiles.GetPlaceholderStandard(l.getAbsolute(), out placeholder)?.HResult;
                 if (r != null)
                 {
-                    var result = r.GetValueOrDefault();
-                    HRESULT code = result;
+                    HRESULT code = r.GetValueOrDefault();
                     if (code.Failed)
                     {
                         string id = this.fileid.generateIdentifier(p);
