@@ -9,7 +9,7 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
         /// Opens Explorer on the file (selected in its folder when asked). With grouped sync roots
         /// Explorer shows the root under the group folder, so the same path applies.
         /// </summary>
-        private static bool ax(Host bookmark, Local file, bool select, bool groupedSyncRoots)
+        private static bool RevealInExplorer(Host bookmark, Local file, bool select, bool groupedSyncRoots)
         {
             if (!file.exists())
             {

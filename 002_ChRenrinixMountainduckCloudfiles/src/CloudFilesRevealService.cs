@@ -27,7 +27,7 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles {
 
         public bool reveal(Local file, bool select) {
             try {
-                return ax(bookmark, file, select, groupedSyncRoots);
+                return RevealInExplorer(bookmark, file, select, groupedSyncRoots);
             }
             catch {
                 return false;
