@@ -114,9 +114,9 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
                  new BlockingExecutorSyncOperations(controller, pool, metadata, callbacks, new FilesystemMountResolver(this), this),
                  directorylock), alias), pool, metadata, history, callbacks, new FilesystemMountResolver(this), reachability, this);
 
-            SyncOption e = new SelectiveSyncOption(this, metadata);
+            SyncOption syncOption = new SelectiveSyncOption(this, metadata);
 
-            badge = new DefaultFileOverlayIconService(queue, e);
+            badge = new DefaultFileOverlayIconService(queue, syncOption);
             status = new SyncQueueMountStatus(queue);
             temporary = new FilesystemFilenameBlacklistChain(FilesystemFilenameBlacklist.temporary,
                     new RegexFilesystemFilenameBlacklist(PreferencesReader.toList(bookmark.getProperty("fs.filenames.temporary.host.regexp"))));
@@ -130,7 +130,7 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
                                          new MetadataResolveSyncOperations(
                                             new QueuingSyncOperations(queue, metadata, alias), metadata), bookmark, metadata, temporary), metadata, this), pool, this), callbacks, metadata, temporary, this), pool));
             indexer = new ThreadedDirectoryIndexer(
-                new LockingDirectoryIndexer(new BlockingDirectoryIndexer(controller, e,
+                new LockingDirectoryIndexer(new BlockingDirectoryIndexer(controller, syncOption,
                     pool, proxy.getGenerations(), metadata, new FilesystemMountResolver(this), this, sync,
                     new PlaceholderStatusService(metadata), reachability, directorylock), directorylock));
             scheduler = new ReschedulingDirectoryIndexer(indexer).withListener(this);
@@ -143,8 +143,8 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
             localCacheIndexerScheduler = new ReschedulingLocalCacheQuotaIndexer(
                 new RecursiveLocalCacheIndexer(
                     new ThreadedLocalCacheIndexer(
-                        new BlockingLocalCacheQuotaIndexer(bookmark, e, queue, metadata, callbacks, new FilesystemMountResolver(this), sync))), metadata);
-            syncstate = new DefaultSyncFileStatusService(queue, callbacks, metadata, e);
+                        new BlockingLocalCacheQuotaIndexer(bookmark, syncOption, queue, metadata, callbacks, new FilesystemMountResolver(this), sync))), metadata);
+            syncstate = new DefaultSyncFileStatusService(queue, callbacks, metadata, syncOption);
             lockSubmitter = new DelayedLockSubmitter(this);
         }
 
@@ -220,10 +220,10 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
                         try
                         {
                             bool syncerror = new ErrorStatusService(this.metadata).getStatus(f).getState() == FileStatusService.SyncState.error;
-                            using var i = new CfWrapper.ShellItem(p.getAbsolute());
+                            using var item = new CfWrapper.ShellItem(p.getAbsolute());
                             // The error state is resubmitted only when the shell's error flag
                             // differs from metadata, which avoids redundant shell updates.
-                            if (i.SyncError != syncerror)
+                            if (item.SyncError != syncerror)
                             {
                                 state.submit(new FilesystemCacheReference(f), new SetStateDelayedSubmitter.PathAndState(f, FileStatusService.SyncState.error), true);
                             }
@@ -293,7 +293,7 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
                 {
                     Log.warn("Sync root folder {} already exists", cf.Path);
                 }
-                var i = new StorageProviderSyncRootInfo
+                var syncRootInfo = new StorageProviderSyncRootInfo
                 {
                     Id = bookmark.getUuid(),
                     Path = StorageFolder.GetFolderFromPathAsync(cf.Path).AsTask().Result,
@@ -308,22 +308,22 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
                 // ProviderId is set only on Windows 10 1809 or later.
                 if (Ch.Cyberduck.Core.Utils.OSVersion.IsVersion(Ch.Cyberduck.Core.Utils.OSVersion.Windows10.V1809))
                 {
-                    i.ProviderId = typeof(CloudFilesFilesystem).GUID;
+                    syncRootInfo.ProviderId = typeof(CloudFilesFilesystem).GUID;
                 }
-                i.StorageProviderItemPropertyDefinitions.Add(new StorageProviderItemPropertyDefinition()
+                syncRootInfo.StorageProviderItemPropertyDefinitions.Add(new StorageProviderItemPropertyDefinition()
                 {
                     DisplayNameResource = "AV status",
                     Id = 1,
                 });
 
-                bool mutex = false;
+                bool lockTaken = false;
                 try
                 {
                     // Registration is serialized across mounts through a shared mutex. It is
                     // released only if it was acquired, so a failed wait never calls ReleaseMutex.
-                    mutex = CloudFilesFilesystem.ApiMutex.WaitOne();
-                    Log.debug("New sync root with parameters \n{}", JsonSerializer.Serialize(i, new JsonSerializerOptions() { WriteIndented = true }));
-                    StorageProviderSyncRootManager.Register(i);
+                    lockTaken = CloudFilesFilesystem.ApiMutex.WaitOne();
+                    Log.debug("New sync root with parameters \n{}", JsonSerializer.Serialize(syncRootInfo, new JsonSerializerOptions() { WriteIndented = true }));
+                    StorageProviderSyncRootManager.Register(syncRootInfo);
                     if (preferences.getBoolean("fs.sync.search.enable"))
                     {
                         CloudFilesSearchManager.Register(cf.Path);
@@ -331,7 +331,7 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
                 }
                 finally
                 {
-                    if (mutex)
+                    if (lockTaken)
                         CloudFilesFilesystem.ApiMutex.ReleaseMutex();
                 }
             }
