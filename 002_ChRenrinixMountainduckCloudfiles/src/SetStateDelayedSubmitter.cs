@@ -279,11 +279,11 @@ public class SetStateDelayedSubmitter : DelayedSubmitter
         private void Error(ch.cyberduck.core.Local local, Path path)
         {
             ConvertToPlaceholder(local);
-            var synced = new ErrorStatusService(metadata).getStatus(path).getState() == FileStatusService.SyncState.error;
+            var syncError = new ErrorStatusService(metadata).getStatus(path).getState() == FileStatusService.SyncState.error;
             using var shellItem = new ShellItem(local.getAbsolute());
-            if (shellItem.SyncError != synced)
+            if (shellItem.SyncError != syncError)
             {
-                shellItem.SyncError = synced;
+                shellItem.SyncError = syncError;
             }
         }
 
