@@ -409,10 +409,10 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
                     if (deletelocalonly)
                     {
                         // Throttle updates when applying changes.
-                        var hr = CfWrapper.CloudFiles.GetPlaceholderBasic(local.getAbsolute(), out var placeholder);
+                        var failure = CfWrapper.CloudFiles.GetPlaceholderBasic(local.getAbsolute(), out var placeholder);
                         // A null result means the item is a placeholder. Only placeholders can
                         // receive the delayed update.
-                        if (hr == null)
+                        if (failure == null)
                         {
                             // We cannot apply changes that are not placeholders, e.g. local files.
                             update.submit(new FilesystemCacheReference(file),
@@ -463,7 +463,7 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
 
             FILE_BASIC_INFO basicInfo;
             FILE_STANDARD_INFO info;
-            SafeFileHandle data = null;
+            SafeFileHandle handle = null;
             try
             {
                 try
@@ -471,7 +471,7 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
                     // Opens the handle for attributes only, with backup semantics so that
                     // directories can be opened too, and with full sharing so that hydration and
                     // other handles are not blocked.
-                    data = PathEx.CreateFile(local, FileAccessEx.ReadAttributes | FileAccessEx.ReadExtendedAttributes,
+                    handle = PathEx.CreateFile(local, FileAccessEx.ReadAttributes | FileAccessEx.ReadExtendedAttributes,
                         FileShare.ReadWrite | FileShare.Delete,
                         FileMode.Open, FileAttributesEx.BackupSemantics);
                 }
@@ -483,9 +483,9 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
 
                 unsafe
                 {
-                    global::Windows.Win32.CorePInvoke.GetFileInformationByHandleEx(data, FILE_INFO_BY_HANDLE_CLASS.FileBasicInfo, &basicInfo,
+                    global::Windows.Win32.CorePInvoke.GetFileInformationByHandleEx(handle, FILE_INFO_BY_HANDLE_CLASS.FileBasicInfo, &basicInfo,
                         (uint)Marshal.SizeOf<FILE_BASIC_INFO>());
-                    global::Windows.Win32.CorePInvoke.GetFileInformationByHandleEx(data, FILE_INFO_BY_HANDLE_CLASS.FileStandardInfo, &info,
+                    global::Windows.Win32.CorePInvoke.GetFileInformationByHandleEx(handle, FILE_INFO_BY_HANDLE_CLASS.FileStandardInfo, &info,
                         (uint)Marshal.SizeOf<FILE_STANDARD_INFO>());
 
                     attributes.setSize(info.EndOfFile)
@@ -504,7 +504,7 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
             }
             finally
             {
-                data?.Dispose();
+                handle?.Dispose();
             }
         }
 
