@@ -99,8 +99,8 @@ class BlockingLocalCacheSyncer : LocalCacheIndexer
                 Audit.info("delete {}, id={}", path, identifier);
                 // Size is zero and timestamps are now, because the local item no longer exists to
                 // read them from.
-                FilesystemChange attributes = new FilesystemChange(WatcherChangeTypes.Deleted, identifier, parentId, null, 0L, DateTime.Now, DateTime.Now, DateTime.Now, DateTime.Now, false, (path.isDirectory() ? FileAttributes.Directory : FileAttributes.Normal), resolver.resolve(path).getAbsolute(), null, isAsync);
-                changes.add(attributes);
+                FilesystemChange filesystemChange = new FilesystemChange(WatcherChangeTypes.Deleted, identifier, parentId, null, 0L, DateTime.Now, DateTime.Now, DateTime.Now, DateTime.Now, false, (path.isDirectory() ? FileAttributes.Directory : FileAttributes.Normal), resolver.resolve(path).getAbsolute(), null, isAsync);
+                changes.add(filesystemChange);
             }
             catch (NotfoundException)
             {
@@ -155,16 +155,16 @@ class BlockingLocalCacheSyncer : LocalCacheIndexer
                         if (code == CloudFilesExceptionHandler.E_NOT_A_CLOUD_FILE)
                         {
                             Log.info("New item {} detected not a placeholder yet", l);
-                            fileid.TryGet(p, out var parentbookmark);
+                            fileid.TryGet(p, out var existingId);
                             fileid.TryReverse(id, out var itempath);
                             // No id is stored for this path, so the generated id either is unknown
                             // (Created) or already maps to another path (Renamed).
-                            if (parentbookmark == null)
+                            if (existingId == null)
                             {
                                 if (itempath == null)
                                 {
-                                    FilesystemChange attributes = new FilesystemChange(WatcherChangeTypes.Created, id, parentId, null, l.attributes().getSize(), File.GetLastWriteTime(l.getAbsolute()), File.GetLastWriteTime(l.getAbsolute()), File.GetLastAccessTime(l.getAbsolute()), File.GetCreationTime(l.getAbsolute()), true, File.GetAttributes(l.getAbsolute()), l.getAbsolute(), null, isAsync);
-                                    changes.add(attributes);
+                                    FilesystemChange filesystemChange = new FilesystemChange(WatcherChangeTypes.Created, id, parentId, null, l.attributes().getSize(), File.GetLastWriteTime(l.getAbsolute()), File.GetLastWriteTime(l.getAbsolute()), File.GetLastAccessTime(l.getAbsolute()), File.GetCreationTime(l.getAbsolute()), true, File.GetAttributes(l.getAbsolute()), l.getAbsolute(), null, isAsync);
+                                    changes.add(filesystemChange);
                                 }
                                 else
                                 {
@@ -180,7 +180,7 @@ class BlockingLocalCacheSyncer : LocalCacheIndexer
                                 // An existing id for the path that differs from the generated one,
                                 // or an id with no reverse mapping, means the file was replaced in
                                 // place.
-                                if (itempath == null || !string.Equals(parentbookmark, id))
+                                if (itempath == null || !string.Equals(existingId, id))
                                 {
                                     Log.debug("File {} has been replaced - send changed event", l);
                                     FilesystemChange filesystemChange = new FilesystemChange(WatcherChangeTypes.Changed, id, parentId, null, l.attributes().getSize(), File.GetLastWriteTime(l.getAbsolute()), File.GetLastWriteTime(l.getAbsolute()), File.GetLastAccessTime(l.getAbsolute()), File.GetCreationTime(l.getAbsolute()), true, File.GetAttributes(l.getAbsolute()), l.getAbsolute(), null, isAsync);
@@ -192,7 +192,7 @@ class BlockingLocalCacheSyncer : LocalCacheIndexer
                                 }
                                 // Returns the stored id, not the generated one, so the working-set
                                 // entry under that id is consumed.
-                                return parentbookmark;
+                                return existingId;
                             }
                         }
                         else
@@ -233,8 +233,8 @@ class BlockingLocalCacheSyncer : LocalCacheIndexer
                 else
                 {
                     Log.info("Changed item {} detected", l);
-                    FilesystemChange attributes = new FilesystemChange(WatcherChangeTypes.Changed, bookmark, parentId, null, l.attributes().getSize(), File.GetLastWriteTime(l.getAbsolute()), File.GetLastWriteTime(l.getAbsolute()), File.GetLastAccessTime(l.getAbsolute()), File.GetCreationTime(l.getAbsolute()), true, File.GetAttributes(l.getAbsolute()), l.getAbsolute(), null, isAsync);
-                    changes.add(attributes);
+                    FilesystemChange filesystemChange = new FilesystemChange(WatcherChangeTypes.Changed, bookmark, parentId, null, l.attributes().getSize(), File.GetLastWriteTime(l.getAbsolute()), File.GetLastWriteTime(l.getAbsolute()), File.GetLastAccessTime(l.getAbsolute()), File.GetCreationTime(l.getAbsolute()), true, File.GetAttributes(l.getAbsolute()), l.getAbsolute(), null, isAsync);
+                    changes.add(filesystemChange);
                 }
 
                 return bookmark;
