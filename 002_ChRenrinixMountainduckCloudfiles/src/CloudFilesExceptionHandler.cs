@@ -64,9 +64,9 @@ public partial class CloudFilesExceptionHandler
             var result = new BackgroundException(ae);
             // Returning true marks every inner exception handled, so Handle never rethrows and all
             // inners are collected.
-            ae.Handle(@as =>
+            ae.Handle(inner =>
             {
-                result.addSuppressed(ToBackground(@as, nameof(ToBackground)));
+                result.addSuppressed(ToBackground(inner, nameof(ToBackground)));
                 return true;
             });
 
