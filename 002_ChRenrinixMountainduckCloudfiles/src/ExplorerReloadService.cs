@@ -21,16 +21,16 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles {
                 ShellNotifier.UpdatedDirectory(l, true);
                 return;
             }
-            foreach (var event1 in events) {
+            foreach (var change in events) {
                 // Only the file name is joined onto l, so each change is assumed to be a direct
                 // child of l.
-                var relative = ch.cyberduck.core.LocalFactory.get(l, event1.Key.getName());
-                Log.debug("Notify directory change {} for {}", event1.Value, relative);
+                var relative = ch.cyberduck.core.LocalFactory.get(l, change.Key.getName());
+                Log.debug("Notify directory change {} for {}", change.Value, relative);
                 // Dispatch uses the ordinal cast to the enum, so it depends on both enums keeping
                 // the same order. Unknown values are ignored.
-                switch ((ReloadService.Change.__Enum)event1.Value.ordinal()) {
+                switch ((ReloadService.Change.__Enum)change.Value.ordinal()) {
                 case ReloadService.Change.__Enum.created:
-                    if (event1.Key.isDirectory()) {
+                    if (change.Key.isDirectory()) {
                         ShellNotifier.CreatedDirectory(relative);
                     }
                     else {
@@ -41,7 +41,7 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles {
                     ShellNotifier.UpdatedItem(relative);
                     break;
                 case ReloadService.Change.__Enum.deleted:
-                    if (event1.Key.isDirectory()) {
+                    if (change.Key.isDirectory()) {
                         ShellNotifier.DeletedDirectory(relative);
                     }
                     else {
