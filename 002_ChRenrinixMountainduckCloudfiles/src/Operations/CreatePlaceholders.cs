@@ -32,10 +32,10 @@ public sealed class CreatePlaceholders
     /// </summary>
     public void Add(Path path, PathAttributes attr)
     {
-        Local parentPath = resolver.resolve(path);
+        Local local = resolver.resolve(path);
         string version = "-";
         IBuffer itemVersion = CryptographicBuffer.ConvertStringToBinary(version, BinaryStringEncoding.Utf8);
-        var info = Map(parentPath.getName(), attr);
+        var info = Map(local.getName(), attr);
         if (path.isDirectory())
         {
             // CF_PLACEHOLDER_CREATE_FLAG_DISABLE_ON_DEMAND_POPULATION = 0x1
