@@ -63,8 +63,8 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
         private static readonly Logger Audit = LogManager.getLogger("audit.cloudfiles");
 
         // SHFOLDERCUSTOMSETTINGS mask for the icon file and force-write mode
-        private const uint FolderCustomSettingsMaskIconFile = 0x10;
-        private const uint FolderCustomSettingsForceWrite = 0x2;
+        private const uint FolderCustomSettingsMaskIconFile = global::Windows.Win32.PInvoke.FCSM_ICONFILE;
+        private const uint FolderCustomSettingsForceWrite = global::Windows.Win32.PInvoke.FCS_FORCEWRITE;
 
         public static Mutex ApiMutex { get; } = new();
 
