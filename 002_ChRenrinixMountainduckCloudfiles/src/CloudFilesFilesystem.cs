@@ -1790,10 +1790,10 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
             return change.Attributes.HasFlag(FileAttributes.Directory);
         }
 
-        public static NSDictionary NSDictionaryForAbsolutePath(string id)
+        public static NSDictionary NSDictionaryForAbsolutePath(string path)
         {
             NSDictionary dict = new NSDictionary();
-            dict.put("Path", id);
+            dict.put("Path", path);
             return dict;
         }
 
