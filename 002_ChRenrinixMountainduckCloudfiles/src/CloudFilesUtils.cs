@@ -195,7 +195,7 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles {
                 }
             }
 
-            GCHandle folderPathHandle = default;
+            GCHandle iconPathHandle = default;
             try {
                 var exception = CreatePlaceholderWithUnicodePreamble(cf, desktopIni);
                 if (exception != null) {
@@ -205,13 +205,13 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles {
 
                 SetDesktopIniAcl(finder, desktopIni);
 
-                folderPathHandle = GCHandle.Alloc(appIcon, GCHandleType.Pinned);
+                iconPathHandle = GCHandle.Alloc(appIcon, GCHandleType.Pinned);
 
                 settings.dwMask = FCSM_ICONFILE;
                 // The length excludes the terminator; the pinned string stays in place for the
                 // native call.
                 settings.cchIconFile = (uint)appIcon.Length;
-                settings.pszIconFile = (char*)folderPathHandle.AddrOfPinnedObject();
+                settings.pszIconFile = (char*)iconPathHandle.AddrOfPinnedObject();
 
                 try {
                     hr = SHGetSetFolderCustomSettings(ref settings, directory, FCS_FORCEWRITE);
@@ -231,8 +231,8 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles {
                 }
             }
             finally {
-                if (folderPathHandle.IsAllocated) {
-                    folderPathHandle.Free();
+                if (iconPathHandle.IsAllocated) {
+                    iconPathHandle.Free();
                 }
             }
         }
