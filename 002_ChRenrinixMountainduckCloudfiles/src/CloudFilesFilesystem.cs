@@ -2073,7 +2073,7 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
         {
             void WriteDateTime(MetadataService metadata, Path path, MetadataStorage.Key key, DateTime dateTime)
             {
-                metadata.write(path, key, key.toDictionary((long)UserDefaultsDateFormatter.ConvertDateTimeToJavaMilliseconds(dateTime)));
+                metadata.write(path, key, key.toDictionary(UserDefaultsDateFormatter.ConvertDateTimeToJavaMilliseconds(dateTime)));
             }
             WriteDateTime(metadata, path, MetadataStorage.Key.creationdate, created);
             WriteDateTime(metadata, path, MetadataStorage.Key.modificationdate, modified);
