@@ -63,8 +63,8 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
         private static readonly Logger Audit = LogManager.getLogger("audit.cloudfiles");
 
         // SHFOLDERCUSTOMSETTINGS mask for the icon file and force-write mode
-        private const uint FolderCustomSettingsMaskIconFile = 0x10;
-        private const uint FolderCustomSettingsForceWrite = 0x2;
+        private const uint FolderCustomSettingsMaskIconFile = global::Windows.Win32.PInvoke.FCSM_ICONFILE;
+        private const uint FolderCustomSettingsForceWrite = global::Windows.Win32.PInvoke.FCS_FORCEWRITE;
 
         public static Mutex ApiMutex { get; } = new();
 
@@ -1790,10 +1790,10 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
             return change.Attributes.HasFlag(FileAttributes.Directory);
         }
 
-        public static NSDictionary NSDictionaryForAbsolutePath(string id)
+        public static NSDictionary NSDictionaryForAbsolutePath(string path)
         {
             NSDictionary dict = new NSDictionary();
-            dict.put("Path", id);
+            dict.put("Path", path);
             return dict;
         }
 
@@ -2073,7 +2073,7 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
         {
             void WriteDateTime(MetadataService metadata, Path path, MetadataStorage.Key key, DateTime dateTime)
             {
-                metadata.write(path, key, key.toDictionary((long)UserDefaultsDateFormatter.ConvertDateTimeToJavaMilliseconds(dateTime)));
+                metadata.write(path, key, key.toDictionary(UserDefaultsDateFormatter.ConvertDateTimeToJavaMilliseconds(dateTime)));
             }
             WriteDateTime(metadata, path, MetadataStorage.Key.creationdate, created);
             WriteDateTime(metadata, path, MetadataStorage.Key.modificationdate, modified);
