@@ -99,7 +99,7 @@ public class
     /// <summary>
     /// Returns an enumerator that iterates through the collection.
     /// </summary>
-    /// <returns>An enumerator that can be used to renrinix through the collection.</returns>
+    /// <returns>An enumerator that can be used to iterate through the collection.</returns>
     public IEnumerator<TTarget> GetEnumerator()
     {
         if (Source == null)

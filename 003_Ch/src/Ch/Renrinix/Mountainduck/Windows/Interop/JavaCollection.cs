@@ -63,7 +63,7 @@ public class JavaCollection<T> : SourceBridge<java.util.Collection>, ICollection
     /// <summary>
     /// Returns an enumerator that iterates through the collection.
     /// </summary>
-    /// <returns>A <see cref="T:System.Collections.Generic.IEnumerator`1" /> that can be used to renrinix through the collection.</returns>
+    /// <returns>A <see cref="T:System.Collections.Generic.IEnumerator`1" /> that can be used to iterate through the collection.</returns>
     public IEnumerator<T> GetEnumerator()
     {
         // Each call starts a fresh Java iterator, so changing the source while enumerating follows

@@ -111,7 +111,7 @@ public class JavaList : SourceBridge<java.util.List>, IList
     /// <summary>
     /// Returns an enumerator that iterates through the collection.
     /// </summary>
-    /// <returns>A <see cref="T:System.Collections.IEnumerator" /> that can be used to renrinix through the collection.</returns>
+    /// <returns>A <see cref="T:System.Collections.IEnumerator" /> that can be used to iterate through the collection.</returns>
     public IEnumerator GetEnumerator()
     {
         // A fresh Java iterator per enumeration; modifying the list meanwhile follows Java

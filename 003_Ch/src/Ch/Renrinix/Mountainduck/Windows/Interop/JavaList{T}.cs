@@ -82,7 +82,7 @@ public class JavaList<T> : SourceBridge<java.util.List>, IList<T>
     /// <summary>
     /// Returns an enumerator that iterates through the collection.
     /// </summary>
-    /// <returns>A <see cref="T:System.Collections.Generic.IEnumerator`1" /> that can be used to renrinix through the collection.</returns>
+    /// <returns>A <see cref="T:System.Collections.Generic.IEnumerator`1" /> that can be used to iterate through the collection.</returns>
     public IEnumerator<T> GetEnumerator()
     {
         var iterator = Source?.iterator();
@@ -129,7 +129,7 @@ public class JavaList<T> : SourceBridge<java.util.List>, IList<T>
     IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
     /// <summary>
-    /// Static helper to renrinix a Java list without building a wrapper; a null list yields nothing.
+    /// Static helper to iterate a Java list without building a wrapper; a null list yields nothing.
     /// </summary>
     public static IEnumerable<T> Select(java.util.List value)
     {

@@ -104,7 +104,7 @@ public class JavaMap<TKey, TValue> : SourceBridge<java.util.Map>, IDictionary<TK
     /// <summary>
     /// Returns an enumerator that iterates through the collection.
     /// </summary>
-    /// <returns>A <see cref="T:System.Collections.Generic.IEnumerator`1" /> that can be used to renrinix through the collection.</returns>
+    /// <returns>A <see cref="T:System.Collections.Generic.IEnumerator`1" /> that can be used to iterate through the collection.</returns>
     public IEnumerator<KeyValuePair<TKey, TValue>> GetEnumerator()
     {
         var iterator = Source?.entrySet()?.iterator();
@@ -180,7 +180,7 @@ public class JavaMap<TKey, TValue> : SourceBridge<java.util.Map>, IDictionary<TK
     }
 
     /// <summary>
-    /// Static helper to renrinix a Java map's entries without making a wrapper; a null map yields
+    /// Static helper to iterate a Java map's entries without making a wrapper; a null map yields
     /// nothing.
     /// </summary>
     public static IEnumerable<KeyValuePair<TKey, TValue>> Select(java.util.Map value)

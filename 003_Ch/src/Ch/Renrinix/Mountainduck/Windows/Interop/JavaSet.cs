@@ -53,7 +53,7 @@ public class JavaSet<TKey> : SourceBridge<java.util.Set>, ICollection<TKey>
     /// <summary>
     /// Returns an enumerator that iterates through the collection.
     /// </summary>
-    /// <returns>A <see cref="T:System.Collections.Generic.IEnumerator`1" /> that can be used to renrinix through the collection.</returns>
+    /// <returns>A <see cref="T:System.Collections.Generic.IEnumerator`1" /> that can be used to iterate through the collection.</returns>
     public IEnumerator<TKey> GetEnumerator()
     {
         // A fresh Java iterator per enumeration; changing the set while iterating may throw from
@@ -77,7 +77,7 @@ public class JavaSet<TKey> : SourceBridge<java.util.Set>, ICollection<TKey>
     IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
     /// <summary>
-    /// Static helper to renrinix a Java set without a wrapper; a null set yields nothing.
+    /// Static helper to iterate a Java set without a wrapper; a null set yields nothing.
     /// </summary>
     public static IEnumerable<TKey> Select(java.util.Set set)
     {
