@@ -26,7 +26,7 @@ namespace ch.renrinix.mountainduck.windows.Interop
             Store.setLabels(Labels);
         }
 
-        public string Commenct
+        public string Comment
         {
             get => Store.getComment();
             set
