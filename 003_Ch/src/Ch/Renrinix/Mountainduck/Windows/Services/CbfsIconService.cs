@@ -50,9 +50,9 @@ namespace ch.renrinix.mountainduck.windows.Services
                 // Move back to directory
                 ms.Seek(6 + (16 * index), SeekOrigin.Begin);
                 // Icon Directory Entry
-                var heigth = width;
+                var height = width;
                 Write(ms, width); // width
-                Write(ms, heigth); // height
+                Write(ms, height); // height
                 Write(ms, (byte)0); // palette colors, is 8bit icon
                 Write(ms, (byte)0); // reserved
                 Write(ms, (short)0); // Color planes
