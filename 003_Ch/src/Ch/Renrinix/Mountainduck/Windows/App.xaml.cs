@@ -625,7 +625,7 @@ namespace ch.renrinix.mountainduck.windows
         /// </summary>
         void IAppService.NewBookmark()
         {
-            var bookmark = (Host)Bookmarks.CreateBookmark();
+            var bookmark = Bookmarks.CreateBookmark();
             var preferences = GetInstance<Preferences>();
             if (preferences.getBoolean("menu.bookmark.add.enable") && preferences.getBoolean("menu.bookmark.edit.enable"))
             {

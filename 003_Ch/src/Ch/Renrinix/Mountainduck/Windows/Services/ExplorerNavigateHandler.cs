@@ -149,7 +149,7 @@ namespace ch.renrinix.mountainduck.windows.Services {
         }
 
         private void AssignDispatcher() {
-            dispatcherSource.SetResult((Dispatcher)Dispatcher.CurrentDispatcher);
+            dispatcherSource.SetResult(Dispatcher.CurrentDispatcher);
         }
 
         private void Cleanup(object _) {
@@ -274,17 +274,17 @@ namespace ch.renrinix.mountainduck.windows.Services {
                 Int32 count = shell.Count;
 
                 // The rented array may be longer than count; only the first count slots are used.
-                Object[] browsers = pool.Rent((int)count);
+                Object[] browsers = pool.Rent(count);
                 try {
                     // copy out
-                    for (int i = (int)count - 1; i >= 0; i--) {
+                    for (int i = count - 1; i >= 0; i--) {
                         browsers[i] = shell.Item(i);
                     }
 
                     // copy out those we currently have tabs for
                     var purge = new HashSet<Object>(handlers.Keys);
 
-                    for (int i = (int)count - 1; i >= 0; i--) {
+                    for (int i = count - 1; i >= 0; i--) {
                         try {
                             ref Object wd = ref browsers[i];
                             Guid browserId = typeof(IShellBrowser).GUID;

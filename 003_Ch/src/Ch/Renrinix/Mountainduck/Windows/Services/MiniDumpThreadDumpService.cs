@@ -45,8 +45,8 @@ namespace ch.renrinix.mountainduck.windows.Services {
                     // FileMode.Create overwrites the previous dump each time.
                     using (FileStream minidump = new FileStream(path, FileMode.Create)) {
                         // A failed write throws, so it is logged and the dump file deleted below.
-                        if (!PInvoke.MiniDumpWriteDump((Microsoft.Win32.SafeHandles.SafeProcessHandle)process.SafeHandle, (uint)process.Id,
-                          (Microsoft.Win32.SafeHandles.SafeFileHandle)minidump.SafeFileHandle, MINIDUMP_TYPE.MiniDumpNormal, exp, null, null))
+                        if (!PInvoke.MiniDumpWriteDump(process.SafeHandle, (uint)process.Id,
+                          minidump.SafeFileHandle, MINIDUMP_TYPE.MiniDumpNormal, exp, null, null))
                             throw new System.ComponentModel.Win32Exception();
                         minidump.Flush();
                     }

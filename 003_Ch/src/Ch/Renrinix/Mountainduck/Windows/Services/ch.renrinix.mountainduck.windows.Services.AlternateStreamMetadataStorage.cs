@@ -283,8 +283,8 @@ namespace ch.renrinix.mountainduck.windows.Services
             var epoch = 0;
             var timestamp = new System.Runtime.InteropServices.ComTypes.FILETIME
             {
-                dwHighDateTime = (int) ~epoch,
-                dwLowDateTime = (int) ~epoch
+                dwHighDateTime = ~epoch,
+                dwLowDateTime = ~epoch
             };
 
             // The return value is ignored, so a failure leaves timestamps updating without an
