@@ -190,7 +190,7 @@ namespace ch.renrinix.mountainduck.windows.Services
         {
             var retCode = 0U;
 
-            const int errorMoreData = 234;
+            const int errorMoreData = (int)WIN32_ERROR.ERROR_MORE_DATA;
             // Each Restart Manager entry point may be unavailable; if any is missing, the report
             // says unsupported and no session is opened.
             if (RestartManager.RmStartSession is not { } startSession ||
