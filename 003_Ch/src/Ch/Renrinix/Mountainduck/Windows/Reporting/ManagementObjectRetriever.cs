@@ -12,11 +12,11 @@ namespace ch.renrinix.mountainduck.windows.Reporting
         /// </summary>
         public static ManagementInfoResult Retrieve(ManagementQuery sysInfoQuery)
         {
-            using var searcherNic = new ManagementObjectSearcher(
+            using var searcher = new ManagementObjectSearcher(
                 string.Format("SELECT * FROM {0}", sysInfoQuery.QueryText));
             var result = new ManagementInfoResult(sysInfoQuery.Name);
 
-            using var managementObjects = searcherNic.Get();
+            using var managementObjects = searcher.Get();
             foreach (ManagementObject managementObject in managementObjects)
             {
                 // If the display property is null, ToString throws here.

@@ -11,10 +11,10 @@ namespace ch.renrinix.mountainduck.windows.Services {
         public EncodingsProvider() {
             // The localized default entry always comes first, ahead of the charsets the core
             // reports.
-            List<string> e = new List<string> { LocalizableStrings.Default };
-            e.AddRange(new DefaultCharsetProvider().availableCharsets());
+            List<string> encodings = new List<string> { LocalizableStrings.Default };
+            encodings.AddRange(new DefaultCharsetProvider().availableCharsets());
             // Exposed read-only so callers cannot reorder or drop the default entry.
-            Encodings = e.AsReadOnly();
+            Encodings = encodings.AsReadOnly();
         }
     }
 }

@@ -49,8 +49,8 @@ namespace ch.renrinix.mountainduck.windows.Services {
                 windowParent = new IntPtr(hwnd.intValue());
                 return;
             }
-            if (window is Long hwnd2) {
-                windowParent = new IntPtr(hwnd2.longValue());
+            if (window is Long hwnd64) {
+                windowParent = new IntPtr(hwnd64.longValue());
                 return;
             }
         }

@@ -19,12 +19,12 @@ namespace ch.renrinix.mountainduck.windows.Services {
         {
             // The file name is the application name, lowercased with spaces removed, plus ".dmp",
             // placed in the support directory.
-            Local dir = LocalFactory.get(SupportDirectoryFinderFactory.get().find(),
+            Local dumpFile = LocalFactory.get(SupportDirectoryFinderFactory.get().find(),
               PreferencesFactory.get().getProperty("application.name").ToLower().Replace(" ", "") + ".dmp");
             try {
-                MiniDump.CreateMiniDump(dir.getAbsolute());
+                MiniDump.CreateMiniDump(dumpFile.getAbsolute());
             } catch (System.Exception exception) {
-                logger.warn("Failure writing MiniDump to " + dir.getAbsolute(), exception);
+                logger.warn("Failure writing MiniDump to " + dumpFile.getAbsolute(), exception);
             }
         }
 

@@ -39,11 +39,11 @@ namespace ch.renrinix.mountainduck.windows.Services {
             }
 
             // Names not found among these resources fall back to the wrapped image source.
-            if (!resourceNameMap.TryGetValue(StripExtension(name), out string alreadyName)) {
+            if (!resourceNameMap.TryGetValue(StripExtension(name), out string resourceName)) {
                 // fallback to Cyberduck images
                 return cyberduckImageSource.GetStream(name);
             }
-            return resourceManager.GetStream(alreadyName);
+            return resourceManager.GetStream(resourceName);
         }
 
         private static string StripExtension(string path)
