@@ -30,8 +30,8 @@ public class TerminalCommand : ExplorerCommand
     public override void Invoke()
     {
         // GetState allows exactly one selection, so the first item is the only one.
-        var (filesystem, cache) = SelectedItems[0];
-        TerminalServiceFactory.get().open(filesystem.getHost(), cache.Path);
+        var (filesystem, item) = SelectedItems[0];
+        TerminalServiceFactory.get().open(filesystem.getHost(), item.Path);
     }
 
     protected override State GetState()

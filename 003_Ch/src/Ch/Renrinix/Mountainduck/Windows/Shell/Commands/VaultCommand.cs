@@ -26,11 +26,11 @@ public abstract class VaultCommand: ExplorerCommand
         if (item.Filesystem is not CloudFilesFilesystem filesystem)
             return false;
 
-        var fileSysEntityEvent = item.Item;
-        if (!IO.Exists(fileSysEntityEvent.FullPath))
+        var shellItem = item.Item;
+        if (!IO.Exists(shellItem.FullPath))
             return false;
 
-        var path = fileSysEntityEvent.Path;
+        var path = shellItem.Path;
         
         return path.isDirectory();
     }
