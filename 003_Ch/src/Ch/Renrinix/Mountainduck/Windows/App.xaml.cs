@@ -709,8 +709,7 @@ namespace ch.renrinix.mountainduck.windows
             Tray.Show();
 
             GetInstance<NativityControl>().connect();
-            var nativity = GetInstance<FileIconService>();
-            nativity.withListener(new MountRegistryBackgroundStatusListener(Sync));
+            GetInstance<FileIconService>().withListener(new MountRegistryBackgroundStatusListener(Sync));
 
             // Load bookmarks from central db
             Bookmarks.Load();

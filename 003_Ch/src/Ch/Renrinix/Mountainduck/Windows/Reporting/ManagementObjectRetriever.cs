@@ -45,8 +45,7 @@ namespace ch.renrinix.mountainduck.windows.Reporting
 
                 // Convert.ToString turns a null value into an empty string, giving e.g. "Caption =
                 // ".
-                var str = string.Format("{0} = {1}", property.Name, Convert.ToString(property.Value));
-                result.Nodes.Add(str);
+                result.Nodes.Add(string.Format("{0} = {1}", property.Name, Convert.ToString(property.Value)));
             }
 
             return resultList;
