@@ -807,7 +807,7 @@ namespace ch.renrinix.mountainduck.windows
             var info = new ExceptionReportInfo()
             {
                 // Get stack trace for the exception with source file information
-                MainException = (Exception)e.ExceptionObject,
+                MainException = exception,
                 AppName = GetInstance<Preferences>().getProperty("application.name")
             };
             // Create the report
