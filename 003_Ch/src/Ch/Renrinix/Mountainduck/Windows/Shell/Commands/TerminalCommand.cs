@@ -5,7 +5,7 @@ using ch.cyberduck.core;
 using ch.cyberduck.core.preferences;
 using org.apache.logging.log4j;
 using winrt.shell.ExplorerCommands;
-using IO = System.IO.Directory;
+using Directory = System.IO.Directory;
 
 namespace Ch.Renrinix.Mountainduck.Windows.Shell.Commands;
 
@@ -44,7 +44,7 @@ public class TerminalCommand : ExplorerCommand
         var item = filesystemItem.Item;
         var path = item.FullPath;
         // Directory.Exists is false for plain files, so the entry is enabled only on folders.
-        return path is not null && IO.Exists(path)
+        return path is not null && Directory.Exists(path)
             ? GetFilesystemState(in filesystemItem)
             : State.Disabled;
     }

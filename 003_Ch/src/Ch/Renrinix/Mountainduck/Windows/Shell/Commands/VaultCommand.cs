@@ -1,7 +1,7 @@
 using Ch.Renrinix.Mountainduck.Cloudfiles;
 using ch.renrinix.mountainduck.fs;
 using winrt.shell.ExplorerCommands;
-using IO = System.IO.Directory;
+using Directory = System.IO.Directory;
 
 namespace Ch.Renrinix.Mountainduck.Windows.Shell.Commands;
 
@@ -27,7 +27,7 @@ public abstract class VaultCommand: ExplorerCommand
             return false;
 
         var shellItem = item.Item;
-        if (!IO.Exists(shellItem.FullPath))
+        if (!Directory.Exists(shellItem.FullPath))
             return false;
 
         var path = shellItem.Path;
