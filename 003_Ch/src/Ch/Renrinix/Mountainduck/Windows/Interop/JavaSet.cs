@@ -61,8 +61,7 @@ public class JavaSet<TKey> : SourceBridge<java.util.Set>, ICollection<TKey>
         var iterator = Source?.iterator();
         while (iterator?.hasNext() ?? false)
         {
-            var item = iterator.next();
-            yield return (TKey)(item ?? default(TKey));
+            yield return (TKey)(iterator.next() ?? default(TKey));
         }
     }
 

@@ -250,8 +250,7 @@ namespace ch.renrinix.mountainduck.windows.Services
                 // Rent may hand back more entries than requested, so only the lockedApps filled
                 // entries are read.
                 using var lockedAppInfo = MemoryPool<RM_PROCESS_INFO>.Shared.Rent((int) reasons);
-                var memory = lockedAppInfo.Memory;
-                var span = memory.Span;
+                var span = lockedAppInfo.Memory.Span;
                 retCode = getList(session, out reasons, span, out lockedApps);
                 if (retCode != 0)
                 {
