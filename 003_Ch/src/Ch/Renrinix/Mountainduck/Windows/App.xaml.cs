@@ -625,7 +625,7 @@ namespace ch.renrinix.mountainduck.windows
         /// </summary>
         void IAppService.NewBookmark()
         {
-            var bookmark = (Host)Bookmarks.CreateBookmark();
+            var bookmark = Bookmarks.CreateBookmark();
             var preferences = GetInstance<Preferences>();
             if (preferences.getBoolean("menu.bookmark.add.enable") && preferences.getBoolean("menu.bookmark.edit.enable"))
             {
@@ -709,8 +709,7 @@ namespace ch.renrinix.mountainduck.windows
             Tray.Show();
 
             GetInstance<NativityControl>().connect();
-            var nativity = GetInstance<FileIconService>();
-            nativity.withListener(new MountRegistryBackgroundStatusListener(Sync));
+            GetInstance<FileIconService>().withListener(new MountRegistryBackgroundStatusListener(Sync));
 
             // Load bookmarks from central db
             Bookmarks.Load();
@@ -808,7 +807,7 @@ namespace ch.renrinix.mountainduck.windows
             var info = new ExceptionReportInfo()
             {
                 // Get stack trace for the exception with source file information
-                MainException = (Exception)e.ExceptionObject,
+                MainException = exception,
                 AppName = GetInstance<Preferences>().getProperty("application.name")
             };
             // Create the report

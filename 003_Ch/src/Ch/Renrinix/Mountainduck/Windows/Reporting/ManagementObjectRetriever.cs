@@ -12,11 +12,11 @@ namespace ch.renrinix.mountainduck.windows.Reporting
         /// </summary>
         public static ManagementInfoResult Retrieve(ManagementQuery sysInfoQuery)
         {
-            using var searcherNic = new ManagementObjectSearcher(
+            using var searcher = new ManagementObjectSearcher(
                 string.Format("SELECT * FROM {0}", sysInfoQuery.QueryText));
             var result = new ManagementInfoResult(sysInfoQuery.Name);
 
-            using var managementObjects = searcherNic.Get();
+            using var managementObjects = searcher.Get();
             foreach (ManagementObject managementObject in managementObjects)
             {
                 // If the display property is null, ToString throws here.
@@ -45,8 +45,7 @@ namespace ch.renrinix.mountainduck.windows.Reporting
 
                 // Convert.ToString turns a null value into an empty string, giving e.g. "Caption =
                 // ".
-                var str = string.Format("{0} = {1}", property.Name, Convert.ToString(property.Value));
-                result.Nodes.Add(str);
+                result.Nodes.Add(string.Format("{0} = {1}", property.Name, Convert.ToString(property.Value)));
             }
 
             return resultList;

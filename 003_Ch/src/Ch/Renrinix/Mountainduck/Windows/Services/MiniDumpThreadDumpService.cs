@@ -19,12 +19,12 @@ namespace ch.renrinix.mountainduck.windows.Services {
         {
             // The file name is the application name, lowercased with spaces removed, plus ".dmp",
             // placed in the support directory.
-            Local dir = LocalFactory.get(SupportDirectoryFinderFactory.get().find(),
+            Local dumpFile = LocalFactory.get(SupportDirectoryFinderFactory.get().find(),
               PreferencesFactory.get().getProperty("application.name").ToLower().Replace(" ", "") + ".dmp");
             try {
-                MiniDump.CreateMiniDump(dir.getAbsolute());
+                MiniDump.CreateMiniDump(dumpFile.getAbsolute());
             } catch (System.Exception exception) {
-                logger.warn("Failure writing MiniDump to " + dir.getAbsolute(), exception);
+                logger.warn("Failure writing MiniDump to " + dumpFile.getAbsolute(), exception);
             }
         }
 
@@ -45,8 +45,8 @@ namespace ch.renrinix.mountainduck.windows.Services {
                     // FileMode.Create overwrites the previous dump each time.
                     using (FileStream minidump = new FileStream(path, FileMode.Create)) {
                         // A failed write throws, so it is logged and the dump file deleted below.
-                        if (!PInvoke.MiniDumpWriteDump((Microsoft.Win32.SafeHandles.SafeProcessHandle)process.SafeHandle, (uint)process.Id,
-                          (Microsoft.Win32.SafeHandles.SafeFileHandle)minidump.SafeFileHandle, MINIDUMP_TYPE.MiniDumpNormal, exp, null, null))
+                        if (!PInvoke.MiniDumpWriteDump(process.SafeHandle, (uint)process.Id,
+                          minidump.SafeFileHandle, MINIDUMP_TYPE.MiniDumpNormal, exp, null, null))
                             throw new System.ComponentModel.Win32Exception();
                         minidump.Flush();
                     }

@@ -190,7 +190,7 @@ namespace ch.renrinix.mountainduck.windows.Services
         {
             var retCode = 0U;
 
-            const int errorMoreData = 234;
+            const int errorMoreData = (int)WIN32_ERROR.ERROR_MORE_DATA;
             // Each Restart Manager entry point may be unavailable; if any is missing, the report
             // says unsupported and no session is opened.
             if (RestartManager.RmStartSession is not { } startSession ||
@@ -250,8 +250,7 @@ namespace ch.renrinix.mountainduck.windows.Services
                 // Rent may hand back more entries than requested, so only the lockedApps filled
                 // entries are read.
                 using var lockedAppInfo = MemoryPool<RM_PROCESS_INFO>.Shared.Rent((int) reasons);
-                var memory = lockedAppInfo.Memory;
-                var span = memory.Span;
+                var span = lockedAppInfo.Memory.Span;
                 retCode = getList(session, out reasons, span, out lockedApps);
                 if (retCode != 0)
                 {
@@ -283,8 +282,8 @@ namespace ch.renrinix.mountainduck.windows.Services
             var epoch = 0;
             var timestamp = new System.Runtime.InteropServices.ComTypes.FILETIME
             {
-                dwHighDateTime = (int) ~epoch,
-                dwLowDateTime = (int) ~epoch
+                dwHighDateTime = ~epoch,
+                dwLowDateTime = ~epoch
             };
 
             // The return value is ignored, so a failure leaves timestamps updating without an

@@ -1,7 +1,7 @@
 using Ch.Renrinix.Mountainduck.Cloudfiles;
 using ch.renrinix.mountainduck.fs;
 using winrt.shell.ExplorerCommands;
-using IO = System.IO.Directory;
+using Directory = System.IO.Directory;
 
 namespace Ch.Renrinix.Mountainduck.Windows.Shell.Commands;
 
@@ -26,11 +26,11 @@ public abstract class VaultCommand: ExplorerCommand
         if (item.Filesystem is not CloudFilesFilesystem filesystem)
             return false;
 
-        var fileSysEntityEvent = item.Item;
-        if (!IO.Exists(fileSysEntityEvent.FullPath))
+        var shellItem = item.Item;
+        if (!Directory.Exists(shellItem.FullPath))
             return false;
 
-        var path = fileSysEntityEvent.Path;
+        var path = shellItem.Path;
         
         return path.isDirectory();
     }
