@@ -11,7 +11,6 @@ using ch.renrinix.mountainduck.windows.Controls;
 using ch.renrinix.mountainduck.windows.Helpers;
 using ch.renrinix.mountainduck.windows.i18n;
 using ch.renrinix.mountainduck.windows.Services.Interfaces;
-using ch.renrinix.mountainduck.windows.Helpers;
 using Microsoft.Extensions.DependencyInjection;
 namespace ch.renrinix.mountainduck.windows.Interop;
 
