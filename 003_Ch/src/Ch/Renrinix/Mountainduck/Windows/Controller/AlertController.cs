@@ -44,8 +44,8 @@ namespace ch.renrinix.mountainduck.windows.Controller
         /// </summary>
         public bool Alert(Host host, BackgroundException failure, StringBuilder log, IntPtr owner)
         {
-            var info = App.GetInstance<FailureDiagnostics>().determine(failure);
-            if (info == FailureDiagnostics.Type.cancel)
+            var type = App.GetInstance<FailureDiagnostics>().determine(failure);
+            if (type == FailureDiagnostics.Type.cancel)
             {
                 return false;
             }
@@ -61,11 +61,11 @@ namespace ch.renrinix.mountainduck.windows.Controller
             string[] buttons;
             // The second button exists only for network and quota failures, so button 1 always
             // means that extra action.
-            if (FailureDiagnostics.Type.network == info)
+            if (FailureDiagnostics.Type.network == type)
             {
                 buttons = new[] { TryAgain, NetworkDiagnostics };
             }
-            else if (FailureDiagnostics.Type.quota == info)
+            else if (FailureDiagnostics.Type.quota == type)
             {
                 buttons = new[] { TryAgain, Help };
             }
@@ -75,7 +75,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
             }
 
             // Set from inside the callback; the result is read after Show returns.
-            bool state = false;
+            bool tryAgain = false;
             Locator.Current.GetService<IDialogService>().Show(owner, true,
                 target,
                 Ch.Cyberduck.Core.TaskDialog.TaskDialogIcon.None,
@@ -97,21 +97,21 @@ namespace ch.renrinix.mountainduck.windows.Controller
                                 // Custom buttons are numbered from 0 in array order: 0 is Try
                                 // Again, 1 the second button.
                                 case 0:
-                                    state = true;
+                                    tryAgain = true;
                                     break;
                                 case 1:
-                                    if (FailureDiagnostics.Type.network == info)
+                                    if (FailureDiagnostics.Type.network == type)
                                     {
                                         ch.cyberduck.core.diagnostics.ReachabilityDiagnosticsFactory.get().diagnose(host);
                                     }
-                                    if (FailureDiagnostics.Type.quota == info)
+                                    if (FailureDiagnostics.Type.quota == type)
                                     {
                                         // Quota help opens in the browser through the default help
                                         // service, not the provider factory used for the dialog
                                         // link.
                                         BrowserLauncherFactory.get().open(new DefaultProviderHelpService().help(host.getProtocol()));
                                     }
-                                    state = false;
+                                    tryAgain = false;
                                     break;
                             }
                             break;
@@ -120,7 +120,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
                     return false;
                 }, false);
 
-            return state;
+            return tryAgain;
         }
 
         bool AlertCallback.alert(Host host, BackgroundException failure, StringBuilder log)

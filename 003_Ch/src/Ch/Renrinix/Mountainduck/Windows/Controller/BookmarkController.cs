@@ -288,9 +288,9 @@ namespace ch.renrinix.mountainduck.windows.Controller
             }
             // The empty-string key holds unlabeled bookmarks, which are listed first at the top
             // level.
-            if (groups.TryGetValue(string.Empty, out var remainingHosts))
+            if (groups.TryGetValue(string.Empty, out var unlabeledHosts))
             {
-                foreach (var viewModel in remainingHosts.OrderBy(GetSortProperty).Select(BookmarkViewModels.Find))
+                foreach (var viewModel in unlabeledHosts.OrderBy(GetSortProperty).Select(BookmarkViewModels.Find))
                     yield return new HostMenuItem { ViewModel = viewModel };
             }
             // Removed so the unlabeled entry does not become a group submenu.

@@ -98,18 +98,18 @@ namespace ch.renrinix.mountainduck.windows.Controller
         /// </summary>
         public void Disconnect(Filesystem fs, bool delete, bool @await)
         {
-            FilesystemUnmountBackgroundAction.Callback unpaircallback;
+            FilesystemUnmountBackgroundAction.Callback callback;
             if (delete)
             {
-                unpaircallback = new UnpairUnmountBackgroundActionCallback(controller);
+                callback = new UnpairUnmountBackgroundActionCallback(controller);
             }
             else
             {
-                unpaircallback = new DisabledFilesystemUnmountBackgroundActionCallback();
+                callback = new DisabledFilesystemUnmountBackgroundActionCallback();
             }
 
             var future = new FilesystemController(controller)
-                .background(new FilesystemUnmountBackgroundAction(controller, fs, unpaircallback));
+                .background(new FilesystemUnmountBackgroundAction(controller, fs, callback));
             if (@await)
             {
                 try
@@ -332,7 +332,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
             // stores the choice so later calls skip the prompt.
             if (!File.Exists(Preferences.getProperty("terminal.command.ssh")))
             {
-                var find = Task.Run(() =>
+                var selected = Task.Run(() =>
                 {
                     // Prompt user for PuTTY executable location
                     var dialog = App.GetInstance<ISelectFileService>();
@@ -349,7 +349,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
                     return false;
                 }).Result;
 
-                if (!find)
+                if (!selected)
                 {
                     return;
                 }

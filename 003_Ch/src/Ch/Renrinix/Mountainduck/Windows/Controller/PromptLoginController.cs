@@ -96,13 +96,13 @@ namespace ch.renrinix.mountainduck.windows.Controller
             var buttons = new[] {continueButton, disconnectButton};
             // The "don't show again" checkbox appears only when a preference key is given, and
             // checking it sets that key to true.
-            var pref = Utils.IsNotBlank(preference) ? CredentialsStrings.DontShowAgain : null;
+            var verificationText = Utils.IsNotBlank(preference) ? CredentialsStrings.DontShowAgain : null;
             var help = "<a href=\"" + ProviderHelpServiceFactory.get().help(host.getProtocol())
                        + "\">" + MainStrings.Help + "</a>";
 
             var result = dialog.Show(default, allowDialogCancellation:false, title: title, TaskDialogIcon.Error,  heading,  message,
                 null, false, default(Windows.Win32.UI.Controls.TASKDIALOG_COMMON_BUTTON_FLAGS), null, null, buttons,
-                false, false, TaskDialogIcon.Blank, help, false, pref, false,
+                false, false, TaskDialogIcon.Blank, help, false, verificationText, false,
                 (sender, e) =>
                 {
                     if (e is TaskDialogHyperlinkClickedEventArgs args)

@@ -21,12 +21,12 @@ namespace ch.renrinix.mountainduck.windows.Controller
         {
             if (DescriptiveUrl.EMPTY != url)
             {
-                var str = url.getUrl();
+                var link = url.getUrl();
                 // IntPtr.Zero opens the dialog unowned. Long URLs are cut in the middle to 80
                 // characters for display, while the link keeps the full URL.
                 Locator.Current.GetService<IDialogService>().Show(owner, false, title,
                     TaskDialogIcon.TD_SHIELD_SUCCESS_ICON, null,
-                    $"<a href=\"{str}\">{StringUtils.abbreviateMiddle(str, "…", 80)}</a>",
+                    $"<a href=\"{link}\">{StringUtils.abbreviateMiddle(link, "…", 80)}</a>",
                     null, false,
                     TASKDIALOG_COMMON_BUTTON_FLAGS.TDCBF_CLOSE_BUTTON,
                     null, null,

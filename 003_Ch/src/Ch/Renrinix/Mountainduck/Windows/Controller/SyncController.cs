@@ -493,7 +493,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
         {
             if (timer == null)
             {
-                var image = 0;
+                var frame = 0;
                 var increment = 1;
                 var reverse = preferences.getBoolean("app.icon.animation.reverse");
                 // Runs on a thread-pool thread every 100 ms, starting immediately; only one timer
@@ -503,14 +503,14 @@ namespace ch.renrinix.mountainduck.windows.Controller
                     // The frame index walks 0..9; with reverse set the step flips at either end so
                     // the icon ping-pongs (0,1..9,8..0), otherwise reaching 9 snaps back to 0 so
                     // frame 9 is never shown and the loop is 0..8.
-                    image = Math.Abs((image + increment) % 10);
-                    if (image == 0 || image == 9)
+                    frame = Math.Abs((frame + increment) % 10);
+                    if (frame == 0 || frame == 9)
                         if (reverse)
                             increment = -increment;
-                        else if (9 == image)
-                            image = 0;
+                        else if (9 == frame)
+                            frame = 0;
 
-                    TaskbarIcon.Icon = icons[image];
+                    TaskbarIcon.Icon = icons[frame];
                 }, null, 0, 100);
             }
         }
