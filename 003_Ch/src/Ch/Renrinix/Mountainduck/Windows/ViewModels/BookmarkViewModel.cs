@@ -53,7 +53,7 @@ namespace ch.renrinix.mountainduck.windows.ViewModels
         /// <summary>
         /// Every subscription tied to the window's lifetime goes in here, and OnClose disposes it.
         /// </summary>
-        private readonly CompositeDisposable self = new CompositeDisposable();
+        private readonly CompositeDisposable subscriptions = new CompositeDisposable();
 
         /// <summary>
         /// Null until the first protocol notification, which is how ProtocolChanged tells the
@@ -201,12 +201,12 @@ namespace ch.renrinix.mountainduck.windows.ViewModels
             
             // While the window is disabled after Connect, a successful mount for this host closes
             // the window through Cancel, on the dispatcher thread like the unmount path below.
-            connected.Where(_ => !Enabled).Select(_ => Unit.Default).ObserveOnDispatcher().InvokeCommand(Cancel).DisposeWith(self);
+            connected.Where(_ => !Enabled).Select(_ => Unit.Default).ObserveOnDispatcher().InvokeCommand(Cancel).DisposeWith(subscriptions);
             var disconnected = mount.Events().Unmounted.Where(x => host.Source.Equals(x)).Publish().RefCount();
             
             // When this host unmounts, the window is enabled again on the dispatcher thread, since
             // Enabled drives bound controls.
-            disconnected.ObserveOnDispatcher().Subscribe(_ => Enabled = true).DisposeWith(self);
+            disconnected.ObserveOnDispatcher().Subscribe(_ => Enabled = true).DisposeWith(subscriptions);
             // Connect can run only while the host is not mounted. The stream starts from the
             // current mount state and then follows mount and unmount events.
             Connect = ReactiveCommand.Create(OnConnect, Observable.Merge(Observable.Return(mount.IsMounted(host.Source)), connected.Select(_ => true), disconnected.Select(_ => false)).Select(x => !x).ObserveOnDispatcher());
@@ -230,7 +230,7 @@ namespace ch.renrinix.mountainduck.windows.ViewModels
             
             // WhenAnyValue fires right away with the current protocol, so activeProtocol and
             // loginOptions are set during construction.
-            host.WhenAnyValue(x => x.Protocol).Subscribe(ProtocolChanged).DisposeWith(self);
+            host.WhenAnyValue(x => x.Protocol).Subscribe(ProtocolChanged).DisposeWith(subscriptions);
 
             // The stored password is looked up again whenever the login options, the username or
             // the hostname change, because the keychain lookup depends on them.
@@ -238,7 +238,7 @@ namespace ch.renrinix.mountainduck.windows.ViewModels
                 protocolChanged.Select(_ => Unit.Default),
                 credentials.WhenAnyValue(x => x.Username).Select(_ => Unit.Default),
                 host.WhenAnyValue(x => x.Hostname).Select(_ => Unit.Default))
-                .Subscribe(_ => FindPassword()).DisposeWith(self);
+                .Subscribe(_ => FindPassword()).DisposeWith(subscriptions);
         }
         #endregion Constructors
 
@@ -308,7 +308,7 @@ namespace ch.renrinix.mountainduck.windows.ViewModels
             // subscriptions are disposed.
             bookmarks.Closed(Host.Source);
             
-            self.Dispose();
+            subscriptions.Dispose();
         }
 
         private void OnConnect()

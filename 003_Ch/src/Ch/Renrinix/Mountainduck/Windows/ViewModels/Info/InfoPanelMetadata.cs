@@ -85,7 +85,7 @@ namespace ch.renrinix.mountainduck.windows.ViewModels.Info
         /// Held while a read result repopulates the collection, so Metadata_CollectionChanged skips
         /// the Clear and Add calls it causes. Without this, a reload would write the headers back.
         /// </summary>
-        private SpinLock                                                     updater = new SpinLock(false);
+        private SpinLock                                                     updateLock = new SpinLock(false);
 
         public Command AddCustomHeader
             => addCustomHeader ?? (addCustomHeader = new Command(() => Metadata.Add(new MetadataEntry(this, "Meta", "Data"))));
@@ -162,7 +162,7 @@ namespace ch.renrinix.mountainduck.windows.ViewModels.Info
             // it spans the whole repopulation. The callback runs on a pool thread, so the lock does
             // not track its owner; it is not reentrant, so an overlapping update spins until the
             // earlier one exits.
-            updater.Enter(ref lockTaken);
+            updateLock.Enter(ref lockTaken);
             var read = RunWorkerAsync<java.util.Map>(new ReadMetadataWorker(Controller.Files.Source), result => {
                 Metadata.Clear();
                 JavaMetadata.Source = result;
@@ -170,17 +170,17 @@ namespace ch.renrinix.mountainduck.windows.ViewModels.Info
                 foreach (var entry in JavaMetadata) {
                     Metadata.Add(new MetadataEntry(this, entry.Key, entry.Value));
                 }
-                updater.Exit(true);
+                updateLock.Exit(true);
             });
             // A failed read releases the lock as well, so the next update does not spin forever.
-            read.ContinueWith(_ => updater.Exit(true), TaskContinuationOptions.OnlyOnFaulted);
+            read.ContinueWith(_ => updateLock.Exit(true), TaskContinuationOptions.OnlyOnFaulted);
             read.FireAndForget(App.Logger);
         }
 
         private void Metadata_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e) {
             // Changes made during a reload are ignored, and only the other actions (Reset, Move,
             // Replace) are never written.
-            if (updater.IsHeld) return;
+            if (updateLock.IsHeld) return;
             switch (e.Action) {
                 case NotifyCollectionChangedAction.Add:
                     foreach (MetadataEntry entry in e.NewItems) {
