@@ -41,8 +41,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
 
         public void @await(CountDownLatch signal, Host bookmark, string title, string message)
         {
-            var resource = images.Get("application");
-            Dialogs.AwaitBackgroundAction(signal, bookmark, title, message, resource);
+            Dialogs.AwaitBackgroundAction(signal, bookmark, title, message, images.Get("application"));
         }
 
         public Credentials prompt(Host host, string username, string title, string reason, LoginOptions loginOptions)

@@ -350,8 +350,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
                     appNotFound = false;
                     try
                     {
-                        var app = applicationFinder.getDescription(appPath);
-                        menuItem.Application = app.getName();
+                        menuItem.Application = applicationFinder.getDescription(appPath).getName();
                     }
                     catch
                     {

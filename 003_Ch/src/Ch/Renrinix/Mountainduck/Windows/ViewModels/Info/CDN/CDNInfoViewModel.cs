@@ -310,9 +310,8 @@ namespace ch.renrinix.mountainduck.windows.ViewModels.Info.CDN
 
             CName = string.Join(" ", cnames);
 
-            var urlProvider = new DistributionUrlProvider(value);
             // Only the cname-type address is shown; EMPTY marks that none was found.
-            DescriptiveUrl cname = urlProvider.toUrl(Path).find(DescriptiveUrl.Type.cname);
+            DescriptiveUrl cname = new DistributionUrlProvider(value).toUrl(Path).find(DescriptiveUrl.Type.cname);
             if (!cname.equals(DescriptiveUrl.EMPTY))
             {
                 CNameUrl = cname.getUrl();
