@@ -41,8 +41,7 @@ namespace ch.renrinix.mountainduck.windows.Controller
 
         public void @await(CountDownLatch signal, Host bookmark, string title, string message)
         {
-            var resource = images.Get("application");
-            Dialogs.AwaitBackgroundAction(signal, bookmark, title, message, resource);
+            Dialogs.AwaitBackgroundAction(signal, bookmark, title, message, images.Get("application"));
         }
 
         public Credentials prompt(Host host, string username, string title, string reason, LoginOptions loginOptions)
@@ -96,13 +95,13 @@ namespace ch.renrinix.mountainduck.windows.Controller
             var buttons = new[] {continueButton, disconnectButton};
             // The "don't show again" checkbox appears only when a preference key is given, and
             // checking it sets that key to true.
-            var pref = Utils.IsNotBlank(preference) ? CredentialsStrings.DontShowAgain : null;
+            var verificationText = Utils.IsNotBlank(preference) ? CredentialsStrings.DontShowAgain : null;
             var help = "<a href=\"" + ProviderHelpServiceFactory.get().help(host.getProtocol())
                        + "\">" + MainStrings.Help + "</a>";
 
             var result = dialog.Show(default, allowDialogCancellation:false, title: title, TaskDialogIcon.Error,  heading,  message,
                 null, false, default(Windows.Win32.UI.Controls.TASKDIALOG_COMMON_BUTTON_FLAGS), null, null, buttons,
-                false, false, TaskDialogIcon.Blank, help, false, pref, false,
+                false, false, TaskDialogIcon.Blank, help, false, verificationText, false,
                 (sender, e) =>
                 {
                     if (e is TaskDialogHyperlinkClickedEventArgs args)
