@@ -67,10 +67,10 @@ namespace ch.renrinix.mountainduck.windows.Services
                 {
                     // A failure before the stream info is obtained is swallowed, so deleting
                     // metadata of a missing file or key is silent.
-                    var append = $"Unable to delete metadata {key} for {f}";
+                    var message = $"Unable to delete metadata {key} for {f}";
                     if (streamInfo != null)
                     {
-                        throw new IOException(FormatMessage(streamInfo, append), e);
+                        throw new IOException(FormatMessage(streamInfo, message), e);
                     }
                 }
             }
@@ -98,12 +98,12 @@ namespace ch.renrinix.mountainduck.windows.Services
                 }
                 catch (Exception e)
                 {
-                    var append = $"Unable to retrieve metadata {key} for {f}";
+                    var message = $"Unable to retrieve metadata {key} for {f}";
                     if (streamInfo != null)
                     {
-                        append = FormatMessage(streamInfo, append);
+                        message = FormatMessage(streamInfo, message);
                     }
-                    throw new IOException(append, e);
+                    throw new IOException(message, e);
                 }
 
                 return null;
@@ -133,12 +133,12 @@ namespace ch.renrinix.mountainduck.windows.Services
                 }
                 catch (Exception e)
                 {
-                    var append = $"Unable to write metadata {key} for {f}";
+                    var message = $"Unable to write metadata {key} for {f}";
                     if (streamInfo != null)
                     {
-                        append = FormatMessage(streamInfo, append);
+                        message = FormatMessage(streamInfo, message);
                     }
-                    throw new IOException(append, e);
+                    throw new IOException(message, e);
                 }
             }
         }
@@ -165,9 +165,9 @@ namespace ch.renrinix.mountainduck.windows.Services
             // The writer wraps resultText, so the lines written below go directly into the
             // caller's message.
             using var writer = new StringWriter(resultText);
-            using var line = new IndentedTextWriter(writer) {Indent = 4};
+            using var indented = new IndentedTextWriter(writer) {Indent = 4};
             
-            FormatProcessesInUse(streamInfo, line);
+            FormatProcessesInUse(streamInfo, indented);
         }
         
         /// <summary>
@@ -230,8 +230,8 @@ namespace ch.renrinix.mountainduck.windows.Services
                 }
 
                 // First call with an empty buffer only asks for the needed size; ERROR_MORE_DATA
-                // (234) means locks exist and their count is in reasons.
-                retCode = getList(session, out var reasons, Span<RM_PROCESS_INFO>.Empty, out var lockedApps);
+                // (234) means locks exist and their count is in needed.
+                retCode = getList(session, out var needed, Span<RM_PROCESS_INFO>.Empty, out var lockedApps);
                 switch (retCode)
                 {
                     case 0:
@@ -249,9 +249,9 @@ namespace ch.renrinix.mountainduck.windows.Services
 
                 // Rent may hand back more entries than requested, so only the lockedApps filled
                 // entries are read.
-                using var lockedAppInfo = MemoryPool<RM_PROCESS_INFO>.Shared.Rent((int) reasons);
+                using var lockedAppInfo = MemoryPool<RM_PROCESS_INFO>.Shared.Rent((int) needed);
                 var span = lockedAppInfo.Memory.Span;
-                retCode = getList(session, out reasons, span, out lockedApps);
+                retCode = getList(session, out needed, span, out lockedApps);
                 if (retCode != 0)
                 {
                     resultText.WriteLine(
