@@ -1,4 +1,5 @@
 using ch.renrinix.mountainduck.windows;
+using ch.renrinix.mountainduck.windows.Controls;
 using ch.cyberduck.core.preferences;
 
 namespace Ch.Renrinix.Mountainduck.Windows.Services;
@@ -17,14 +18,14 @@ public class BookmarkMenuIconSizeProvider : NotifyBase
     /// </summary>
     public int HostMenuIconWidth => IsLarge ? 40 : IsMedium ? 24 : 16;
 
-    public bool IsLarge => MenuIconSize >= 64;
+    public bool IsLarge => MenuIconSize >= HostMenuItem.LargeBookmarkSize;
 
-    public bool IsMedium => MenuIconSize >= 32;
+    public bool IsMedium => MenuIconSize >= HostMenuItem.MediumBookmarkSize;
 
     /// <summary>
     /// Smaller sizes still fall back to 16-pixel icons even when IsSmall is false.
     /// </summary>
-    public bool IsSmall => MenuIconSize >= 16;
+    public bool IsSmall => MenuIconSize >= HostMenuItem.SmallBookmarkSize;
 
     public int MenuIconSize => Preferences.getInteger("bookmark.menu.icon.size");
 

@@ -34,17 +34,17 @@ namespace ch.renrinix.mountainduck.windows.Services
         /// <summary>
         /// bookmark.menu.icon.size >= 64
         /// </summary>
-        public bool IsLarge => MenuIconSize >= 64;
+        public bool IsLarge => MenuIconSize >= Controls.HostMenuItem.LargeBookmarkSize;
         
         /// <summary>
         /// bookmark.menu.icon.size >= 32
         /// </summary>
-        public bool IsMedium => MenuIconSize >= 32;
+        public bool IsMedium => MenuIconSize >= Controls.HostMenuItem.MediumBookmarkSize;
         
         /// <summary>
         /// bookmark.menu.icon.size >= 16
         /// </summary>
-        public bool IsSmall => MenuIconSize >= 16;
+        public bool IsSmall => MenuIconSize >= Controls.HostMenuItem.SmallBookmarkSize;
 
         /// <summary>
         /// The icon size preference. 16, 32 or 64 pixel.
