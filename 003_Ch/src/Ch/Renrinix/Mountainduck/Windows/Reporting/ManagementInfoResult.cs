@@ -40,14 +40,14 @@ namespace ch.renrinix.mountainduck.windows.Reporting
         /// </summary>
         public ManagementInfoResult Filter(string[] filterStrings)
         {
-            var tmpList = new List<string>();
+            var filteredNodes = new List<string>();
             foreach (var node in ChildResults[0].Nodes)
             {
                 foreach (var filterString in filterStrings)
                 {
                     if (node.Contains(filterString + " = "))
                     {
-                        tmpList.Add(node);
+                        filteredNodes.Add(node);
                         // Stop at the first matching filter so a node is never added twice.
                         break;
                     }
@@ -55,7 +55,7 @@ namespace ch.renrinix.mountainduck.windows.Reporting
             }
 
             ChildResults[0].Clear();
-            ChildResults[0].AddRange(tmpList);
+            ChildResults[0].AddRange(filteredNodes);
             return this;
         }
 
