@@ -18,8 +18,8 @@ namespace ch.renrinix.mountainduck.windows.Services {
 
             // Indexes invariant-culture resources by name without extension, so lookups do not
             // need to know the file type.
-            foreach (System.Collections.DictionaryEntry store in resourceManager.GetResourceSet(CultureInfo.InvariantCulture, true, false)) {
-                string name = (string)store.Key;
+            foreach (System.Collections.DictionaryEntry entry in resourceManager.GetResourceSet(CultureInfo.InvariantCulture, true, false)) {
+                string name = (string)entry.Key;
                 // Map from name without extension to name with extension
                 resourceNameMap[StripExtension(name)] = name;
             }
