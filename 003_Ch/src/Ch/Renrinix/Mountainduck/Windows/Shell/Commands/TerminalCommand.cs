@@ -41,8 +41,7 @@ public class TerminalCommand : ExplorerCommand
         if (SelectedItems.Count != 1) return State.Disabled;
 
         var filesystemItem = SelectedItems[0];
-        var item = filesystemItem.Item;
-        var path = item.FullPath;
+        var path = filesystemItem.Item.FullPath;
         // Directory.Exists is false for plain files, so the entry is enabled only on folders.
         return path is not null && Directory.Exists(path)
             ? GetFilesystemState(in filesystemItem)
