@@ -8,6 +8,6 @@ namespace ch.renrinix.mountainduck.windows.Services
         /// Application user model ID under which toasts are posted; it must match the registered
         /// one for notifications to appear.
         /// </summary>
-        protected override string AumID => "com.mellera.folder.Mellera Cloud Folder";
+        protected override string AumID => Properties.Const.AUMID;
     }
 }
