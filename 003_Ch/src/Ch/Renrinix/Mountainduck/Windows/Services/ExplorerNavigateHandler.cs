@@ -138,13 +138,13 @@ namespace ch.renrinix.mountainduck.windows.Services {
             }
         }
 
-        void DShellWindowsEvents.WindowRegistered(int dispid) {
+        void DShellWindowsEvents.WindowRegistered(int cookie) {
             // Both registration and revocation trigger a full resync rather than incremental
             // updates.
             shellSync.Post(Sync, null);
         }
 
-        void DShellWindowsEvents.WindowRevoked(int dispid) {
+        void DShellWindowsEvents.WindowRevoked(int cookie) {
             shellSync.Post(Sync, null);
         }
 
