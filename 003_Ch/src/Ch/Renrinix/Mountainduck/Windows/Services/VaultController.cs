@@ -30,13 +30,13 @@ namespace ch.renrinix.mountainduck.windows.Services
         /// </summary>
         void WindowAwareService.withWindow(object window)
         {
-            if (window is Integer integer)
+            if (window is Integer hwnd)
             {
-                windowParent = new IntPtr(integer.intValue());
+                windowParent = new IntPtr(hwnd.intValue());
             }
-            else if (window is Long lng)
+            else if (window is Long hwnd64)
             {
-                windowParent = new IntPtr(lng.longValue());
+                windowParent = new IntPtr(hwnd64.longValue());
             }
         }
 
