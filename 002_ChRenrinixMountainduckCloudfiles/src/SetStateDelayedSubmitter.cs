@@ -268,7 +268,7 @@ public class SetStateDelayedSubmitter : DelayedSubmitter
         private void Synced(ch.cyberduck.core.Local local)
         {
             ConvertToPlaceholder(local);
-            cf.SetPinState(local.getAbsolute(), PinState.Inherit, 0);
+            cf.SetPinState(local.getAbsolute(), PinState.Inherit, SetPinFlags.None);
             cf.SetInSyncState(local.getAbsolute(), InSyncState.InSync, SetInSyncFlags.None);
         }
 
@@ -290,7 +290,7 @@ public class SetStateDelayedSubmitter : DelayedSubmitter
         private void InProgress(ch.cyberduck.core.Local local)
         {
             ConvertToPlaceholder(local);
-            cf.SetPinState(local.getAbsolute(), PinState.Inherit, 0);
+            cf.SetPinState(local.getAbsolute(), PinState.Inherit, SetPinFlags.None);
             cf.SetInSyncState(local.getAbsolute(), InSyncState.NotInSync, SetInSyncFlags.None);
         }
 
