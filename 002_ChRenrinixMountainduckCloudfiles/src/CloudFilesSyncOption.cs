@@ -16,10 +16,10 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles {
     /// </summary>
     public sealed class CloudFilesSyncOption : SyncOption {
         private static readonly Logger Log = LogManager.getLogger("CloudFilesSyncOption");
-        private readonly MountResolver fs;
+        private readonly MountResolver resolver;
 
-        public CloudFilesSyncOption(MountResolver fs) {
-            this.fs = fs;
+        public CloudFilesSyncOption(MountResolver resolver) {
+            this.resolver = resolver;
         }
 
         /// <summary>
@@ -27,9 +27,9 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles {
         /// </summary>
         public bool include(Path p) {
             // Any failure to read placeholder info counts as not included.
-            var result = CloudFiles.GetPlaceholderBasic(fs.resolve(p).getAbsolute(), out var info);
-            if (result != null) {
-                Log.warn(String.format("Error retrieving placeholder info - %s", p), result);
+            var failure = CloudFiles.GetPlaceholderBasic(resolver.resolve(p).getAbsolute(), out var info);
+            if (failure != null) {
+                Log.warn(String.format("Error retrieving placeholder info - %s", p), failure);
                 return false;
             }
 
