@@ -83,9 +83,9 @@ public partial class CloudFilesExceptionHandler
             return MapUnhandled(e, memberName);
         }
 
-        internal static NTSTATUS MapUnhandled(Exception background, string memberName)
+        internal static NTSTATUS MapUnhandled(Exception error, string memberName)
         {
-            Log.error("Encountered unhandled exception in \"" + memberName + "\"", background);
+            Log.error("Encountered unhandled exception in \"" + memberName + "\"", error);
             // Catch-all status returned for any failure with no specific mapping.
             return NTSTATUS.STATUS_CLOUD_FILE_UNSUCCESSFUL;
         }
