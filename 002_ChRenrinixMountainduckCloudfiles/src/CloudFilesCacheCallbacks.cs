@@ -112,13 +112,13 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
         {
             List list = new ArrayList();
             if (!directory.isDirectory()) return list;
-            Local path = ResolveByFileId(directory);
-            if (!path.exists())
+            Local local = ResolveByFileId(directory);
+            if (!local.exists())
                 throw new NotfoundException(directory.getAbsolute());
 
             CloudFilesPathResolver resolver = new CloudFilesPathResolver(fs.getOperations());
 
-            foreach (var obj in path.list())
+            foreach (var obj in local.list())
             {
                 var child = obj as Local;
                 var id = alias.create(child);
