@@ -126,36 +126,36 @@ class BlockingLocalCacheSyncer : LocalCacheIndexer
     /// Items without the NeedsUpload flag, and failures, fall back to the identifier generated from
     /// the path.
     /// </summary>
-    private string Process(string parentId, Path p, Local l)
+    private string Process(string parentId, Path file, Local local)
     {
-        Log.debug("Processing {}", l);
+        Log.debug("Processing {}", local);
         try
         {
             CfWrapper.TransferStatus status;
-            using (ShellItem shellItem = new ShellItem(l.getAbsolute()))
+            using (ShellItem shellItem = new ShellItem(local.getAbsolute()))
             {
                 status = shellItem.TransferStatusFlags;
             }
 
             if (status.HasFlag(TransferStatus.NeedsUpload))
             {
-                Log.debug("Needs upload flag detected for {}", l);
+                Log.debug("Needs upload flag detected for {}", local);
                 CfWrapper.PlaceholderInfo placeholder;
                 // A null result is taken as success and falls through to read the placeholder file
                 // id.
-                int? r = CfWrapper.CloudFiles.GetPlaceholderStandard(l.getAbsolute(), out placeholder)?.HResult;
+                int? r = CfWrapper.CloudFiles.GetPlaceholderStandard(local.getAbsolute(), out placeholder)?.HResult;
                 if (r != null)
                 {
                     HRESULT code = r.GetValueOrDefault();
                     if (code.Failed)
                     {
-                        string id = this.fileid.generateIdentifier(p);
+                        string id = this.fileid.generateIdentifier(file);
                         // The item is a plain file, not yet a placeholder: it is either new,
                         // renamed onto an already mapped id, or a replacement of a mapped item.
                         if (code == CloudFilesExceptionHandler.E_NOT_A_CLOUD_FILE)
                         {
-                            Log.info("New item {} detected not a placeholder yet", l);
-                            fileid.TryGet(p, out var existingId);
+                            Log.info("New item {} detected not a placeholder yet", local);
+                            fileid.TryGet(file, out var existingId);
                             fileid.TryReverse(id, out var itempath);
                             // No id is stored for this path, so the generated id either is unknown
                             // (Created) or already maps to another path (Renamed).
@@ -163,14 +163,14 @@ class BlockingLocalCacheSyncer : LocalCacheIndexer
                             {
                                 if (itempath == null)
                                 {
-                                    FilesystemChange filesystemChange = new FilesystemChange(WatcherChangeTypes.Created, id, parentId, null, l.attributes().getSize(), File.GetLastWriteTime(l.getAbsolute()), File.GetLastWriteTime(l.getAbsolute()), File.GetLastAccessTime(l.getAbsolute()), File.GetCreationTime(l.getAbsolute()), true, File.GetAttributes(l.getAbsolute()), l.getAbsolute(), null, isAsync);
+                                    FilesystemChange filesystemChange = new FilesystemChange(WatcherChangeTypes.Created, id, parentId, null, local.attributes().getSize(), File.GetLastWriteTime(local.getAbsolute()), File.GetLastWriteTime(local.getAbsolute()), File.GetLastAccessTime(local.getAbsolute()), File.GetCreationTime(local.getAbsolute()), true, File.GetAttributes(local.getAbsolute()), local.getAbsolute(), null, isAsync);
                                     changes.add(filesystemChange);
                                 }
                                 else
                                 {
                                     Local originalPath = resolver.resolve(itempath);
-                                    Log.info("Rename detected for {} - {} was renamed from {}", id, l, originalPath);
-                                    FilesystemChange filesystemChange = new FilesystemChange(WatcherChangeTypes.Renamed, id, parentId, null, l.attributes().getSize(), File.GetLastWriteTime(l.getAbsolute()), File.GetLastWriteTime(l.getAbsolute()), File.GetLastAccessTime(l.getAbsolute()), File.GetCreationTime(l.getAbsolute()), true, File.GetAttributes(l.getAbsolute()), l.getAbsolute(), originalPath.getAbsolute(), isAsync);
+                                    Log.info("Rename detected for {} - {} was renamed from {}", id, local, originalPath);
+                                    FilesystemChange filesystemChange = new FilesystemChange(WatcherChangeTypes.Renamed, id, parentId, null, local.attributes().getSize(), File.GetLastWriteTime(local.getAbsolute()), File.GetLastWriteTime(local.getAbsolute()), File.GetLastAccessTime(local.getAbsolute()), File.GetCreationTime(local.getAbsolute()), true, File.GetAttributes(local.getAbsolute()), local.getAbsolute(), originalPath.getAbsolute(), isAsync);
                                     changes.add(filesystemChange);
                                 }
                                 return id;
@@ -182,13 +182,13 @@ class BlockingLocalCacheSyncer : LocalCacheIndexer
                                 // place.
                                 if (itempath == null || !string.Equals(existingId, id))
                                 {
-                                    Log.debug("File {} has been replaced - send changed event", l);
-                                    FilesystemChange filesystemChange = new FilesystemChange(WatcherChangeTypes.Changed, id, parentId, null, l.attributes().getSize(), File.GetLastWriteTime(l.getAbsolute()), File.GetLastWriteTime(l.getAbsolute()), File.GetLastAccessTime(l.getAbsolute()), File.GetCreationTime(l.getAbsolute()), true, File.GetAttributes(l.getAbsolute()), l.getAbsolute(), null, isAsync);
+                                    Log.debug("File {} has been replaced - send changed event", local);
+                                    FilesystemChange filesystemChange = new FilesystemChange(WatcherChangeTypes.Changed, id, parentId, null, local.attributes().getSize(), File.GetLastWriteTime(local.getAbsolute()), File.GetLastWriteTime(local.getAbsolute()), File.GetLastAccessTime(local.getAbsolute()), File.GetCreationTime(local.getAbsolute()), true, File.GetAttributes(local.getAbsolute()), local.getAbsolute(), null, isAsync);
                                     changes.add(filesystemChange);
                                 }
                                 else if(Log.isDebugEnabled())
                                 {
-                                    Log.debug("Skip event for {} - already existing", l);
+                                    Log.debug("Skip event for {} - already existing", local);
                                 }
                                 // Returns the stored id, not the generated one, so the working-set
                                 // entry under that id is consumed.
@@ -197,7 +197,7 @@ class BlockingLocalCacheSyncer : LocalCacheIndexer
                         }
                         else
                         {
-                            Log.error($"Failure {code} getting placeholder information for {l}");
+                            Log.error($"Failure {code} getting placeholder information for {local}");
                             // Other failures queue nothing, but the id is still returned so the
                             // item is not reported as deleted.
                             return id;
@@ -215,25 +215,25 @@ class BlockingLocalCacheSyncer : LocalCacheIndexer
                 }
                 catch (NotfoundException)
                 {
-                    Log.warn("No mapping found for {} with id {}", p, bookmark);
+                    Log.warn("No mapping found for {} with id {}", file, bookmark);
                     // Returning the bookmark still removes it from the working set, so an unmapped
                     // placeholder is not queued for deletion.
                     return bookmark;
                 }
                 // The mapped path differs from where the item is now, so the same file id has
                 // moved.
-                if (!new SimplePathPredicate(p).test(path))
+                if (!new SimplePathPredicate(file).test(path))
                 {
                     // Folder rename through Explorer UI
                     Local originalPath = resolver.resolve(path);
-                    Log.info("Rename detected for {} - {} was renamed from {}", bookmark, l, originalPath);
-                    FilesystemChange filesystemChange = new FilesystemChange(WatcherChangeTypes.Renamed, bookmark, parentId, null, l.attributes().getSize(), File.GetLastWriteTime(l.getAbsolute()), File.GetLastWriteTime(l.getAbsolute()), File.GetLastAccessTime(l.getAbsolute()), File.GetCreationTime(l.getAbsolute()), true, File.GetAttributes(l.getAbsolute()), l.getAbsolute(), originalPath.getAbsolute(), isAsync);
+                    Log.info("Rename detected for {} - {} was renamed from {}", bookmark, local, originalPath);
+                    FilesystemChange filesystemChange = new FilesystemChange(WatcherChangeTypes.Renamed, bookmark, parentId, null, local.attributes().getSize(), File.GetLastWriteTime(local.getAbsolute()), File.GetLastWriteTime(local.getAbsolute()), File.GetLastAccessTime(local.getAbsolute()), File.GetCreationTime(local.getAbsolute()), true, File.GetAttributes(local.getAbsolute()), local.getAbsolute(), originalPath.getAbsolute(), isAsync);
                     changes.add(filesystemChange);
                 }
                 else
                 {
-                    Log.info("Changed item {} detected", l);
-                    FilesystemChange filesystemChange = new FilesystemChange(WatcherChangeTypes.Changed, bookmark, parentId, null, l.attributes().getSize(), File.GetLastWriteTime(l.getAbsolute()), File.GetLastWriteTime(l.getAbsolute()), File.GetLastAccessTime(l.getAbsolute()), File.GetCreationTime(l.getAbsolute()), true, File.GetAttributes(l.getAbsolute()), l.getAbsolute(), null, isAsync);
+                    Log.info("Changed item {} detected", local);
+                    FilesystemChange filesystemChange = new FilesystemChange(WatcherChangeTypes.Changed, bookmark, parentId, null, local.attributes().getSize(), File.GetLastWriteTime(local.getAbsolute()), File.GetLastWriteTime(local.getAbsolute()), File.GetLastAccessTime(local.getAbsolute()), File.GetCreationTime(local.getAbsolute()), true, File.GetAttributes(local.getAbsolute()), local.getAbsolute(), null, isAsync);
                     changes.add(filesystemChange);
                 }
 
@@ -242,9 +242,9 @@ class BlockingLocalCacheSyncer : LocalCacheIndexer
         }
         catch (global::System.Exception e)
         {
-            Log.warn("Unable to process {} with error {}", l, e.Message);
+            Log.warn("Unable to process {} with error {}", local, e.Message);
         }
 
-        return fileid.generateIdentifier(p);
+        return fileid.generateIdentifier(file);
     }
 }
