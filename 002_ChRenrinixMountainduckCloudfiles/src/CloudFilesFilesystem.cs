@@ -1741,9 +1741,9 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
 
             // An id that already resolves means this create was handled before, for example by a
             // replay after a restart. It is skipped so no second remote item appears.
-            if (fileid.TryReverse(change.FileId, out var deduplicatedPath))
+            if (fileid.TryReverse(change.FileId, out var existingPath))
             {
-                Log.warn("Duplicate event for {} (event: {}, existing: {})", change.FileId, change.Path, deduplicatedPath);
+                Log.warn("Duplicate event for {} (event: {}, existing: {})", change.FileId, change.Path, existingPath);
                 return;
             }
 
