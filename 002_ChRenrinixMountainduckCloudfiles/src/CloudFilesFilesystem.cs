@@ -1193,8 +1193,7 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
         public void StartChangeQueueWorker() => changeQueueWorker.StartAsync(cancelTokenSource.Token);
         public void StopChangeQueueWorker()
         {
-            var changeQueueStop = changeQueueWorker.StopAsync(default);
-            Task.WaitAll(changeQueueStop);
+            Task.WaitAll(changeQueueWorker.StopAsync(default));
         }
         /// <summary>
         /// Puts a placeholder with a UTF-16 byte order mark at path. The file is created in sync or
@@ -2009,8 +2008,7 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
                     return;
                 }
                 Log.info("Hydrate {}", local);
-                var submitter = new DefaultQueueReadSubmitter(operations.getSyncOperations());
-                submitter.read(local, path);
+                new DefaultQueueReadSubmitter(operations.getSyncOperations()).read(local, path);
             }
         }
         /// <summary>
