@@ -1193,8 +1193,7 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
         public void StartChangeQueueWorker() => changeQueueWorker.StartAsync(cancelTokenSource.Token);
         public void StopChangeQueueWorker()
         {
-            var changeQueueStop = changeQueueWorker.StopAsync(default);
-            Task.WaitAll(changeQueueStop);
+            Task.WaitAll(changeQueueWorker.StopAsync(default));
         }
         /// <summary>
         /// Puts a placeholder with a UTF-16 byte order mark at path. The file is created in sync or
@@ -1741,9 +1740,9 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
 
             // An id that already resolves means this create was handled before, for example by a
             // replay after a restart. It is skipped so no second remote item appears.
-            if (fileid.TryReverse(change.FileId, out var deduplicatedPath))
+            if (fileid.TryReverse(change.FileId, out var existingPath))
             {
-                Log.warn("Duplicate event for {} (event: {}, existing: {})", change.FileId, change.Path, deduplicatedPath);
+                Log.warn("Duplicate event for {} (event: {}, existing: {})", change.FileId, change.Path, existingPath);
                 return;
             }
 
@@ -2009,8 +2008,7 @@ namespace Ch.Renrinix.Mountainduck.Cloudfiles
                     return;
                 }
                 Log.info("Hydrate {}", local);
-                var submitter = new DefaultQueueReadSubmitter(operations.getSyncOperations());
-                submitter.read(local, path);
+                new DefaultQueueReadSubmitter(operations.getSyncOperations()).read(local, path);
             }
         }
         /// <summary>
